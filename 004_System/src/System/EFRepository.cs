@@ -1,0 +1,442 @@
+using Microsoft.CSharp.RuntimeBinder;
+using Prop.Common;
+using Prop.Common.GenericExtensions;
+using Prop.Common.StringExtentions;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+using System.Linq.Expressions;
+
+namespace System
+{
+  public delegate void EFRepositoryErrorHandler(EFRepositoryErrorTypes type, string message,object model,Exception ex);
+  public enum EFRepositoryErrorTypes
+  {
+    CreateInstance, Insert, Update, Delete, Dispose, Save
+  }
+
+  public interface IEFRepository:IDisposable
+  {
+    void OnExcaption(EFRepositoryErrorTypes type, string message, object m, Exception ex);
+  }
+
+  /// <summary>
+  /// Most errors go to EfException instead of being thrown, so callers must check Result or
+  /// subscribe to the event.
+  /// </summary>
+  public class EFRepository<C, S> : IEFRepository where C : DbContext where S : class
+  {
+    
+    public event EFRepositoryErrorHandler EfException;
+
+    public void OnExcaption(EFRepositoryErrorTypes type, string message, object m, Exception ex)
+    {
+      if (EfException != null) EfException(type, message,m, ex);
+    }
+
+    /// <summary>
+    /// Builds the context by reflection from C's own assembly, so C needs a public parameterless
+    /// constructor.
+    /// </summary>
+    public EFRepository()
+    {
+      try
+      {
+        var t = typeof(C);
+        this.Context = ((C)t.Assembly.CreateInstance(t.FullName));
+      }
+      catch (Exception ex)
+      {
+        // Subscribers can't be attached inside the constructor, so this event is raised with no
+        // handler attached and Context stays null.
+        this.OnExcaption(EFRepositoryErrorTypes.CreateInstance, "Please Check Connection And Try Again.",null, ex);
+      }
+    }
+
+    public EFRepository(C c)
+    {
+      this.Context = c;
+    }
+
+    /// <summary>
+    /// Set must belong to c, otherwise Save on Context won't write changes made through Set.
+    /// </summary>
+    public EFRepository(C c,DbSet<S> s):this(c)
+    {
+      this.Set = s;
+    }
+
+    public C Context
+    {
+      get;
+      set;
+    }
+
+    public DbSet<S> Set
+    {
+      get;
+      set;
+    }
+
+    public object Result
+    {
+      get;set;
+    }
+
+    public object Model
+    {
+      get; set;
+    }
+
+    public string ErrorResult { get; set; }
+    public bool HasError { get; set; }
+
+    /// <summary>
+    /// Only marks the entity as added; nothing reaches the database until Save.
+    /// </summary>
+    public EFRepository<C, S> Insert(S obj,string message = "Error Insert")
+    {
+      Result = null;
+      try
+      {
+        Result = Set.Add(obj);  
+      }
+      catch (Exception es)
+      {
+        this.OnExcaption(EFRepositoryErrorTypes.Insert, message,new { Set = Set, Insert = obj }, es);
+      }
+
+      return this;
+    }
+
+    /// <summary>
+    /// Result is the list of added entities, in input order. If one item fails, its null Result is
+    /// still added to the list.
+    /// </summary>
+    public EFRepository<C, S> Insert(List<S> objs, string message = "Error Insert(s)")
+    {
+      Result = null;
+      try
+      {
+        var l = new List<S>();
+        
+        for (var i = 0; i < objs.Count; i++)
+        {
+          l.Add((dynamic)Insert(objs[i], "Error Insert").Result);
+        }
+
+        Result = l;
+      }
+      catch (Exception es)
+      {
+        this.OnExcaption(EFRepositoryErrorTypes.Insert, message, new { Set = Set, Inserts = objs }, es);
+      }
+
+      return this;
+    }
+
+    /// <summary>
+    /// Copies obj's values onto entity through To, and Result holds the value that To returned.
+    /// </summary>
+    public EFRepository<C, S> Update<A>(S entity,A obj, string message = "Error Update")
+    {
+      Result = null;
+      try
+      {
+        
+        entity = obj.To(entity);
+        Result = entity;
+      }
+      catch (Exception es)
+      {
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Entity = entity, Update = obj }, es);
+      }
+
+      return this;
+    }
+
+    /// <summary>
+    /// Loads every matching row before applying obj to each, so a broad filter brings the whole
+    /// matching set into memory.
+    /// </summary>
+    public EFRepository<C, S> Update<A>(Expression<Func<S, bool>> filter, A obj, string message = "Error Update(s)")
+    {
+      Result = null;
+      try
+      {
+
+        var l = new List<S>();
+        var c = Set.Where(filter).ToList();
+
+        var u = this;
+        for (var i = 0; i < c.Count; i++)
+        {
+          l.Add((dynamic)u.Update(c[i], obj, "Error Update").Result);
+        }
+
+        Result = l;
+      }
+      catch (Exception es)
+      {
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set, Update = obj }, es);
+      }
+
+      return this;
+    }
+
+    /// <summary>
+    /// On failure this returns false, which looks the same as "no match".
+    /// </summary>
+    public bool Any(Expression<Func<S, bool>> filter, string message = "Error Exist(s)")
+    {
+      Result = null;
+      try
+      {
+        return Set.Any(filter);
+      }
+      catch (Exception es)
+      {
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, es);
+      }
+
+      return false;
+    }
+
+    /// <summary>
+    /// Each path is chained with its own Include. Zero paths, or more than 11, throw.
+    /// </summary>
+    public IQueryable<S> Include(params string[] paths)
+    {
+      Result = null;
+      if (paths.Length == 1)
+        return Set.Include(paths[0]);
+      else if (paths.Length == 2)
+        return Set.Include(paths[0]).Include(paths[1]);
+      else if ( paths.Length == 3)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]);
+      else if (paths.Length == 4)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3]);
+      else if (paths.Length == 5)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3])
+          .Include(paths[4]);
+      else if (paths.Length == 6)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3])
+          .Include(paths[4]).Include(paths[5]);
+      else if (paths.Length == 7)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3])
+          .Include(paths[4]).Include(paths[5]).Include(paths[6]);
+      else if (paths.Length == 8)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3])
+          .Include(paths[4]).Include(paths[5]).Include(paths[6]).Include(paths[7]);
+      else if (paths.Length == 9)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3])
+          .Include(paths[4]).Include(paths[5]).Include(paths[6]).Include(paths[7])
+          .Include(paths[8]);
+      else if (paths.Length == 10)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3])
+          .Include(paths[4]).Include(paths[5]).Include(paths[6]).Include(paths[7])
+          .Include(paths[8]).Include(paths[9]);
+      else if (paths.Length == 11)
+        return Set.Include(paths[0]).Include(paths[1]).Include(paths[2]).Include(paths[3])
+          .Include(paths[4]).Include(paths[5]).Include(paths[6]).Include(paths[7])
+          .Include(paths[8]).Include(paths[9]).Include(paths[10]);
+
+      throw new Exception("Max Include Path is 11");
+    }
+    
+    /// <summary>
+    /// Where only builds the query, so query errors come later, during enumeration, outside this
+    /// catch.
+    /// </summary>
+    public IQueryable<S> Filter(Expression<Func<S, bool>> filter, string message = "Error Exist(s)")
+    {
+      Result = null;
+      try
+      {
+        return Set.Where(filter);
+      }
+      catch (Exception es)
+      {
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, es);
+      }
+
+      return null;
+    }
+    
+    /// <summary>
+    /// Returns the first match, or null when nothing matches or the query fails.
+    /// </summary>
+    public S Get(Expression<Func<S, bool>> filter, string message = "Error Exist(s)")
+    {
+      Result = null;
+      try
+      {
+        return Set.Where(filter).FirstOrDefault();
+      }
+      catch (Exception es)
+      {
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, es);
+      }
+
+      return null;
+
+    }
+
+    /// <summary>
+    /// Result is true unless Remove threw.
+    /// </summary>
+    public EFRepository<C, S> Delete(S entity, string message = "Error Delete")
+    {
+
+      Result = true;
+      try
+      {
+        Set.Remove(entity);
+      }
+      catch (Exception es)
+      {
+        Result = false;
+        this.OnExcaption(EFRepositoryErrorTypes.Delete, message, new { Entity = entity, Set = Set },es);
+      }
+
+      return this;
+    }
+    
+    /// <summary>
+    /// Matching rows are loaded first because RemoveRange needs tracked entities.
+    /// </summary>
+    public EFRepository<C, S> Delete(Expression<Func<S, bool>> filter, string message = "Error Delete(s)")
+    {
+
+      Result = true;
+      try
+      {
+        var li = Set.Where(filter).ToList();
+        Set.RemoveRange(li);
+      }
+      catch (Exception es)
+      {
+        Result = false;
+        this.OnExcaption(EFRepositoryErrorTypes.Delete, message, new { Set = Set }, es);
+      }
+
+      return this;
+    }
+
+    /// <summary>
+    /// Unlike the other methods, this one raises no event. On success Result holds the count
+    /// SaveChanges returned; on failure HasError and ErrorResult are set.
+    /// </summary>
+    public EFRepository<C,S> Save(string message = "Save Changes")
+    {
+      Result = null;
+      ErrorResult = null;
+      HasError = false;
+      try
+      {
+        Result = Context.SaveChanges();
+      }
+      catch (Exception ex)
+      {
+        this.HasError = true;
+        var s = ex.TakeError();
+        this.ErrorResult = s;
+      }
+
+      return this;
+    }
+
+    /// <summary>
+    /// F is created by reflection and needs a public parameterless constructor. Its Set comes from
+    /// this repository.
+    /// </summary>
+    public F Fetch<F>() where F: FetchersBase<S>
+    {
+      var t = typeof(F);
+      var f = ((F)t.Assembly.CreateInstance(t.FullName));
+      f.Set = this.Set;
+      return f;
+    }
+
+    /// <summary>
+    /// The new repository shares this Context, so one Save writes changes from both sets.
+    /// </summary>
+    public EFRepository<C,T> ToSet<T>(DbSet<T> set) where T:class
+    {
+      this.Result = null;
+      var r = new EFRepository<C, T>(this.Context, set);
+
+      return r;
+    }
+    /// <summary>
+    /// Disposes the shared Context, which also ends any repository made through ToSet.
+    /// </summary>
+    public void Dispose()
+    {
+      this.Context.Dispose();
+    }
+  }
+
+
+
+  public static class EFExtentionMethods
+  {
+    public static Dictionary<string, List<object>> CacheItems { get; set; }
+
+    /// <summary>
+    /// A non-empty list is stored under key and returned. With owerWrite false and an existing key,
+    /// the cached copy is returned in place of the list. An empty or null list falls back to the
+    /// cached copy when one exists, and otherwise returns an empty list.
+    /// </summary>
+    public static List<T> Cache<T>(this List<T> li, string key, T def, bool owerWrite = true)
+    {
+      if (li == null) li = new List<T>();
+      if (li.Count != 0)
+      {
+        if (CacheItems == null) CacheItems = new Dictionary<string, List<object>>();
+        if (CacheItems.Keys.Contains(key))
+        {
+          if (owerWrite)
+          {
+            CacheItems[key] = li.Select(x => x.To<object>()).ToList();
+          }
+          else
+          {
+            return CacheItems[key].Select(x => x.To<T>(def)).ToList();
+          }
+        }
+        else
+        {
+          CacheItems.Add(key, li.Select(x => x.To<object>()).ToList());
+          return li;
+        }
+      }
+      else
+      {
+        if (CacheItems != null && CacheItems.Keys.Contains(key))
+        {
+          return CacheItems[key].Select(x => x.To(def)).ToList();
+        }
+      }
+
+      return li;
+    }
+
+    public static EFRepository<C, S> EFRepository<C, S>(this C context, DbSet<S> set)
+      where C : DbContext where S : class
+    {
+      return new EFRepository<C, S>(context, set);
+    }
+
+    /// <summary>
+    /// f is never used; it only lets the caller write F without spelling out C and S.
+    /// </summary>
+    public static F Fetcher<C, S, F>(this C context, DbSet<S> set, F f = null)
+      where C : DbContext where S : class where F : FetchersBase<S>
+    {
+      return (new EFRepository<C, S>(context, set)).Fetch<F>();
+
+    }
+
+  }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Web;
+using System.Web.Mvc;
+
+namespace Prop.Foundation.UI.Controllers
+{
+    public class SecureController : Controller
+    {
+
+        protected string Securitykey = "YOUR_SECURITY_KEY";
+
+        public SecureController()
+        {
+            if (System.Web.HttpContext.Current.Request.Headers["Security"] != Securitykey && (!(System.Web.HttpContext.Current.Request.UrlReferrer != null && System.Web.HttpContext.Current.Request.Url.Host == System.Web.HttpContext.Current.Request.UrlReferrer.Host)))
+            {
+                throw new Exception("not allowed request");
+            }
+        }
+        public SecureController(bool checkPermission)
+        {
+            if (checkPermission && System.Web.HttpContext.Current.Request.Headers["Security"] != Securitykey)
+            {
+                throw new Exception("not allowed request");
+            }
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace System.Web.Http
+{
+    public enum NanEnum
+    {
+        Default
+    }
+}

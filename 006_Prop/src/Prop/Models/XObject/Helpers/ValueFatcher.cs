@@ -1,0 +1,10 @@
+namespace Prop.Models.XObject.Helpers
+{
+    /// <summary>
+    /// Adds nothing; all fetching comes from the base class for XValue.
+    /// </summary>
+    public class ValueFatcher : FetchersBase<XValue>
+    {
+
+    }
+}

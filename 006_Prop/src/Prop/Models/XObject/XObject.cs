@@ -1,0 +1,460 @@
+using System;
+using System.Collections.Generic;
+
+namespace Prop.Models.XObject {
+    using System;
+    using System.Linq;
+    using Prop;
+
+    public class GetCategories_Result {
+        public Nullable<long> Name { get; set; }
+        public Nullable<int> level { get; set; }
+        public Nullable<bool> visible { get; set; }
+        public string shape { get; set; }
+        public string tLevel { get; set; }
+        public string tName { get; set; }
+    }
+}
+
+namespace Prop.Models.XObject {
+    using System;
+    using System.Linq;
+
+    public class GetUser_Result {
+        public long Id { get; set; }
+        public string UserIden { get; set; }
+        public string UserPass { get; set; }
+        public string Key { get; set; }
+        public string AdministratorKey { get; set; }
+        public string TempClientActivity { get; set; }
+        public string Verify { get; set; }
+        public string SendVCode { get; set; }
+
+    }
+
+    public static class ExistExtension {
+
+        /// <summary>
+        /// The current parameter is never used. The Any overload that takes a message string comes
+        /// from EFExtentionMethods.
+        /// </summary>
+        public static Boolean TermExist(this String s, XOE oe, XTerm current = null) {
+
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XTerm>(oe, oe.XTerms).Any(x => x.Value == s, "Error Exist(s)");
+        }
+        public static Boolean PropertyExist(this String s, XOE oe, XProperty current = null) {
+
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XProperty>(oe, oe.XProperties).Include("XName.XTerm").Any(x => x.XName.XTerm.Value == s);
+        }
+        public static Boolean BrandExist(this String s, XOE oe) {
+
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XBrand>(oe, oe.XBrands).Include("XName.XTerm").Any(x => x.XName.XTerm.Value == s);
+        }
+        public static Boolean NameExist(this String s, XOE oe) {
+
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XName>(oe, oe.XNames).Include("XTerm").Any(x => x.XTerm.Value == s);
+        }
+        public static Boolean WordExist(this String s, XOE oe) {
+
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XWord>(oe, oe.XWords).Any(x => x.Value == s, "Error Exist(s)");
+        }
+        public static Boolean GroupExist(this String s, XOE oe) {
+
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XGroup>(oe, oe.XGroups).Include("XName.XTerm").Any(x => x.XName.XTerm.Value == s);
+        }
+        /// <summary>
+        /// Matches only when a group named s has a direct parent named p. Both names are trimmed
+        /// first.
+        /// </summary>
+        public static Boolean GroupExist(this String s, String p, XOE oe) {
+
+            s = s.Trim();
+            p = p.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XGroup>(oe, oe.XGroups).Include("XName.XTerm", "XGroup1.XName.XTerm").Any(x => x.XGroup1.XName.XTerm.Value == p && x.XName.XTerm.Value == s);
+        }
+        public static Boolean CategoryExist(this String s, XOE oe) {
+
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XCategory>(oe, oe.XCategories).Include("XName.XTerm").Any(x => x.XName.XTerm.Value == s);
+        }
+        public static Boolean CategoryExist(this String s, String p, XOE oe) {
+
+            s = s.Trim();
+            p = p.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XCategory>(oe, oe.XCategories).Include("XName.XTerm", "XCategory1.XName.XTerm").Any(x => x.XCategory1.XName.XTerm.Value == p && x.XName.XTerm.Value == s);
+        }
+        public static Boolean LocationExist(this String s, XOE oe) {
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XLocation>(oe, oe.XLocations).Include("XName.XTerm").Any(x => x.XName.XTerm.Value == s);
+        }
+        public static Boolean LocationExist(this String s, String p, XOE oe) {
+
+            s = s.Trim();
+            p = p.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XLocation>(oe, oe.XLocations).Include("XName.XTerm", "XLocation1.XName.XTerm").Any(x => x.XLocation1.XName.XTerm.Value == p && x.XName.XTerm.Value == s);
+        }
+
+
+        /// <summary>
+        /// Compares the trimmed text against stored tag values. AppendTags stores tags with quotes
+        /// removed, so a tag containing quotes is never found and gets added again.
+        /// </summary>
+        public static Boolean TagExist(this XObject o,String s, XOE oe) {
+            s = s.Trim();
+
+            return EFExtentionMethods.EFRepository<XOE, XObject>(oe, oe.XObjects).Any(x => x.Id == o.Id && x.XWords.Any(y => y.Value == s), "Error Exist(s)");
+        }
+
+        public static Boolean CategoryExist(this XObject o, String s, XOE oe) {
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XObject>(oe, oe.XObjects).Include("XCategoryObjectMaps.XCategory.XName.XTerm").Any(x => x.Id == o.Id && x.XCategoryObjectMaps.Any(y => y.XCategory.XName.XTerm.Value == s));
+        }
+        /// <summary>
+        /// Checks by category id through the map rows, without loading the category's name.
+        /// </summary>
+        public static Boolean CategoryExist(this XObject o, Int64 id, XOE oe) {
+            return EFExtentionMethods.EFRepository<XOE, XObject>(oe, oe.XObjects).Include("XCategoryObjectMaps").Any(x => x.Id == o.Id && x.XCategoryObjectMaps.Any(y => y.Category == id));
+        }
+
+        public static Boolean TargetLocationExist(this XObject o, String s, XOE oe) {
+            s = s.Trim();
+            return EFExtentionMethods.EFRepository<XOE, XObject>(oe, oe.XObjects).Include("XLocations.XName.XTerm").Any(x => x.Id == o.Id && x.XLocations.Any(y => y.XName.XTerm.Value == s));
+        }
+        public static Boolean TargetLocationExist(this XObject o, Int64 id, XOE oe) {
+
+            return EFExtentionMethods.EFRepository<XOE, XObject>(oe, oe.XObjects).Include("XLocations").Any(x => x.Id == o.Id && x.XLocations.Any(y => y.Name == id));
+        }
+    }
+
+
+
+    public static class InsertExtentions {
+
+        public static XObject AppendTags(this XObject o, List<String> tags, XOE xoe) {
+
+            foreach (var t in tags) {
+                if (!o.TagExist(t, xoe)) {
+                    // New tags get a fixed weight of 90.
+                    o.XWords.Add(new XWord() { Value = t.Trim().Replace("\"","") , XValue = new XValue() { Weight = 90}});
+                }
+            }
+            return o;
+        }
+
+        public static XObject AppendCategories(this XObject o, List<Int64> cats, XOE xoe) {
+            var modified = false;
+            
+            for (int i = 0; i < cats.Count; i++) {
+                var c = cats[i];
+                if (!o.CategoryExist(c, xoe)) {
+                    o.XCategoryObjectMaps.Add(new XCategoryObjectMap() { Category = c});
+                    modified = true;
+                }
+            }
+            // After any addition, all maps are renumbered 1..n in collection order. For example,
+            // two existing maps plus one new one get weights 1, 2, 3.
+            if (modified) {
+                int j = 1;
+                foreach (var item in o.XCategoryObjectMaps) {
+                    item.Weight = (j++);
+                }
+            }
+            return o;
+        }
+
+        public static XObject AppendTargetLocations(this XObject o, List<Int64> locs, XOE xoe) {
+            for (int i = 0; i < locs.Count; i++) {
+                var id = locs[i];
+                if (!o.TargetLocationExist(id, xoe)) {
+                    // Looks a location up by its Name id. Get fails with the given message when no
+                    // location matches.
+                    var temp = EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.Name == id, "Error Exist(s)");
+                    o.XLocations.Add(temp);
+                }
+            }
+            return o;
+        }
+
+        /// <summary>
+        /// Returns a new, unsaved category, or the stored one when it already exists. Nothing here
+        /// adds anything to the context. Quotes are removed before every lookup, so "A\"B" and "AB"
+        /// count as the same name.
+        /// </summary>
+        public static XCategory NewCategory(this XOE xoe, String name, String parent = null) {
+            name = name.Trim().Replace("\"", "");
+            if(!String.IsNullOrEmpty(parent)) {
+                parent = parent.Trim().Replace("\"", "");
+            }
+            
+            var p = new XName();
+            var cat = new XCategory();
+            // An unknown parent is created as a new category along with the child. It is attached
+            // only through XCategory1.
+            if(!String.IsNullOrEmpty(parent) && !parent.CategoryExist(xoe)) {
+                p = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent.Replace("\"", "") } };
+                cat = new XCategory() { XName = p };
+            }
+            else if(!String.IsNullOrEmpty(parent)) {
+                cat = EFExtentionMethods.EFRepository<XOE, XCategory>(xoe, xoe.XCategories).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
+            }
+            // With a parent, existence is checked under that parent only. A name stored elsewhere
+            // still yields a new category.
+            if (
+                (String.IsNullOrEmpty(parent) && !name.CategoryExist(xoe)) ||
+                (!String.IsNullOrEmpty(parent) && !name.CategoryExist(parent, xoe))
+                ) {
+                var temp = new XCategory() {XCategory1 = String.IsNullOrEmpty(parent)?null:cat,XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "") } } };
+                return temp;
+            }
+
+            else {
+               // This fallback looks the category up by name alone. Two stored categories with the
+               // same name under different parents make this ambiguous.
+               return EFExtentionMethods.EFRepository<XOE, XCategory>(xoe, xoe.XCategories).Get(x => x.XName.XTerm.Value == name.Replace("\"", ""), "Error Exist(s)");
+            }
+        }
+
+        /// <summary>
+        /// Follows the same pattern as NewCategory. The priority argument is never used.
+        /// </summary>
+        public static XLocation NewLocation(this XOE xoe, String name, Double priority = 1d, String parent = null) {
+            name = name.Trim().Replace("\"", "");
+            if(!String.IsNullOrEmpty(parent)) {
+                parent = parent.Trim().Replace("\"", "");
+            }
+            var p = new XName();
+            var loc = new XLocation();
+            if(!String.IsNullOrEmpty(parent) && !parent.LocationExist(xoe)) {
+                p = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent } };
+                loc = new XLocation() { XName = p };
+            }
+            else if(!String.IsNullOrEmpty(parent)) {
+                loc = EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
+            }
+            if (
+                (String.IsNullOrEmpty(parent) && !name.LocationExist(xoe)) ||
+                (!String.IsNullOrEmpty(parent) && !name.LocationExist(parent,xoe))
+                ) {
+                var temp = new XLocation() { XLocation1 = String.IsNullOrEmpty(parent) ? null : loc, XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name } } };
+
+                return temp;
+            }
+
+            else {
+                return EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.XName.XTerm.Value == name, "Error Exist(s)");
+            }
+        }
+
+        /// <summary>
+        /// Follows the same pattern as NewCategory, but for groups. The priority argument is never
+        /// used.
+        /// </summary>
+        public static XGroup NewGroups(this XOE xoe, String name, Double priority = 1d, String parent = null) {
+            name = name.Trim().Replace("\"", "");
+            if(!String.IsNullOrEmpty(parent)) {
+                parent = parent.Trim().Replace("\"", "");
+            }
+            var p = new XName();
+            var loc = new XGroup();
+            if(!String.IsNullOrEmpty(parent) && !parent.GroupExist(xoe)) {
+                p = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent } };
+                loc = new XGroup() { XName = p };
+            }
+            else if(!String.IsNullOrEmpty(parent)) {
+                loc = EFExtentionMethods.EFRepository<XOE, XGroup>(xoe, xoe.XGroups).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
+            }
+            if (
+                (String.IsNullOrEmpty(parent) && !name.GroupExist(xoe)) ||
+                  (!String.IsNullOrEmpty(parent) && !name.GroupExist(parent, xoe))
+                ) {
+               
+                var temp = new XGroup() { XGroup1 = String.IsNullOrEmpty(parent) ? null : loc, XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name } } };
+                return temp;
+            }
+
+            else {
+                return EFExtentionMethods.EFRepository<XOE, XGroup>(xoe, xoe.XGroups).Get(x => x.XName.XTerm.Value == name, "Error Exist(s)");
+            }
+        }
+
+        /// <summary>
+        /// The returned property is new and unsaved unless one with the trimmed, quote-free name
+        /// already exists.
+        /// </summary>
+        public static XProperty NewProperty(this XOE xoe, String name) {
+            name = name.Trim().Replace("\"", "");
+           if(!name.PropertyExist(xoe)) {
+                var temp = new XProperty() { XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "")  } } };
+                return temp;
+            }
+
+            else  {
+                return EFExtentionMethods.EFRepository<XOE, XProperty>(xoe, xoe.XProperties).Get(x => x.XName.XTerm.Value == name.Trim(), "Error Exist(s)");
+            }
+        }
+
+        /// <summary>
+        /// The image is stored only when the brand is new. An existing brand keeps its own image.
+        /// </summary>
+        public static XBrand NewBrand(this XOE xoe, String name, String image = "/images/shapes/bodoo.svg") {
+            name = name.Trim().Replace("\"", "");
+            if (!name.BrandExist(xoe)) {
+                var temp = new XBrand() { XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "") } }, XImage = new XImage() { XValue = new XValue(), Value = image } };
+                return temp;
+            }
+
+            else {
+                return EFExtentionMethods.EFRepository<XOE, XBrand>(xoe, xoe.XBrands).Get(x => x.XName.XTerm.Value == name.Trim(), "Error Exist(s)");
+            }
+        }
+
+        /// <summary>
+        /// Converts each named field of ob into a typed XValue on obj, all with weight 10. Fields
+        /// go through the review handler first when a "Key" field is present.
+        /// </summary>
+        public static XObject NewInstanceL1(this XObject obj, Object ob, XOE xoe) {
+            var md = ob.To<CommunicationBase>(new CommunicationBase());
+
+            if (md.Count > 0) {
+                Guid Key = Guid.Empty;
+                Action<Object,XProperty> ddd = new Action<object, XProperty>((o, p)=>{
+                    // Properties whose names start with "Temp" are always stored raw as text,
+                    // before any type test.
+                    if(p.XName.XTerm.Value.StartsWith("Temp")) {
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p ,XTemp = new XTemp() { Value = o.ToString()  } });
+                    }
+                    else if(o.Is<Boolean>(false)) {
+                        var temp = o.To(false);
+                        obj.XValues.Add(new XValue() { Weight = 10, Flag = temp, XProperty = p });
+                    }
+                    else if(o.ToString().IndexOf(".") == -1 && o.Is<byte>((byte)0)) {
+                        var temp = o.To((byte)0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value =temp } });
+                    }
+                    else if(o.ToString().IndexOf(".") == -1 && o.Is<short>(short.MinValue)) {
+                        var temp = o.To((short)0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value = temp } });
+                    }
+                    else if(o.ToString().IndexOf(".") == -1 && o.Is<Int32>(Int32.MinValue)) {
+                        var temp = o.To(0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value = temp } });
+                    }
+                    else if(o.ToString().IndexOf(".") == -1 && o.Is<Int64>(Int64.MinValue)) {
+                        var temp = o.To((long)0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value = temp } });
+                    }
+                    else if(o.ToString().IndexOf(".") == -1 && o.Is<Single>(Single.MinValue)) {
+                        var temp = o.To(0F);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = temp } });
+                    }
+                    else if(o.Is<float>(float.MinValue)) {
+                        var temp = o.To(0F);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = temp } });
+                    }
+                    else if(o.Is<Double>(Double.MinValue)) {
+                        var temp = o.To(0D);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = temp } });
+                    }
+                    else if(o.Is<decimal>(decimal.MinValue)) {
+                        var temp = o.To(0.0M);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = (double)temp } });
+                    }
+                    else if(o.Is<DateTime>(default(DateTime))) {
+                        var temp = o.To(default(DateTime));
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XDateTime = new XDateTime() { Value = temp } });
+                    }
+                    else if(o.Is<Guid>(default(Guid))) {
+                        var temp = o.To(default(Guid));
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XGuid = new XGuid() { Value = temp } });
+                    }
+                    else if(o.Is<String>("") && o.ToString() == "False") {
+                        obj.XValues.Add(new XValue() { Weight = 10, Flag = false, XProperty = p});
+
+                    }
+                    else if(o.Is<String>("") && o.ToString() == "True") {
+                        obj.XValues.Add(new XValue() { Weight = 10, Flag = true, XProperty = p});
+
+                    }
+                    else if(o.Is<String>("")) {
+                        var temp = o.To(String.Empty);
+                        // Strings longer than 700 characters go to XText. Shorter ones go to
+                        // XString, with the "#[NULL]" marker and quotes removed.
+                        if(temp.Length > 700)
+                        {
+                            obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XText = new XText() { Value = temp.Replace("\"" ,"")} });
+                        }
+                        else {
+                            obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XString = new XString() { Value = temp.Replace("#[NULL]","").Replace("\"", "") } });
+                        }
+                       
+                    }
+                });
+                // Key must parse as a Guid, or Guid.Parse throws. Its registered handler may
+                // rename fields before properties are resolved.
+                if (md.Any(x => x.Name == "Key")) {
+                    Key = Guid.Parse(md.Where(x => x.Name == "Key").FirstOrDefault().Value.ToString());
+                    md = XSecurity.Watch(Key, obj.Id, md);
+                }
+
+                foreach (var i in md) {
+                    // A field with a null value is treated as a group. Every child value is stored
+                    // under the parent field's property, and children with null values pass to ddd
+                    // unchanged.
+                    if(i.Value != null && !String.IsNullOrEmpty(i.Name)) {
+                        var prop = xoe.NewProperty(i.Name);
+                        var value = i.Value;
+                        ddd(value, prop);
+                    }
+                    else if(((CommunicationBase)i).Count > 0 && !String.IsNullOrEmpty(i.Name)) {
+                        var prop = xoe.NewProperty(i.Name);
+                        foreach (var j in (CommunicationBase)i) {
+                            var value = j.Value;
+                            ddd(value, prop);
+                        }
+                    }
+                }
+            }
+            return obj;
+        }
+        /// <summary>
+        /// Removes obj's values for every property named in ob. Property lookup calls NewProperty,
+        /// which may return new unsaved properties, and those match no values.
+        /// </summary>
+        public static XObject ClearProperties(this XObject obj, Object ob, XOE xoe) {
+            var md = ob.To<CommunicationBase>(new CommunicationBase());
+            
+            if (md.Count > 0) {
+                Action<Object, XProperty> ddd = new Action<object, XProperty>((o, p) => {
+
+                // This query searches xoe.XValues across all objects by property id. Only matches
+                // that are in obj.XValues are removed.
+                foreach(var v in xoe.XValues.Where(x => x.Property == p.Name).ToList()) {
+                            obj.XValues.Remove(v);
+                        }
+                    });
+                foreach (var i in md) {
+                    if(i.Value != null && !String.IsNullOrEmpty(i.Name)) {
+                        var prop = xoe.NewProperty(i.Name.Replace("\"",""));
+                        var value = i.Value;
+                        ddd(value, prop);
+                    }
+                    else if (((CommunicationBase)i).Count > 0 && !String.IsNullOrEmpty(i.Name)) {
+                        var prop = xoe.NewProperty(i.Name.Replace("\"", ""));
+                        foreach (var j in (CommunicationBase)i) {
+                            var value = j.Value;
+                            ddd(value, prop);
+                        }
+                    }
+                }
+            }
+            return obj;
+        }
+
+    }
+}

@@ -1,0 +1,13 @@
+namespace Prop.Models.XObject
+{
+    public partial class XString
+    {
+        /// <summary>
+        /// Key shared with the owning XValue, so a value has at most one string.
+        /// </summary>
+        public long ValueId { get; set; }
+        public string Value { get; set; }
+
+        public virtual XValue XValue { get; set; }
+    }
+}

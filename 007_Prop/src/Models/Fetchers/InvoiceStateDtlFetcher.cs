@@ -1,0 +1,56 @@
+using Services.Enums;
+using System.Collections.Generic;
+using System.Linq;
+using Lorvebex.Resources;
+using System.Web.Http;
+using System.Data.Entity;
+#pragma warning disable 1591
+
+
+
+namespace Models.Fetchers
+{
+    public class InvoiceStateDtlFetcher : FetchersBase<InvoiceStateDtl>
+    {
+        /// <summary>
+        /// Returns the state-1 row for the invoice, or null if it has none.
+        /// </summary>
+        public InvoiceStateDtl GetInvoiceStateDtl(long InvoiceId)
+        {
+            ProductsEntities db = new ProductsEntities();
+            InvoiceStateDtl invoiceStateDtlnew = db.InvoiceStateDtls
+                                               .Where(w => w.InvoiceStateDtl_Invoices_Ref == InvoiceId && w.InvoiceStateDtl_InvoiceStates_Ref == 1)
+                                               .FirstOrDefault();
+            return invoiceStateDtlnew;
+        }
+        public InvoiceStateDtl GetInvoiceStateDtl(long UserID, long InvoiceID, InvoiceStates state)
+        {
+            ProductsEntities db = new ProductsEntities();
+            InvoiceStateDtl invoiceStateDtlnew = db.InvoiceStateDtls
+                                               .Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_Invoices_Ref == InvoiceID && w.InvoiceStateDtl_InvoiceStates_Ref == (long)state)
+                                               .FirstOrDefault();
+            return invoiceStateDtlnew;
+        }
+        /// <summary>
+        /// SingleOrDefault throws when the invoice has more than one state row. When it has none, q
+        /// is null and the assignment throws.
+        /// </summary>
+        public void changestat(long invoiceid, long state)
+        {
+            ProductsEntities db = new ProductsEntities();
+            InvoiceStateDtl q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Invoices_Ref == invoiceid).SingleOrDefault();
+            q.InvoiceStateDtl_InvoiceStates_Ref = state;
+            db.SaveChanges();
+        }
+
+        public List<Invoice> GetInvoiceByPayment(long UserID)
+        {
+            ProductsEntities db = new ProductsEntities();
+            // Invoices in states 2 through 4 inclusive. An invoice with several matching rows
+            // appears once per row.
+            var q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref >= 2 && w.InvoiceStateDtl_InvoiceStates_Ref <= 4)
+                    .Select(s => s.Invoice).ToList();
+            return q;
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using Prop.UI.Areas.Services.Models.Publish;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+using System.Web.Http;
+
+namespace Prop.UI.Areas.Services.Controllers
+{
+    public class FtpController : ApiBaseController<Nan, Nan, FTPModel, NanEnum, long>
+    {
+        protected override object Action(NanEnum action, FTPModel helper)
+        {
+            if (helper.Done == true)
+            {
+                var serverSave = HttpContext.Current.Server.MapPath("");
+                var g = Guid.NewGuid().ToString().Replace("-", "_");
+
+                if (string.IsNullOrEmpty(helper.Extension))
+                    helper.Extension = "mp4";
+
+                if (helper.Extension.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
+                {
+                    ApiUtility.ThrowEx("Invalid file extension");
+                    return null;
+                }
+
+                var fileSave = serverSave.ToLower().Replace("api\\ftp".Replace("/", "\\").ToLower(), "Musics".Replace("/", "\\")) + "\\" + g + "." + helper.Extension;
+                var fs = new System.IO.FileStream(fileSave, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.Write);
+                var all = FtpCache.Files[helper.Key].ToArray();
+                fs.Write(all, 0, all.Length);
+                fs.Close();
+                FtpCache.Files.Remove(helper.Key);
+                return new List<object>().AddItem<object>(new { path = "/Musics/" + g + "." + helper.Extension });
+            }
+
+            var binax = Enumerable.Range(0, helper.Data.Length)
+                                  .Where(x => x % 2 == 0)
+                                  .Select(x => Convert.ToByte(helper.Data.Substring(x, 2), 16)).ToArray().ToList();
+
+
+            if (FtpCache.Files == null)
+                FtpCache.Files = new Dictionary<Guid, List<byte>>();
+
+            if (!FtpCache.Files.Keys.Contains(helper.Key))
+                FtpCache.Files.Add(helper.Key, binax);
+            else
+            {
+                FtpCache.Files[helper.Key].AddRange(binax);
+            }
+
+
+            return binax.Count();
+        }
+    }
+
+    public class FtpCache
+    {
+        public static Dictionary<Guid, List<byte>> Files { get; set; }
+
+    }
+    public class FTPModel
+    {
+        public string Data { get; set; }
+        public Guid Key { get; set; }
+        public bool? Done { get; set; }
+        public string Extension { get; set; }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Net;
+using System.Web;
+using System.Web.Http;
+using System.Web.Mvc;
+using Lorvebex.Resources.Resources;
+using Lorvebex.Resources.UI;
+using Prop.Foundation.Resources;
+using Prop.Foundation.UI.Controllers;
+using Prop.Foundation.UI.Models;
+using System.Net.Mail;
+
+namespace Prop.UI.Areas.Services.Controllers
+{
+    public class SendHelper
+    {
+        public String Subject { get; set; }
+        public String Data { get; set; }
+    }
+
+    public class SendController : ApiBaseController<Nan, Nan, SendHelper, SendActions, long>
+    {
+        protected override object Action(SendActions action, SendHelper helper)
+        {
+            switch (action)
+            {
+                case SendActions.Default:
+                    try
+                    {
+                        SmtpClient client = new SmtpClient();
+                        // create a credential
+                        client.Host = "smtp.gmail.com";
+                        client.Port = 587;
+                        client.EnableSsl = true;
+                        client.DeliveryMethod = SmtpDeliveryMethod.Network;
+                        client.UseDefaultCredentials = false;
+                        client.Credentials = new NetworkCredential("sender@mailbox.example", "<SMTP_PASSWORD>");
+                        client.Timeout = 20000;
+                        // create a message
+                        MailAddress fromAddress = new MailAddress("sender@mailbox.example", "From Contact Us");
+                        MailAddress toAddress = new MailAddress("inbox@mailbox.example");
+                        MailMessage Message = new MailMessage(fromAddress, toAddress);
+                        Message.Subject = helper.Subject;
+                        Message.Body = helper.Data;
+                        Message.IsBodyHtml = false;
+                        client.Send(Message);
+
+                        return true;
+                    }
+                    catch (Exception x)
+                    {
+                        return x.Message;
+                    }
+            }
+            return false;
+        }
+    }
+}

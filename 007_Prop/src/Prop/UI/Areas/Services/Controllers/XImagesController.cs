@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Net.Http;
+using System.Web.Http;
+using Prop.UI.Areas.Services.Models.Publish;
+
+namespace Prop.UI.Areas.Services.Controllers
+{
+    public class XImagesController : ApiBaseController<Texture, Nan, UploadSetting, NanEnum, long>
+    {
+        protected override object Upload(long id, UploadSetting helper)
+        {
+            string root = HttpContext.Current.Server.MapPath("");
+            // set uploader
+            helper.LenMax = 1024;
+            helper.Group = "";
+            helper.DirFormat = "/";
+            helper.Root = "xim";
+            // base parameters
+            long? objectId = long.Parse(HttpContext.Current.Request.QueryString["obj"]);
+            string propertyName = HttpContext.Current.Request.QueryString["prp"].ToLower();
+            List<object> Result = new List<object>();
+            for (int i = 0; i < HttpContext.Current.Request.Files.Count; i++)
+            {
+                var F = HttpContext.Current.Request.Files[i];
+                if (helper.Validate(F))
+                {
+                    var FileText = Guid.NewGuid().ToString().Replace("-", "_");
+                    var F_Path = helper.UploadUniqe(F, root, "api\\ximages", FileText, true);
+                    Result.Add(new { FP = F_Path });
+                }
+                else
+                {
+                    Result.Add(new { E = "Image Not Valid Try With another Image" });
+                }
+            }
+            return Result;
+        }
+    }
+}

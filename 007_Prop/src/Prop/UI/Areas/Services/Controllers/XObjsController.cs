@@ -1,0 +1,332 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Web.Http;
+using Prop.Models.XObject;
+using Prop.Models.XObject.Helpers;
+using Prop.UI.Areas.Admin.Models.XObj;
+using Prop.UI.Areas.Site.Models.Cpa;
+using System.NodeData;
+using Lorvebex.Resources.Source;
+using Prop.Models.XObject.Filters;
+using Prop.UI.Areas.Services.Models;
+
+namespace Prop.UI.Areas.Services.Controllers
+{
+    public class XObjsController : ApiBaseController<XOBJModel, XObjsFilter, Nan, NanEnum, long>
+    {
+        public XObjsController()
+        {
+            DisableSecurity = true;
+        }
+
+        protected override IEnumerable<XOBJModel> Search(XObjsFilter f)
+        {
+            int? part;
+            var xoe = new XOE();
+            var hlp = new List<XOBJModelHelper>();
+
+            f.PageCount = f.PageCount.To<int?>(f.c);
+            f.PageIndex = f.PageIndex.To<int?>(f.i);
+            f.Partition = f.Partition.To(f.p);
+            f.SearchTerm = f.SearchTerm.To(f.s);
+            f.Output = f.Output.To(f.o);
+
+            if (f.Output.Replace("?", "").Replace("!", "").IndexOf("UserPass", StringComparison.OrdinalIgnoreCase) != -1 && f.key != Ut.SPKey)
+            {
+                return null;
+            }
+
+            part = null;
+            if (f.Partition != "All")
+            {
+                if (f.Partition.To(0) > 10000)
+                {
+                    part = f.Partition.To(0);
+                }
+                else
+                    part = (int) Enum.Parse(typeof (Partitions), f.Partition.To("Temp"));
+            }
+
+
+            IEnumerable<XObject> xobjs = xoe.EFRepository(xoe.XObjects).Include("XPriority", "XCategoryObjectMaps")
+                .Select(x => x);
+            if (!string.IsNullOrEmpty(f.cat))
+            {
+                var catList = f.cat.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < catList.Length; i++)
+                {
+                    var catId = catList[i].Replace("!", "").To(0);
+                    xobjs = xobjs.Join(xoe.XCategoryObjectMaps, obj => obj.Id, cat => cat.Object,
+                            (obj, cat) => new {obj, cat})
+                        .Where(b => b.cat.Category == catId)
+                        .Select(b => b.obj);
+                }
+            }
+            if (!string.IsNullOrEmpty(f.f))
+            {
+                var fields = f.f.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < fields.Length; i++)
+                {
+                    var name = fields[i].Replace("!", "").Replace("@", "");
+                    if (fields[i].IndexOf("!") == 0)
+                    {
+                        xobjs = xobjs.Join(xoe.XValues.Include("XProperty.XName.XTerm"), obj => obj.Id,
+                                val => val.Object, (obj, val) => new {obj, val})
+                            .Where(b => b.val.Flag.HasValue && !b.val.Flag.Value && b.val.XProperty.XName.XTerm.Value == name)
+                            .Select(b => b.obj);
+                    }
+                    else if (fields[i].IndexOf("@") == 0)
+                    {
+                        xobjs = xobjs.Join(xoe.XValues.Include("XProperty.XName.XTerm"), obj => obj.Id,
+                                val => val.Object, (obj, val) => new {obj, val})
+                            .Where(b => b.val.XProperty.XName.XTerm.Value == name)
+                            .Select(b => b.obj);
+                    }
+                    else
+                    {
+                        xobjs = xobjs.Join(xoe.XValues.Include("XProperty.XName.XTerm"), obj => obj.Id,
+                                val => val.Object, (obj, val) => new {obj, val})
+                            .Where(
+                                b => b.val.Flag.HasValue && b.val.Flag.Value && b.val.XProperty.XName.XTerm.Value == name)
+                            .Select(b => b.obj);
+                    }
+                }
+            }
+            if (f.SearchTerm.Is(0L))
+            {
+                var value = f.SearchTerm.To(0L);
+                xobjs = xobjs.Where(x=>x.Id==value).Select(x=>x);
+            }
+            else if (f.SearchTerm != null && !string.IsNullOrEmpty(f.SearchTerm.Trim()))
+            {
+                List<string> sf = new List<string>();
+                var sfFlag = false;
+
+                if (!string.IsNullOrEmpty(f.spf))
+                {
+                    sf = f.spf.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    sfFlag = true;
+                }
+
+                f.SearchTerm = f.SearchTerm.Trim();
+                var searchTerm = f.SearchTerm.Replace("*", "");
+                xobjs = xobjs.Join(
+                        xoe.XValues.Include("XString")
+                            .Include("XText")
+                            .Include("XWord"),
+                        obj => obj.Id,
+                        x => x.Object,
+                        (obj, x) => new {obj, x})
+                    .Where(
+                        b =>
+                            b.x.Object.HasValue && (part.HasValue ? b.obj.Partition == part : true) && (
+                                (!sfFlag || sf.Contains(b.x.XProperty.XName.XTerm.Value)) &&
+                                (
+                                    b.x.Object.ToString() == f.SearchTerm
+                                    ||
+                                    (
+                                        f.SearchTerm.StartsWith("*") && f.SearchTerm.EndsWith("*")
+                                            ? b.x.XString != null && b.x.XString.Value.Contains(searchTerm)
+                                            : (f.SearchTerm.StartsWith("*")
+                                                ? b.x.XString != null && b.x.XString.Value.EndsWith(searchTerm)
+                                                : (f.SearchTerm.EndsWith("*")
+                                                    ? b.x.XString != null && b.x.XString.Value.StartsWith(searchTerm)
+                                                    : false))
+                                    )
+                                    ||
+                                    (
+                                        f.SearchTerm.StartsWith("*") && f.SearchTerm.EndsWith("*")
+                                            ? b.x.XWord != null && b.x.XWord.Value.Contains(searchTerm)
+                                            : (f.SearchTerm.StartsWith("*")
+                                                ? b.x.XWord != null && b.x.XWord.Value.EndsWith(searchTerm)
+                                                : (f.SearchTerm.EndsWith("*")
+                                                    ? b.x.XWord != null && b.x.XWord.Value.StartsWith(searchTerm)
+                                                    : false))
+                                    )
+                                    ||
+                                    (
+                                        f.SearchTerm.StartsWith("*") && f.SearchTerm.EndsWith("*")
+                                            ? b.x.XText != null && b.x.XText.Value.Contains(searchTerm)
+                                            : (f.SearchTerm.StartsWith("*")
+                                                ? b.x.XText != null && b.x.XText.Value.EndsWith(searchTerm)
+                                                : (f.SearchTerm.EndsWith("*")
+                                                    ? b.x.XText != null && b.x.XText.Value.StartsWith(searchTerm)
+                                                    : false))
+                                    )
+                                    ||
+                                    (
+                                        (
+                                            (b.x.XString != null && b.x.XString.Value == searchTerm)
+                                            ||
+                                            (b.x.XWord != null && b.x.XWord.Value == searchTerm)
+                                            ||
+                                            (b.x.XText != null && b.x.XText.Value == searchTerm)
+                                        )
+                                    )
+                                    ))
+                    ).Select(b => b.obj);
+            }
+            else
+                xobjs = xobjs.Where(obj => obj.Id > 0 && (part.HasValue ? obj.Partition == part : true));
+
+
+            xobjs = xobjs.Distinct();
+
+            if (!string.IsNullOrEmpty(f.pr))
+            {
+                var prats = f.pr.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
+                for (int i = 0; i < prats.Length; i++)
+                {
+                    if (prats[i].ToLower() == "p1")
+                        xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P1);
+                    if (prats[i].ToLower() == "p2")
+                        xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P2);
+                    if (prats[i].ToLower() == "p3")
+                        xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P3);
+                    if (prats[i].ToLower() == "p4")
+                        xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P4);
+                    if (prats[i].ToLower() == "p5")
+                        xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P5);
+                    if (prats[i].ToLower() == "p6")
+                        xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P6);
+                    if (prats[i].ToLower() == "p7")
+                        xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P7);
+
+                    if (prats[i].ToLower() == "!p1")
+                        xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P1);
+                    if (prats[i].ToLower() == "!p2")
+                        xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P2);
+                    if (prats[i].ToLower() == "!p3")
+                        xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P3);
+                    if (prats[i].ToLower() == "!p4")
+                        xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P4);
+                    if (prats[i].ToLower() == "!p5")
+                        xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P5);
+                    if (prats[i].ToLower() == "!p6")
+                        xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P6);
+                    if (prats[i].ToLower() == "!p7")
+                        xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P7);
+                }
+            }
+
+            Func<XObject, List<long>> GetCats = obj =>
+                obj.XCategoryObjectMaps.Select(x => x.XCategory.Name).Distinct().ToList();
+
+            hlp = xobjs.Skip(f.PageIndex.Value * f.PageCount.Value).Take(f.PageCount.Value).Select(
+                x => new XOBJModelHelper()
+                {
+                    o = x.Id,
+                    c = GetCats(x)
+                }).ToList();
+
+            IEnumerable<long> objids = hlp.Select(x => x.o);
+            var values = xoe.EFRepository(xoe.XValues).Include("XDateTime", "XFloat", "XGuid", "XImage", "XLong", "XString", "XText",
+                    "XWord")
+                .Where(x => x.Object.HasValue && objids.Contains(x.Object.Value)).Select(x => x).ToList();
+            var cats =
+                xoe.EFRepository(xoe.XCategoryObjectMaps)
+                    .Filter(x => x.Object > 0, "Error Exist(s)")
+                    .Select(x => x).ToList();
+
+
+            var r = new List<XOBJModel>();
+            Func<long, string,string, string, bool, string> GetValue = (long o, string y, string d, string p, bool b) =>
+            {
+                if (y == "cats")
+                {
+                    var _cats = cats.Where(x => x.Object == o).Distinct();
+                    var _cat = _cats.FirstOrDefault();
+
+                    dynamic cat = _cat;
+
+                    if (cat != null)
+                    {
+                        cat = cat.Category;
+                    }
+
+                    if (b)
+                    {
+                        cat = "[" + string.Join(",", _cats.Select(x => x.Category)) + "]";
+                    }
+
+
+                    if (cat == null)
+                    {
+                        return d;
+                    }
+
+                    if (!string.IsNullOrEmpty(p))
+                        return ((long)cat).ToString(p);
+                    return cat.ToString();
+                }
+
+                try
+                {
+                    var _vals = values.Where(x => x.Object == o && x.XProperty.XName.XTerm.Value == y);
+                    if (_vals == null)
+                    {
+                        return d;
+                    }
+
+                    var val = _vals.LastOrDefault();
+                    dynamic v = val.Face<ValueFace, XValue>().Value;
+                    if (b)
+                    {
+                        v = "[" + string.Join(",", _vals.Select(x=>x.Face<ValueFace, XValue>().Value.ToString())) + "]";
+                    }
+
+                    if (v == null)
+                    {
+                        return d;
+                    }
+
+                    if (string.IsNullOrEmpty(p))
+                        return v.ToString();
+                    return ((long)v).ToString(p);
+                }
+                catch
+                {
+                    return d;
+                }
+            };
+            foreach (var h in hlp)
+            {
+                bool isComplete = true;
+                var mhlp = new XOBJModel()
+                {
+                    o = h.o,
+                    c = h.c,
+                };
+
+                if (!string.IsNullOrWhiteSpace(f.Output))
+                {
+                    
+                    mhlp.p = new List<string>();
+
+                    var gs = f.Output.Split(new char[] { ',' });
+                    foreach (var g in gs)
+                    {
+                        var v = GetValue(h.o, g.Replace("?", "").Replace("!", ""), "", "", g.IndexOf('!') == -1 ? false : true);
+                        if (g[g.Length - 1] != '?' && string.IsNullOrWhiteSpace(v))
+                        {
+                            isComplete = false;
+                        }
+                        mhlp.p.Add(v);
+                    } 
+                }
+                else
+                {
+                    isComplete = false;
+                }
+
+                if (isComplete)
+                    r.Add(mhlp);
+            }
+
+
+            return r;
+        }
+    }
+}

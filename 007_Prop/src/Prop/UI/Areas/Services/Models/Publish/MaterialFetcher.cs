@@ -1,0 +1,13 @@
+using System.Linq;
+
+namespace Prop.UI.Areas.Services.Models.Publish
+{
+    public class MaterialFetcher : FetchersBase<Material>
+    {
+        public Material Get(long id)
+        {
+            return Set.Include("MaterialTextures").Where(x => x.MaterialId == id).FirstOrDefault();
+        }
+
+    }
+}

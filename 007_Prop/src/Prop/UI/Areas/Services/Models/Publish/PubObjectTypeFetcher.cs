@@ -1,0 +1,7 @@
+namespace Prop.UI.Areas.Services.Models.Publish
+{
+    public class PubObjectTypeFetcher : FetchersBase<PubObjectType>
+    {
+
+    }
+}

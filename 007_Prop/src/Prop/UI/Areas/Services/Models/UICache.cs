@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Web;
+
+namespace Prop.UI.Areas.Services.Models
+{
+    public class UICache
+    {
+        public static List<UICacheItem> Items { get; set; }
+     
+        public static Dictionary<string, Guid> ConstKeys { get; set; }
+
+        public static List<CommunicationBase> Get(Guid key, int page, int count)
+        {
+            if (Items == null) return new List<CommunicationBase>();
+            var coms=Items.Where(x=>x.CacheKey==key).Select(x => x.Item).Skip(page * count).Take(count).ToList();
+            return coms;
+        }
+
+        public static void Add(Guid key, long partition, List<CommunicationBase> coms)
+        {
+            if (Items == null) Items = new List<UICacheItem>();
+            foreach (var item in coms)
+            {
+                Items.Add(new UICacheItem
+                {
+                    CacheKey = key,
+                    CachePartition = partition,
+                    Item = item
+                });
+            }
+        }
+    }
+    public class UICacheItem
+    {
+        public Guid CacheKey { get; set; }
+        public long CachePartition { get; set; }
+        public CommunicationBase Item { get; set; }
+    }
+}

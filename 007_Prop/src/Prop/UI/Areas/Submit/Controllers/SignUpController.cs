@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Web;
+using System.Web.Mvc;
+
+using Prop.UI.Areas.Services.Controllers;
+
+namespace Prop.UI.Areas.Submit.Controllers
+{
+    public class SignUpController : Controller
+    {
+        public static List<Guid> MyKeys { get; set; }
+        public static Dictionary<string,long> OnlineAdministrators { get; set; }
+        public static Dictionary<string, string> OnlineAdministratorsKeys { get; set; }
+
+        public ActionResult Index(Guid? key)
+        {
+            MemberShipCook test = new MemberShipCook().Get("User01");
+            if (test != null && test.UserId != 0 && test.IsLogin()) return RedirectToAction("Panel");
+            return View();
+        }
+
+        public ActionResult Out()
+        {
+            try
+            {
+                new XObjsSetCaller().Action(1, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
+            }
+            catch
+            {
+
+            }
+            try
+            {
+                new MemberShipCook { UserId = 0 }.Create("User01");
+                new MemberShipCook { AdminKey = Guid.NewGuid() }.Create("Admin01");
+            }
+            catch
+            {
+
+            }
+            return RedirectToAction("Index");
+        }
+
+        public ActionResult SignIn(string user, string pass, Guid ikey)
+        {
+            if (!MyKeys.Contains(ikey)) return Content("try again after 5 sec!");
+            MyKeys.Remove(ikey);
+            
+            var c = new XObjsCaller();
+            var hpass = "";
+            var strc = "user > ";
+            bool isadmin = false;
+            if (pass.StartsWith("Admin"))
+            {
+                isadmin = true;
+                pass = pass.Replace("Admin", "");
+                strc += " admin check > ";
+            }
+            Guid ipass = Guid.Empty;
+            using (MD5 md5Hash = MD5.Create())
+            {
+                // Convert the input string to a byte array and compute the hash. 
+                hpass = "!hash" + Ut.GetMd5Hash(md5Hash, pass.ToString());
+            }
+
+            var response = new Prop.Models.XObject.XOE().GetUser(user).ToList();
+            if (response == null || !response.Any(x => (x.UserPass == ipass.ToString() || x.UserPass == hpass) && x.UserIden == user)) throw new Exception("User Is not Available!");
+            var us = response.Where(x => x.UserPass == hpass && x.UserIden == user).FirstOrDefault();
+            if (us.Key.ToString().ToLower() != MemberShipKeys.ApprovedUser.ToString().ToLower() 
+                && us.Key.ToString().ToLower() != MemberShipKeys.TempUser.ToString().ToLower()) throw new Exception("User Is not Approved!");
+
+            var mc = new MemberShipCook();
+            
+            mc.UserId = long.Parse(us.Id.ToString());
+            mc.IsVerify = us.Verify != null && us.Verify == us.SendVCode;
+
+            mc.Create("User01");
+
+            if (OnlineAdministratorsKeys == null) OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
+            var asKey = Guid.NewGuid();
+            OnlineAdministratorsKeys.Add(Guid.NewGuid().ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
+
+            if (isadmin && us.AdministratorKey != null && (us.AdministratorKey.ToString().ToLower() == MemberShipKeys.AdminAreaKey.ToString().ToLower()))
+            {
+                new Prop.UI.Areas.Submit.Controllers.MemberShipCook { UserId = 0, AdminKey = asKey }.Create("Admin01");
+                if (OnlineAdministrators == null) OnlineAdministrators = new Dictionary<string, long>();
+                OnlineAdministrators.Add(asKey.ToString() + "SP" + Ut.Host(), us.Id);
+                strc += " admin ";
+            }
+
+            new XObjsSetCaller().Action(1, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
+
+            return Content("success");
+        }
+
+        public ActionResult Panel()
+        {
+            MemberShipCook test = new MemberShipCook().Get("User01");
+            if (test == null || test.UserId == 0 || !test.IsLogin()) return RedirectToAction("Index");
+            return View();
+        }
+    }
+}

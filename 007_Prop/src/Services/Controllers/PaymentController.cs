@@ -1,0 +1,36 @@
+using Models.Fetchers;
+using Prop.Models.XObject.JSON;
+using System.EFClasses;
+using System.EFClasses.Helps.Queries;
+using System.EFClasses.Helps.Repositories;
+using System.Linq;
+using System.Web.Http;
+using System.Web.Http.Json;
+using Lorvebex.Resources;
+namespace Services.Controllers
+{
+    public class PaymentController : ApiBaseController<Payment, Nan, Nan, NanEnum, long>
+    {
+
+        protected override object Insert(Payment model)
+        {
+            ProductsEntities entity = new ProductsEntities();
+
+            var test = entity.Payments.Where(w => w.Payment_Users_Ref == model.Payment_Users_Ref && w.Payment_Invoices_Ref == model.Payment_Invoices_Ref).SingleOrDefault();
+
+            if (test != null)
+            {
+                test.Payment_PaymentsTypes_Ref = model.Payment_PaymentsTypes_Ref;
+                entity.SaveChanges();
+
+            }
+            else
+            {
+                var repository = entity.Payments.EFRepository().Insert(model, "Error Insert").Save("Save Changes");
+
+            }
+
+            return model;
+        }
+    }
+}

@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+
+namespace System
+{
+    /// <summary>
+    /// Factory of reusable checks; each method builds a fresh ValidateStruct, so callers can change
+    /// one result without affecting others.
+    /// </summary>
+    public class VU
+    {
+
+
+        /// <summary>
+        /// از متدهای ولیدیزشن استفاده می کند و همه مقادیر آن را یکباره بر میگرداند
+        /// </summary>
+        /// <param name="p"></param>
+        /// <returns></returns>
+        public static List<ValidateStruct> Multi(params ValidateStruct[] p)
+        {
+            // Keeps the order the checks were passed in; an empty call gives an empty list.
+            return p.ToList();
+        }
+        /// <summary>
+        /// محدودیت طول رشته
+        /// </summary>
+        /// <param name="min">کمینه</param>
+        /// <param name="max">بیشینه</param>
+        /// <param name="Msg">پیغام</param>
+        /// <returns></returns>
+        public static ValidateStruct Length(int? min , int? max=null, bool checkNull = false, string msg = "")
+        {
+            // A null min or max is concatenated as nothing, so Length(null, 20) yields the
+            // quantifier {,20} and Length(3) yields {3,}.
+            var vs = new ValidateStruct
+            {
+                HasValueChecked=checkNull,
+                ServerRegex = "^(?!.*  )(?=.*[\\w-])[\\w -]{"+min+","+max+"}$",
+                ClientScript = "/^([a-zA-Z0-9_-]){" + min + "," + max + "}$/"
+            };
+            // When min equals max the caller's msg is used, and with the default msg the message
+            // is empty.
+            vs.Message= min == null ? $"طول داده باید حداکثر {max}باشد" : max==null ? $"حداقل طول داده باید {min} باشد" : min == max ? msg : $"طول داده باید از  {min}بزرگتر باشد و از{max}کوچکتر باشد";
+            return vs;
+        }
+
+        /// <summary>
+        /// تصاویر را بررسی می کند
+        /// </summary>
+        /// <typeparam name="img"></typeparam>
+        /// <param name="msg"></param>
+        /// <returns></returns>
+        public static ValidateStruct Image<img>(string msg = "اندازه عکس مناسب نیست") where img : Image
+        {
+            // HasValueChecked is set here, unlike Email and Range, which rely only on their
+            // patterns.
+            var vs = new ValidateStruct
+            {
+                HasValueChecked = true,
+                Message = msg
+            };
+            vs.CheckValidate += x =>
+            {
+                // The cast throws if the value is not an img, so this check must only be attached
+                // to image inputs.
+                var im = (img)x;
+                // Both bounds are exclusive: a width of 50 or 500 fails, 51 to 499 passes; height
+                // is not checked.
+                return im.Width > 50 && im.Width < 500;
+            };
+            return vs;
+        }
+
+        /// <summary>
+        /// فقط عدد دریافت کن
+        /// </summary>
+        /// <param name="msg"></param>
+        /// <returns></returns>
+        public static ValidateStruct OnlyNumber(string msg = "فقط عدد وارد کنید")
+        {
+            var vs = new ValidateStruct
+            {
+                HasValueChecked = true,
+                Message = msg
+            };
+            // An empty string passes because All is true on no characters; only null fails.
+            vs.CheckValidate += x => x != null && x.ToString().All(char.IsDigit);
+            return vs;
+        }
+
+        /// <summary>
+        /// فقط کاراکتر دریافت کن
+        /// </summary>
+        /// <param name="msg"></param>
+        /// <returns></returns>
+        public static ValidateStruct OnlyCharacter(string msg = "فقط حروف وارد کنید")
+        {
+            var vs = new ValidateStruct
+            {
+                HasValueChecked = true,
+                Message = msg
+            };
+            // Spaces are removed first so multi-word names pass; as above, an empty or all-space
+            // value passes.
+            vs.CheckValidate += x => x != null && x.ToString().Replace(" ", "").All(char.IsLetter);
+            return vs;
+        }
+
+        /// <summary>
+        /// پر شود
+        /// </summary>
+        /// <param name="msg"></param>
+        /// <returns></returns>
+        public static ValidateStruct Empty(string msg = "حتما پر شود")
+        {
+            var vs = new ValidateStruct
+            {
+                HasValueChecked = true,
+                Message = msg
+            };
+            // Whitespace-only input counts as filled.
+            vs.CheckValidate += x => x != null && x.ToString() != "";
+            return vs;
+        }
+        /// <summary>
+        /// ایمل را بسنجد
+        /// </summary>
+        /// <param name="msg"></param>
+        /// <returns></returns>
+        public static ValidateStruct Email(string msg = "ایمیل شما نا معتبر است")
+        {
+            return new ValidateStruct
+            {
+                ServerRegex = "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$",
+                ClientScript = "/^([\\w-]+(?:\\.[\\w-]+)*)@((?:[\\w-]+\\.)*\\w[\\w-]{0,66})\\.([a-z]{2,6}(?:\\.[a-z]{2})?)$/i",
+                Message = msg
+            };
+        }
+
+        /// <summary>
+        /// محدوده
+        /// </summary>
+        /// <param name="min"></param>
+        /// <param name="max"></param>
+        /// <param name="msg"></param>
+        /// <returns></returns>
+        public static ValidateStruct Range(int? min, int? max, string msg = "مقادیر با هم یکی نیستن")
+        {
+            return new ValidateStruct
+            {
+                ServerRegex = "^(?!.*  )(?=.*[\\w-])[\\w -]{" + min + "," + max + "}$",
+                ClientScript = "",
+                Message = msg
+            };
+        }
+    }
+}
