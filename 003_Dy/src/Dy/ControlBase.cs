@@ -1,3 +1,4 @@
+using System;
 using Prop.Foundation.Dy.Areas.Dynamic.Controllers;
 using System.Collections.Generic;
 using System.Web;

@@ -1,7 +1,4 @@
 using Microsoft.CSharp.RuntimeBinder;
-using Prop.Common;
-using Prop.Common.GenericExtensions;
-using Prop.Common.StringExtentions;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
@@ -426,6 +423,25 @@ namespace System
       where C : DbContext where S : class
     {
       return new EFRepository<C, S>(context, set);
+    }
+
+    public static EFRepository<C, S> EFRepository<C, S>(this C context, Func<C, DbSet<S>> set)
+      where C : DbContext where S : class
+    {
+      return new EFRepository<C, S>(context, set(context));
+    }
+
+    /// <summary>
+    /// Wraps the set's own context, so changes made through one repository are saved by another
+    /// over the same context, or by the context itself. EF6 keeps the owner internal.
+    /// </summary>
+    public static EFRepository<DbContext, S> EFRepository<S>(this DbSet<S> set) where S : class
+    {
+      const Reflection.BindingFlags flags = Reflection.BindingFlags.NonPublic | Reflection.BindingFlags.Public | Reflection.BindingFlags.Instance;
+      var internalSet = typeof(DbSet<S>).GetField("_internalSet", flags).GetValue(set);
+      var internalContext = internalSet.GetType().GetProperty("InternalContext", flags).GetValue(internalSet);
+      var owner = (DbContext)internalContext.GetType().GetProperty("Owner", flags).GetValue(internalContext);
+      return new EFRepository<DbContext, S>(owner, set);
     }
 
     /// <summary>

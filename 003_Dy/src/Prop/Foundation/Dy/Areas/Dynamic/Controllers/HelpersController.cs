@@ -72,9 +72,9 @@ namespace Prop.Foundation.Dy.Areas.Dynamic.Controllers
 
         public string RenderToString(PartialViewResult partialView)
         {
-            HttpContextBase httpContext = HttpContext.Current == null
+            HttpContextBase httpContext = System.Web.HttpContext.Current == null
                 ? null
-                : new HttpContextWrapper(HttpContext.Current);
+                : new HttpContextWrapper(System.Web.HttpContext.Current);
             if (httpContext == null)
             {
                 throw new NotSupportedException("An HTTP context is required to render the partial view to a string");
