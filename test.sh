@@ -3,9 +3,15 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build Prop.slnx -nologo -v q -clp:ErrorsOnly || exit 1
+# the site and its database, made anew from the schema file, for the tests that go through HTTP
+PROP_FRESH_DB=1 ./start.sh up || exit 1
+trap './start.sh stop' EXIT
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 log=$(mktemp)
-mono "${packages}xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" tests/bin/Tests.dll -noshadow -noappdomain 2>&1 | tee "$log"
+# xunit runs the tests in its own AppDomain under Mono, so the runner takes the tests' config (database settings)
+cp "${packages}"xunit.runner.console/2.9.3/tools/net48/{xunit.console.exe,xunit.runner.utility.net452.dll,xunit.runner.reporters.net452.dll} tests/bin/
+cp tests/bin/Tests.dll.config tests/bin/xunit.console.exe.config
+mono tests/bin/xunit.console.exe tests/bin/Tests.dll -noshadow 2>&1 | tee "$log"
 code=${PIPESTATUS[0]}
 summary=$(grep -E "Total: [0-9]+" "$log" | tail -1)
 num() { echo "$summary" | sed -n "s/.*$1: \([0-9]*\).*/\1/p"; }

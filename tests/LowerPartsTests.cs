@@ -47,6 +47,24 @@ namespace Tests
         }
 
         [Fact]
+        public void LangReadsTheTextOfAKeyFromTheDatabaseInTheChosenLanguage()
+        {
+            using (var db = new Prop.Foundation.Resources.Dynamic.DynamicEntities())
+            {
+                db.DynamicTexts.Add(new Prop.Foundation.Resources.Dynamic.DynamicText { DynamicText_EnumName = "Welcome", DynamicText_Farsi = "خوش آمدید", DynamicText_English = "Welcome" });
+                db.SaveChanges();
+            }
+            System.DynamicCache.Texts = null;
+
+            Assert.Equal("خوش آمدید", Html5FormsExtentionMethods.Lang(null, "Welcome").ToString());
+            Assert.Equal("#[Missing]", Html5FormsExtentionMethods.Lang(null, "Missing").ToString());
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
+            HttpContext.Current.Response.Headers.Add("SCKElang", "{\"Lang\":true}");
+            Assert.Equal("Welcome", Html5FormsExtentionMethods.Lang(null, "Welcome").ToString());
+            HttpContext.Current = null;
+        }
+
+        [Fact]
         public void LangFollowsTheLanguageCookie()
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));

@@ -1,5 +1,6 @@
 using Lorvebex.Resources;
 using Ralvito;
+using System;
 using System.Web;
 
 namespace Blog

@@ -1,4 +1,5 @@
 using Lorvebex.Resources;
+using System;
 using System.Linq;
 
 namespace Models.Fetchers

@@ -1,4 +1,5 @@
 using Services.Enums;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lorvebex.Resources;

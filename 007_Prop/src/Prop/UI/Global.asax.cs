@@ -30,7 +30,7 @@ namespace Prop.UI
             AreaRegistration.RegisterAllAreas();
             GlobalConfiguration.Configure(WebApiConfig.Register);
 
-            RouteConfig.RegisterRoutes(RouteTable.Routes);
+            Prop.Foundation.UI.RouteConfig.RegisterRoutes(RouteTable.Routes);
         }
     }
 }

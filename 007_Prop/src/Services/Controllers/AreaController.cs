@@ -1,12 +1,9 @@
 using System.Web.Http;
-using System.Web.Providers.UserApi;
 using System.Web.Security;
 using Lorvebex.Resources;
 using Services.Models;
 using System.Linq.Expressions;
 using System.Web.Mvc;
-using System.EntityRepository;
-using Prop.Entities;
 
 namespace Services.Controllers
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.EntityRepository;
 using System.Web;
 using System.Web.Http;
 

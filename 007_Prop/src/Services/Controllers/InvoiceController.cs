@@ -8,7 +8,6 @@ using Lorvebex.Resources;
 using Services.Enums;
 using Services.Models;
 using Models.Fetchers;
-using Services.Models.XObject;
 
 // ReSharper disable once CheckNamespace
 

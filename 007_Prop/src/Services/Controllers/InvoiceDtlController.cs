@@ -4,8 +4,8 @@ using System.Linq;
 using System.Web.Http;
 using Lorvebex.Resources;
 using Models.Fetchers;
+using Prop.Common;
 using Services.Models;
-using Services.Models.XObject;
 
 
 // ReSharper disable once CheckNamespace

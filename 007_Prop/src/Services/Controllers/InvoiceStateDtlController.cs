@@ -1,16 +1,10 @@
 using Lorvebex.Resources;
 using Models.Fetchers;
 using System;
-using System.EFClasses;
-using System.EFClasses.Helps.Queries;
-using System.EFClasses.Helps.Repositories;
-using System.EFClasses.Helps.UOW;
 using System.Web.Http;
 using Services.Models;
 using System.Linq.Expressions;
 using Services.Enums;
-using System.Web.Http.Json;
-using Lorvebex.Controllers;
 using Prop.Models.XObject.JSON;
 
 namespace Services.Controllers

@@ -1,11 +1,8 @@
 using Models.Fetchers;
 using Prop.Models.XObject.JSON;
-using System.EFClasses;
-using System.EFClasses.Helps.Queries;
-using System.EFClasses.Helps.Repositories;
+using System;
 using System.Linq;
 using System.Web.Http;
-using System.Web.Http.Json;
 using Lorvebex.Resources;
 namespace Services.Controllers
 {

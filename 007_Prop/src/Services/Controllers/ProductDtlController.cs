@@ -1,15 +1,9 @@
 using Lorvebex.Resources;
 using Models.Fetchers;
 using System;
-using System.EFClasses;
-using System.EFClasses.Helps.Queries;
-using System.EFClasses.Helps.Repositories;
-using System.EFClasses.Helps.UOW;
 using System.Web.Http;
 using Services.Models;
-using Lorvebex.Common.Files.Products;
 using Prop.Models.XObject.JSON;
-using System.Web.Http.Json;
 
 
 namespace Services.Controllers

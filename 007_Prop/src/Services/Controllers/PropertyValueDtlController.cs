@@ -1,5 +1,6 @@
 using Lorvebex.Resources;
 using Services.Models;
+using System;
 using System.Web;
 using System.Web.Http;
 

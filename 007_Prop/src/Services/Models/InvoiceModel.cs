@@ -3,7 +3,6 @@ using Lorvebex.Resources;
 using Newtonsoft.Json;
 using System;
 using System.Web.Mvc;
-using System.EntityRepository;
 namespace Services.Models
 {
     /// <summary>

@@ -3,7 +3,7 @@ using Lorvebex.Resources;
 using Newtonsoft.Json;
 
 using System.Web.Mvc;
-using System.Language.ExtentionMethods;
+using Prop.Common;
 namespace Services.Models
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using Lorvebex.Resources;
 using Lorvebex.Resources;
 using Newtonsoft.Json;
-using System.EntityRepository;
 using System.Web.Mvc;
 namespace Services.Models
 {

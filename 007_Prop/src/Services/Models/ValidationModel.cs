@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 
 using System.Collections.Generic;
 using System.Web.Mvc;
-using System.EntityRepository;
 
 namespace Services.Models
 {

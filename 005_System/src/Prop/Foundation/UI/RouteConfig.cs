@@ -52,7 +52,7 @@ namespace Prop.Foundation.UI
               routes.MapRoute(
             name: "sixfold",
             url: "{e}/{c}/{a}/{id}/{id2}/{id3}",
-            defaults: new { controller = "Base", action = "Fivefold", id = UrlParameter.Optional, id2 = UrlParameter.Optional, id3 = UrlParameter.Optional, id4 = UrlParameter.Optional, id5 = UrlParameter.Optional, id6 = UrlParameter.Optional }
+            defaults: new { controller = "Base", action = "Sixfold", id = UrlParameter.Optional, id2 = UrlParameter.Optional, id3 = UrlParameter.Optional, id4 = UrlParameter.Optional, id5 = UrlParameter.Optional, id6 = UrlParameter.Optional }
             );
 
 

@@ -10,7 +10,6 @@ using System.Net.NetworkInformation;
 using System.IO;
 using System.Net.Http;
 using System.Drawing.Imaging;
-using Prop.Elements.Models;
 using System.Net;
 using System.Timers;
 using System.Web.Http;
@@ -445,7 +444,7 @@ namespace Prop.Foundation.UI.Controllers
         {
             if (!sLan)
             {
-                System.Web.HttpContext.Current.Request.Headers.Add("SecondLanguage", "true");
+                System.Web.HttpContext.Current.Items["SecondLanguage"] = "true"; // request headers are read-only outside IIS integrated mode
             }
             var url = "http://" + System.Web.HttpContext.Current.Request.Url.Authority + "/" + Area + (string.IsNullOrEmpty(Controller) ? "/Dashboard" : "/" + Controller) + (string.IsNullOrEmpty(Action) ? "/Index" : "/" + Action) + (string.IsNullOrEmpty(Parameter1) ? "" : "/" + Parameter1) +
               (string.IsNullOrEmpty(Parameter2) ? "" : "/" + Parameter2) + (string.IsNullOrEmpty(Parameter3) ? "" : "/" + Parameter3) + (string.IsNullOrEmpty(PostFix) ? "" : "?" + PostFix);

@@ -1,3 +1,5 @@
+using System;
+
 namespace Prop.Models.XObject.Helpers
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using Prop.UI.Areas.Services.Models.Publish;
 using Lorvebex.Resources;
+using System;
 using System.Web.Http;
 using System.Data.Entity;
 using System.Data.Entity.Validation;

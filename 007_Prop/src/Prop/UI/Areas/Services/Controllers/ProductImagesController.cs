@@ -1,4 +1,5 @@
 using Prop.UI.Areas.Services.Models.Publish;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.EF;
 using System.Web;
 using System.Web.Http;
 using System.Web.Mvc;
-using Prop.Models.UI;
 using Prop.UI.Areas.Services.Controllers;
 using Prop.UI.Areas.Services.Models.Publish;
-using Prop.UI.Areas.WebControllers.Models.PublicationControll;
 
 namespace Prop.UI.Areas.Services.Controllers
 {

@@ -3,11 +3,8 @@ using System.Net;
 using System.Web;
 using System.Web.Http;
 using System.Web.Mvc;
-using Lorvebex.Resources.Resources;
-using Lorvebex.Resources.UI;
 using Prop.Foundation.Resources;
 using Prop.Foundation.UI.Controllers;
-using Prop.Foundation.UI.Models;
 using System.Net.Mail;
 
 namespace Prop.UI.Areas.Services.Controllers
@@ -29,9 +26,9 @@ namespace Prop.UI.Areas.Services.Controllers
                     {
                         SmtpClient client = new SmtpClient();
                         // create a credential
-                        client.Host = "smtp.gmail.com";
-                        client.Port = 587;
-                        client.EnableSsl = true;
+                        client.Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com";
+                        client.Port = int.Parse(System.Configuration.ConfigurationManager.AppSettings["SmtpPort"] ?? "587");
+                        client.EnableSsl = bool.Parse(System.Configuration.ConfigurationManager.AppSettings["SmtpSsl"] ?? "true");
                         client.DeliveryMethod = SmtpDeliveryMethod.Network;
                         client.UseDefaultCredentials = false;
                         client.Credentials = new NetworkCredential("sender@mailbox.example", "<SMTP_PASSWORD>");

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.EF;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
 using System.Web.Mvc;
-using Lorvebex.Resources.UI;
 using Prop.Models.XObject;
 using Prop.UI.Areas.Services.Controllers;
 using Prop.UI.Areas.Submit.Controllers;

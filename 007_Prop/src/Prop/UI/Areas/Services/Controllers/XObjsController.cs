@@ -6,10 +6,6 @@ using System.Web.Http;
 using Prop.Models.XObject;
 using Prop.Models.XObject.Helpers;
 using Prop.UI.Areas.Admin.Models.XObj;
-using Prop.UI.Areas.Site.Models.Cpa;
-using System.NodeData;
-using Lorvebex.Resources.Source;
-using Prop.Models.XObject.Filters;
 using Prop.UI.Areas.Services.Models;
 
 namespace Prop.UI.Areas.Services.Controllers

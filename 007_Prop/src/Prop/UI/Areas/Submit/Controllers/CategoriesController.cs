@@ -99,7 +99,7 @@ namespace Prop.UI.Areas.Submit.Controllers
                         catnew.SecLangName = item.engname;
                         if (level != 0L && level.Value > 9999999L) // this level is not available in database system because it is no saved yet
                             catnew.XCategory1 = NewParents[level.Value];
-                        else
+                        else if (level > 0L)
                             catnew.Parent = level.Value;
                         if (item.img_image != null && item.img_image.IndexOf("xim") != -1)
                             catnew.Shape = item.img_image.Replace("http://" + HttpContext.Current.Request.Url.Authority, "");

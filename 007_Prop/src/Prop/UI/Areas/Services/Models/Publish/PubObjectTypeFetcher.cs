@@ -1,3 +1,5 @@
+using System;
+
 namespace Prop.UI.Areas.Services.Models.Publish
 {
     public class PubObjectTypeFetcher : FetchersBase<PubObjectType>

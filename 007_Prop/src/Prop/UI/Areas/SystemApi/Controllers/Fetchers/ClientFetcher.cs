@@ -1,4 +1,5 @@
 using Prop.UI.Areas.SystemApi.Models;
+using System;
 using System.Linq;
 
 namespace Prop.UI.Areas.SystemApi.Controllers.Fetchers

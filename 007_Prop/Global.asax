@@ -1,0 +1,1 @@
+<%@ Application Inherits="Prop.UI.Global" Language="C#" %>
