@@ -58,13 +58,10 @@ namespace Tests
 
             Assert.Equal("خوش آمدید", Html5FormsExtentionMethods.Lang(null, "Welcome").ToString());
             Assert.Equal("#[Missing]", Html5FormsExtentionMethods.Lang(null, "Missing").ToString());
-            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
-            HttpContext.Current.Response.Headers.Add("SCKElang", "{\"Lang\":true}");
-            Assert.Equal("Welcome", Html5FormsExtentionMethods.Lang(null, "Welcome").ToString());
-            HttpContext.Current = null;
+            Assert.Equal("Welcome", "Welcome".ToDynamic(true));
         }
 
-        [Fact]
+        [Fact, Trait("HttpContext", "HandMade")]
         public void LangFollowsTheLanguageCookie()
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));

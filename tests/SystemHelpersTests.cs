@@ -26,7 +26,7 @@ namespace Tests
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(new StringWriter()));
         }
 
-        [Fact]
+        [Fact, Trait("HttpContext", "HandMade")]
         public void SecureCookieWrittenAsHeaderIsReadBack()
         {
             NewRequest();
@@ -39,7 +39,7 @@ namespace Tests
             HttpContext.Current = null;
         }
 
-        [Fact]
+        [Fact, Trait("HttpContext", "HandMade")]
         public void TimeCreditKeyAcceptsTheKeyItMadeForTheCallerAndRefusesAnother()
         {
             NewRequest();
