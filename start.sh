@@ -33,7 +33,7 @@ if [ ! -f "$data/PG_VERSION" ]; then
   as_pg "$pgbin/initdb -D '$data' -U postgres --auth=trust -E UTF8" >/dev/null
 fi
 if ! as_pg "$pgbin/pg_ctl -D '$data' status" >/dev/null 2>&1; then
-  as_pg "$pgbin/pg_ctl -D '$data' -l '$data/server.log' -w -o \"-p $pgport -k /tmp -c listen_addresses=127.0.0.1\" start" >/dev/null
+  as_pg "$pgbin/pg_ctl -D '$data' -l '$data/server.log' -w -o \"-p $pgport -k '$data' -c listen_addresses=127.0.0.1\" start" >/dev/null
 fi
 psql="psql -h 127.0.0.1 -p $pgport -U postgres -v ON_ERROR_STOP=1 -q"
 if [ "${PROP_FRESH_DB:-}" = 1 ]; then $psql -d postgres -c "DROP DATABASE IF EXISTS prop WITH (FORCE)"; fi

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Net;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The started site: Web API and the front controller's routes, through HTTP.
+    /// </summary>
+    public class HostingTests
+    {
+        [Fact]
+        public void WebApiAnswersThroughTheSite()
+        {
+            var answer = Site.Send("GET", "/api/Sample3/1");
+
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.Equal("{\"Id\":1,\"Name\":\"11\"}", answer.Text());
+        }
+
+        [Fact]
+        public void CaptchaIsAJpegAndAFirstVisitGoesToTheSecondLanguage()
+        {
+            var captcha = Site.Send("GET", "/captcha", null, "Referer: " + Site.Url + "/");
+            var bytes = captcha.Content.ReadAsByteArrayAsync().Result;
+
+            Assert.Equal(HttpStatusCode.OK, captcha.StatusCode);
+            Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { bytes[0], bytes[1] });
+            Assert.Contains("SCKECaptchaCode", string.Join(";", captcha.Headers.GetValues("Set-Cookie")));
+
+            var first = Site.Send("GET", "/captcha");
+            Assert.Equal(HttpStatusCode.Found, first.StatusCode);
+            Assert.Equal("/en", first.Headers.Location.OriginalString);
+        }
+
+        [Fact]
+        public void SixSegmentsReachSixfoldAndTheLogsRouteShowsADaysLog()
+        {
+            var sixfold = Site.Send("GET", "/shop/c/a/1/2/3", null, "Referer: " + Site.Url + "/").Text();
+            Assert.Contains("/shop/c/a/1/2/3", sixfold);
+
+            var log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "007_Prop", "Logs", "err_19000102.htm");
+            File.WriteAllText(log, "<div>an error</div>");
+            try
+            {
+                Assert.Equal("<div>an error</div>", Site.Send("GET", "/logs/error/19000102").Text());
+                Assert.Equal(HttpStatusCode.NotFound, Site.Send("GET", "/logs/error/19000101").StatusCode);
+            }
+            finally
+            {
+                File.Delete(log);
+            }
+        }
+    }
+}
