@@ -63,12 +63,14 @@ namespace System
       this.Set = s;
     }
 
+    [Newtonsoft.Json.JsonIgnore] // a controller may return the repository itself (InvoiceDtl, InvoiceStateDtl)
     public C Context
     {
       get;
       set;
     }
 
+    [Newtonsoft.Json.JsonIgnore]
     public DbSet<S> Set
     {
       get;

@@ -47,7 +47,7 @@ namespace Services.Controllers
 
 
             repository.Update(o => o.InvoiceStateDtl_ID == id,
-             new Obj<long>(model.InvoiceStateDtl_Users_Ref), "Error Update(s)").Save("Save Changes");
+             new { model.InvoiceStateDtl_Users_Ref }, "Error Update(s)").Save("Save Changes");
 
             return item;
         }
