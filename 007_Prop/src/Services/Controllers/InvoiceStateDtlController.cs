@@ -5,7 +5,6 @@ using System.Web.Http;
 using Services.Models;
 using System.Linq.Expressions;
 using Services.Enums;
-using Prop.Models.XObject.JSON;
 
 namespace Services.Controllers
 {

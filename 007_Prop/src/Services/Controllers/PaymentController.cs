@@ -1,5 +1,4 @@
 using Models.Fetchers;
-using Prop.Models.XObject.JSON;
 using System;
 using System.Linq;
 using System.Web.Http;

@@ -3,7 +3,6 @@ using Models.Fetchers;
 using System;
 using System.Web.Http;
 using Services.Models;
-using Prop.Models.XObject.JSON;
 
 
 namespace Services.Controllers
