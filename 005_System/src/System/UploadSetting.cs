@@ -81,7 +81,7 @@ namespace System
 
         public string GetPath(string mapPath, string term, string size = "", bool url = true, bool dir = false)
         {
-            var ph = mapPath.ToLower().Replace(term.Replace("/", "\\").ToLower(), this.Root.Replace("/", "\\"));
+            var ph = Text.RegularExpressions.Regex.Replace(mapPath.Replace("/", "\\"), Text.RegularExpressions.Regex.Escape(term.Replace("/", "\\")), this.Root.Replace("/", "\\"), Text.RegularExpressions.RegexOptions.IgnoreCase);
             var ds = DirFormat.Replace("#[Name]", Name).Replace("#[Group]", Group).Replace("#[Hour]", DateTime.Now.Hour.ToString("00")).Replace("#[Day]", DateTime.Now.Day.ToString("00")).Replace("#[Month]", DateTime.Now.Month.ToString("00")).Replace("#[Year]", DateTime.Now.Year.ToString("0000")).Replace("#[Owner]", "Admin").Replace("#[Ext]", Ext).Replace("#[Size]", size);
             var nn = NameFormat.Replace("#[Name]", Name).Replace("#[Group]", Group).Replace("#[Hour]", DateTime.Now.Hour.ToString("00")).Replace("#[Day]", DateTime.Now.Day.ToString("00")).Replace("#[Month]", DateTime.Now.Month.ToString("00")).Replace("#[Year]", DateTime.Now.Year.ToString("0000")).Replace("#[Owner]", "Admin").Replace("#[Ext]", Ext).Replace("#[Size]", size);
             if (url)

@@ -13,7 +13,7 @@ namespace Prop.UI.Areas.Services.Controllers
         {
             if (helper.Done == true)
             {
-                var serverSave = HttpContext.Current.Server.MapPath("");
+                var serverSave = HttpContext.Current.Server.MapPath(".");
                 var g = Guid.NewGuid().ToString().Replace("-", "_");
 
                 if (string.IsNullOrEmpty(helper.Extension))
@@ -25,7 +25,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     return null;
                 }
 
-                var fileSave = serverSave.ToLower().Replace("api\\ftp".Replace("/", "\\").ToLower(), "Musics".Replace("/", "\\")) + "\\" + g + "." + helper.Extension;
+                var fileSave = System.Text.RegularExpressions.Regex.Replace(serverSave.Replace("/", "\\"), "api\\\\ftp", "Musics", System.Text.RegularExpressions.RegexOptions.IgnoreCase) + "\\" + g + "." + helper.Extension;
                 var fs = new System.IO.FileStream(fileSave, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.Write);
                 var all = FtpCache.Files[helper.Key].ToArray();
                 fs.Write(all, 0, all.Length);

@@ -12,7 +12,7 @@ namespace Prop.UI.Areas.Services.Controllers
     {
         protected override object Upload(long id, UploadSetting helper)
         {
-            string root = HttpContext.Current.Server.MapPath("");
+            string root = HttpContext.Current.Server.MapPath(".");
             // upload
             helper.Root = "images/textures/pubs";
             List<object> Result = new List<object>();

@@ -11,7 +11,7 @@ namespace Prop.UI.Areas.Services.Controllers
     {
         protected override object Upload(long id, UploadSetting helper)
         {
-            string root = HttpContext.Current.Server.MapPath("");
+            string root = HttpContext.Current.Server.MapPath(".");
             // set uploader
             helper.LenMax = 1024 * 10;
             helper.Group = "";
