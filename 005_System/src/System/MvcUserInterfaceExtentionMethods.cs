@@ -123,7 +123,7 @@ namespace System
                 (cookieSerialized).JsonTo(sc);
                 return sc;
             }
-            else if (HttpContext.Current.Request.Headers.AllKeys.Any(x => x == "SCKE" + name))
+            else if (HttpContext.Current.Request.Headers.AllKeys.Any(x => string.Equals(x, "SCKE" + name, StringComparison.OrdinalIgnoreCase)))
             {
                 var cookieSerialized = HttpContext.Current.Request.Headers["SCKE" + name];
                 (cookieSerialized).JsonTo(sc);
