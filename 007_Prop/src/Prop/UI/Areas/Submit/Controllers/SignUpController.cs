@@ -11,12 +11,13 @@ namespace Prop.UI.Areas.Submit.Controllers
 {
     public class SignUpController : Controller
     {
-        public static List<Guid> MyKeys { get; set; }
+        public static List<Guid> MyKeys { get; set; } = new List<Guid>();
         public static Dictionary<string,long> OnlineAdministrators { get; set; }
         public static Dictionary<string, string> OnlineAdministratorsKeys { get; set; }
 
         public ActionResult Index(Guid? key)
         {
+            if (key != null) MyKeys.Add(key.Value);
             MemberShipCook test = new MemberShipCook().Get("User01");
             if (test != null && test.UserId != 0 && test.IsLogin()) return RedirectToAction("Panel");
             return View();
