@@ -258,10 +258,10 @@ namespace System
           value = d;
           return true;
         }
-        if (t == typeof(bool) && s != null)
+        if (t == typeof(bool))
         {
           bool b;
-          if (!bool.TryParse(s.Trim(), out b)) return false;
+          if (!bool.TryParse(o.ToString().Trim(), out b)) return false;
           value = b;
           return true;
         }
