@@ -11,10 +11,11 @@ packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //'
 cp "${packages}"xunit.runner.console/2.9.3/tools/net48/{xunit.console.exe,xunit.runner.utility.net452.dll,xunit.runner.reporters.net452.dll} tests/bin/
 cp tests/bin/Tests.dll.config tests/bin/xunit.console.exe.config
 # Tests that make an HttpContext by hand run in a second process: once one exists, Mono reads every
-# setting from the web configuration, which a test process has not got.
+# setting from the web configuration, which a test process has not got. Those that also reach the database
+# in process (HandMadeEF) run in a third, where EF reads its settings before any HttpContext exists.
 log=$(mktemp)
 code=0
-for filter in "-notrait HttpContext=HandMade" "-trait HttpContext=HandMade"; do
+for filter in "-notrait HttpContext=HandMade -notrait HttpContext=HandMadeEF" "-trait HttpContext=HandMade" "-trait HttpContext=HandMadeEF"; do
   mono tests/bin/xunit.console.exe tests/bin/Tests.dll -noshadow $filter 2>&1 | tee -a "$log"
   [ "${PIPESTATUS[0]}" -eq 0 ] || code=1
 done
