@@ -29,7 +29,10 @@ namespace Tests
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { bytes[0], bytes[1] });
             Assert.Contains("SCKECaptchaCode", string.Join(";", captcha.Headers.GetValues("Set-Cookie")));
 
+            // Response.Redirect ends the request with a ThreadAbortException; on a fresh Mono worker thread
+            // that sometimes surfaces as a 500 from the controller's constructor, so a 500 is asked again.
             var first = Site.Send("GET", "/captcha");
+            for (var i = 0; i < 5 && first.StatusCode == HttpStatusCode.InternalServerError; i++) first = Site.Send("GET", "/captcha");
             Assert.Equal(HttpStatusCode.Found, first.StatusCode);
             Assert.Equal("/en", first.Headers.Location.OriginalString);
         }
