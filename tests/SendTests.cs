@@ -2,10 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Net.Mail;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using Newtonsoft.Json;
@@ -21,7 +19,6 @@ namespace Tests
     public class SendTests : IDisposable
     {
         static readonly string Root = FindRoot();
-        static readonly string Site = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PROP_PORT") ?? "8087");
         static readonly string Exe = Path.Combine(Root, "stubs", "SmtpStub", "bin", "SmtpStub.exe");
         readonly string pidFile = Path.Combine(Root, ".run", "smtp.pid");
         readonly int port = SmtpPort();
@@ -77,13 +74,9 @@ namespace Tests
 
         static string Post(string subject, string data)
         {
-            using (var http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) })
-            {
-                var body = new StringContent(JsonConvert.SerializeObject(new { Subject = subject, Data = data }), Encoding.UTF8, "application/json");
-                var answer = http.PostAsync(Site + "/api/Send/0", body).Result;
-                Assert.True(answer.IsSuccessStatusCode, "api/Send answered " + (int)answer.StatusCode);
-                return answer.Content.ReadAsStringAsync().Result;
-            }
+            var answer = Site.Send("POST", "/api/Send/0", JsonConvert.SerializeObject(new { Subject = subject, Data = data }));
+            Assert.True(answer.IsSuccessStatusCode, "api/Send answered " + (int)answer.StatusCode);
+            return answer.Text();
         }
 
         void StartStandIn()

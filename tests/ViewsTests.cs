@@ -1,60 +1,26 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// The Razor views, one test per family, through HTTP against the started site (./start.sh up;
-    /// PROP_URL overrides the address).
+    /// The Razor views, one test per family, through HTTP against the started site.
     /// </summary>
     public class ViewsTests
     {
-        static readonly string Site = (Environment.GetEnvironmentVariable("PROP_URL") ?? "http://127.0.0.1:8087").TrimEnd('/');
-
-        /// <summary>
-        /// One GET over a plain socket (HTTP/1.0, so the answer ends when the connection closes). WebRequest
-        /// and HttpClient are not used: once a test in this process has touched System.Web (HttpContext),
-        /// Mono answers their configuration lookups from the web configuration and they fail.
-        /// </summary>
-        static Tuple<HttpStatusCode, string, string> Get(string path, string referer = null)
-        {
-            var site = new Uri(Site);
-            using (var client = new TcpClient(site.Host, site.Port))
-            using (var stream = client.GetStream())
-            {
-                // BaseController.IsMobile reads the User-Agent and fails without one.
-                var request = "GET " + path + " HTTP/1.0\r\nHost: " + site.Authority + "\r\nUser-Agent: Mozilla/5.0 (ViewsTests)\r\n"
-                    + (referer == null ? "" : "Referer: " + referer + "\r\n") + "\r\n";
-                var bytes = Encoding.ASCII.GetBytes(request);
-                stream.Write(bytes, 0, bytes.Length);
-                var answer = new MemoryStream();
-                stream.CopyTo(answer);
-                var text = Encoding.UTF8.GetString(answer.ToArray());
-                var split = text.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                var head = text.Substring(0, split).Split(new[] { "\r\n" }, StringSplitOptions.None);
-                var status = (HttpStatusCode)int.Parse(head[0].Split(' ')[1]);
-                var type = head.Where(h => h.StartsWith("Content-Type:", StringComparison.OrdinalIgnoreCase))
-                    .Select(h => h.Substring(13).Trim()).FirstOrDefault();
-                return Tuple.Create(status, type, text.Substring(split + 4));
-            }
-        }
-
         static string Page(string path, string referer = null)
         {
-            var answer = Get(path, referer);
-            Assert.True(answer.Item1 == HttpStatusCode.OK, path + " answered " + (int)answer.Item1 + ": " + answer.Item3);
-            return answer.Item3;
+            var answer = referer == null ? Site.Send("GET", path) : Site.Send("GET", path, null, "Referer: " + referer);
+            Assert.True(answer.StatusCode == HttpStatusCode.OK, path + " answered " + (int)answer.StatusCode + ": " + answer.Text());
+            return answer.Text();
         }
 
         [Fact]
         public void GetUrlPartialShowsTheRouteValuesAndLinksTheTarget()
         {
-            var body = Page("/en", Site + "/");
+            var body = Page("/en", Site.Url + "/");
 
             Assert.Contains("<li>dashboard</li>", body);
             Assert.Contains("<li>Index</li>", body);
@@ -102,11 +68,11 @@ namespace Tests
         [InlineData("/Images/shapes/7liveRep.svg")]
         public void PlaceholderArtIsServed(string path)
         {
-            var answer = Get(path);
+            var answer = Site.Send("GET", path);
 
-            Assert.Equal(HttpStatusCode.OK, answer.Item1);
-            Assert.Equal("image/svg+xml", answer.Item2);
-            Assert.Contains("<svg", answer.Item3);
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.Equal("image/svg+xml", answer.Content.Headers.ContentType.MediaType);
+            Assert.Contains("<svg", answer.Text());
         }
     }
 }
