@@ -11,7 +11,9 @@ root=$(pwd)
 run="$root/.run"; data="$root/.pgdata"; pgbin=/usr/lib/postgresql/15/bin
 pgport=55432; webport=${PROP_PORT:-8087}; fcgiport=9087
 site="$root/007_Prop"; schema="$site/App_Data/schema.sql"
-as_pg() { if [ "$(id -u)" = 0 ]; then su postgres -s /bin/bash -c "$*"; else bash -c "$*"; fi; }
+as_pg() { if [ "$(id -u)" = 0 ]; then su postgres -s /bin/bash -c "cd /; $*"; else bash -c "$*"; fi; }
+# the cluster runs as user postgres: where it can't reach this folder, its data goes under /tmp
+as_pg "test -x '$root'" 2>/dev/null || data="/tmp/prop-pgdata-$(echo "$root" | md5sum | cut -c1-12)"
 
 stop() {
   [ -f "$run/smtp.pid" ] && kill "$(cat "$run/smtp.pid")" 2>/dev/null || true
@@ -51,7 +53,9 @@ echo $! > "$run/smtp.pid"
 export MONO_IOMAP=all
 fastcgi-mono-server4 /applications=/:"$site" /socket=tcp:127.0.0.1:$fcgiport /loglevels=Error /printlog=true > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
+# nginx's workers keep large request bodies in .run: run them as this user, who can reach it
 cat > "$run/nginx.conf" <<CONF
+user $(id -un) $(id -gn);
 worker_processes 1;
 pid $run/nginx.pid;
 error_log $run/nginx-error.log;
