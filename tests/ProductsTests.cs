@@ -64,6 +64,16 @@ namespace Tests
             Call("PUT", "/api/Invoice/" + sale[2], delivery);
             var row = Row("Invoices", "Invoice_ID", sale[2]);
             Assert.Equal("Tehran 09121234567 0 ", string.Join(" ", row["Invoice_Address"], row["Invoice_MobileNumber"], row["Invoice_PostalCode"], row["Invoice_Company"]));
+            Assert.True((bool)Call("POST", "/api/Invoice/updateTransdfereeInfo/" + sale[1], new JObject { ["Invoice_ID"] = sale[2], ["Invoice_Address"] = "Tabriz" }));
+            Assert.Equal("Tabriz", (string)Row("Invoices", "Invoice_ID", sale[2])["Invoice_Address"]);
+
+            // Actions: AddDtls (0) adds the lines and their products' gift lines, ChangeState (2) a state row.
+            var gift = Id("ProductDtl", new JObject { ["ProductDtl_Price"] = 500 });
+            Id("GiftProduct", new JObject { ["GiftProduct_DestinationProductDtls_Ref"] = sale[0], ["GiftProduct_LinkedProductDtls_Ref"] = gift });
+            Call("POST", "/api/Invoice/0", new JObject { ["Invoice_ID"] = sale[2], ["InvoiceDtls"] = new JArray(new JObject { ["InvoiceDtl_ProductDtls_Ref"] = sale[0], ["InvoiceDtl_Price"] = 300 }) });
+            Call("POST", "/api/Invoice/2", new JObject { ["Invoice_ID"] = sale[2], ["InvoiceStateDtl_Invoices_Ref"] = sale[2], ["InvoiceStateDtl_InvoiceStates_Ref"] = 3, ["InvoiceStateDtl_Users_Ref"] = sale[1] });
+            Assert.Equal("20000 300 0 / 3", Sql("SELECT concat_ws(' / ', (SELECT string_agg(\"InvoiceDtl_Price\"::text, ' ' ORDER BY \"InvoiceDtl_ID\") FROM \"dbo\".\"InvoiceDtls\" " +
+                "WHERE \"InvoiceDtl_Invoices_Ref\" = @p0), (SELECT string_agg(\"InvoiceStateDtl_InvoiceStates_Ref\"::text, ' ') FROM \"dbo\".\"InvoiceStateDtls\" WHERE \"InvoiceStateDtl_Invoices_Ref\" = @p0))", sale[2]));
 
             Assert.Equal("حذف کاربر", (string)Call("DELETE", "/api/Invoice/" + sale[2])["Success"]);
             Assert.Null(Row("Invoices", "Invoice_ID", sale[2]));

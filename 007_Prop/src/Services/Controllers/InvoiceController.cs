@@ -329,6 +329,7 @@ namespace Services.Controllers
             return new { Success = "حذف کاربر" };
         }
 
+        [Route("api/Invoice/updateTransdfereeInfo/{id}")]
         public Boolean updateTransdfereeInfo(long id, Invoice model)
         {
 
