@@ -38,10 +38,15 @@ namespace Tests
         }
 
         [Fact]
-        public void SixSegmentsReachSixfoldAndTheLogsRouteShowsADaysLog()
+        public void SixSegmentsReachSixfoldGetServerContentFetchesAPageAndTheLogsRouteShowsADaysLog()
         {
             var sixfold = Site.Send("GET", "/shop/c/a/1/2/3", null, "Referer: " + Site.Url + "/").Text();
             Assert.Contains("/shop/c/a/1/2/3", sixfold);
+
+            var fetched = Site.Send("GET", "/Base/GetServerContent?url=" + Site.Url + "/Submit/Dashboard", null, "Referer: " + Site.Url + "/");
+            Assert.Contains("<h1>Dashboard</h1>", fetched.Text());
+            Assert.Contains("SCKEcachedad2=", string.Join(";", fetched.Headers.GetValues("Set-Cookie")));
+            Assert.Contains("propskey=", string.Join(";", fetched.Headers.GetValues("Set-Cookie")));
 
             var log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "007_Prop", "Logs", "err_19000102.htm");
             File.WriteAllText(log, "<div>an error</div>");

@@ -23,6 +23,11 @@ namespace Prop.Foundation.UI
          url: "logs/error/{id}",
          defaults: new { controller = "Logs", action = "Error", id = UrlParameter.Optional }
      );
+            routes.MapRoute(
+         name: "serverContent",
+         url: "Base/GetServerContent",
+         defaults: new { controller = "Base", action = "GetServerContent" }
+     );
 
               routes.MapRoute(
                   name: "single",
