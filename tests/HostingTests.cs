@@ -48,6 +48,12 @@ namespace Tests
             Assert.Contains("SCKEcachedad2=", string.Join(";", fetched.Headers.GetValues("Set-Cookie")));
             Assert.Contains("propskey=", string.Join(";", fetched.Headers.GetValues("Set-Cookie")));
 
+            // An API's error is written to today's log.
+            Func<int> logged = () => Site.Send("GET", "/logs/error").Text().Split(new[] { "SubmitAdController.Action" }, StringSplitOptions.None).Length;
+            var before = logged();
+            Site.Send("POST", "/api/SubmitAd/9", "{}");
+            Assert.True(logged() > before);
+
             var log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "007_Prop", "Logs", "err_19000102.htm");
             File.WriteAllText(log, "<div>an error</div>");
             try

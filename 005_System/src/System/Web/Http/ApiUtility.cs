@@ -17,6 +17,7 @@ namespace System.Web.Http
 
         public static void ThrowEx(string message, Exception ex = null)
         {
+            System.Logs.Error(ex, message);
             throw new Exception(message);
         }
 
