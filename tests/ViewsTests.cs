@@ -28,9 +28,17 @@ namespace Tests
         }
 
         [Fact]
-        public void DynamicHelpersIndexOpens()
+        public void DynamicHelpersIndexShowsADyControlAndTheSeededTextInTheChosenLanguage()
         {
-            Assert.Contains("<h1>Dynamic helpers</h1>", Page("/Dynamic/Helpers"));
+            var farsi = Page("/Dynamic/Helpers");
+            Assert.Contains("<h1>Dynamic helpers</h1>", farsi);
+            Assert.Contains("<img src=\"/images/shapes/nan.svg\" alt=\"\" />     OK</button>", farsi);
+            Assert.Contains("لوروبکس", farsi);
+
+            var lang = Site.Send("GET", "/en", null, "Referer: " + Site.Url + "/").Headers.GetValues("Set-Cookie").Single(x => x.StartsWith("SCKElang="));
+            var english = Site.Send("GET", "/Dynamic/Helpers", null, "Cookie: " + lang.Split(';')[0]).Text();
+            Assert.Contains("Lorvebex", english);
+            Assert.DoesNotContain("لوروبکس", english);
         }
 
         [Fact]

@@ -643,6 +643,9 @@ CREATE TABLE "dbo"."DynamicTexts" (
     "DynamicText_English" text,
     "DynamicText_EnumName" text
 );
+-- The text that the Dynamic area's Helpers/Index shows through Html.Lang (Dy.Sample.Lorvebex).
+INSERT INTO "dbo"."DynamicTexts" ("DynamicText_Farsi", "DynamicText_English", "DynamicText_EnumName") VALUES
+    ('لوروبکس', 'Lorvebex', 'Lorvebex');
 
 -- The object store. An XValue is one value slot; the typed rows (XDateTimes ... XTemps, XTerms) share its
 -- key, at most one of each. A term is an XValue with an XTerm row; an XName shares the term's key, and a
