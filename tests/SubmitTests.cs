@@ -126,10 +126,13 @@ namespace Tests
             var cookies = Cookies(signed);
             Assert.Contains("\"UserId\":" + id + ",", cookies);
             Assert.Equal("\"\u00A0admin\"", Post("/api/SubmitAd/0", "{}", "Cookie: " + cookies));
-            // SignIn's own activity stamp (SubmitAd Save without a SecKey) is denied, so the user is not logged in
-            Assert.Equal("\" quest\"", Post("/api/SubmitAd/0", "{}", "Cookie: " + cookies.Split(';')[0]));
-            Assert.Equal("/Submit/SignUp", Site.Send("GET", "/Submit/SignUp/Panel", null, "Cookie: " + cookies).Headers.Location.OriginalString);
+            // SignIn's own activity stamp (a session Save, asked for no SecKey) logs the user in
+            Assert.Equal("\"\u00A0login\"", Post("/api/SubmitAd/0", "{}", "Cookie: " + Regex.Match(cookies, "SCKEUser01=[^;]*").Value));
+            Assert.Contains("<h1>Panel</h1>", Site.Send("GET", "/Submit/SignUp/Panel", null, "Cookie: " + cookies).Text());
             Assert.Equal("\"denied\"", Post("/api/SubmitAd/1", "{\"SecKey\":\"" + key + "\",\"ObjId\":" + id + "}", "Cookie: " + cookies));
+            var adminKey = Regex.Match(cookies, "\"AdminKey\":\"([0-9a-f-]{36})\"").Groups[1].Value;
+            Assert.Equal("\"success" + id + "\"", Post("/api/SubmitAd/1", "{\"SecKey\":\"" + adminKey + "\",\"ObjId\":" + id + "}",
+                "Cookie: " + cookies, "Referer: " + Site.Url + "/Submit/SignUp/Panel"));
         }
 
         [Fact]
@@ -288,8 +291,6 @@ namespace Tests
             Assert.Equal("Please Type Other UserName.", Assert.Throws<Exception>(() => save(signUp)).Message);
 
             var cookie = "SCKEUser01=" + HttpContext.Current.Response.Cookies["SCKEUser01"].Value;
-            Assert.Contains("Location: /Submit/SignUp\r\n", Get("/Submit/SignUp/Panel", cookie));
-            Assert.Equal("success" + id, save(new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}" }));
             Assert.Contains("Location: /Submit/SignUp/Panel\r\n", Get("/Submit/SignUp", cookie));
             Assert.Contains("<h1>Panel</h1>", Get("/Submit/SignUp/Panel", cookie));
         }

@@ -59,7 +59,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     return " quest";
                 case SubmitAdActions.Save:
                     Guid sec_key = helper.SecKey;
-                    if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
+                    if (!session && !SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
                         return "denied";
                     XOE xoe = new XOE();
                     XObject xobj = null;

@@ -82,7 +82,7 @@ namespace Prop.UI.Areas.Submit.Controllers
 
             if (OnlineAdministratorsKeys == null) OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
             var asKey = Guid.NewGuid();
-            OnlineAdministratorsKeys.Add(Guid.NewGuid().ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
+            OnlineAdministratorsKeys.Add(asKey.ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
 
             if (isadmin && us.AdministratorKey != null && (us.AdministratorKey.ToString().ToLower() == MemberShipKeys.AdminAreaKey.ToString().ToLower()))
             {
