@@ -106,7 +106,9 @@ namespace Tests
             Assert.Contains("<dt>Id</dt><dd>" + id + "</dd>", cached.Text());
             Assert.False(cached.Headers.Contains("SCKEcachedad2"));
             Assert.Contains("<dt>Id</dt><dd>" + id + "</dd>", Site.Send("GET", "/Submit/Dashboard/Index/" + id).Text());
-            Assert.Equal("Success{a:1}", Site.Send("GET", "/Submit/Dashboard/SaveProperties/" + id + "?data={a:1}").Text());
+            Assert.Equal("Success{price:120}", Site.Send("GET", "/Submit/Dashboard/SaveProperties/" + id + "?data={price:120}").Text());
+            Site.Send("GET", "/Submit/Dashboard/SaveProperties/" + id + "?data={price:130}");
+            Assert.Equal("130", Xoe.Values(id)["price"]);
         }
 
         [Fact]

@@ -53,6 +53,13 @@ namespace Prop.UI.Areas.Submit.Controllers
         {
             // receives the id for which aspects are set up
             // also, the object id is being passed inside 'data'
+            var oe = new XOE();
+            var props = data.JsonTo<CommunicationBase>(new CommunicationBase());
+            var result = oe.XObjects.EFRepository().Get(x => x.Id == id, "Error Exist(s)");
+            result.ClearProperties(props, oe);
+            oe.XObjects.EFRepository().Save();
+            result.NewInstanceL1(props, oe);
+            oe.XObjects.EFRepository().Save();
             return Content("Success" + data);
         }
 
