@@ -47,6 +47,7 @@ namespace Services.Controllers
         protected override Invoice Detail(long Id)
         {
             var context = new ProductsEntities();
+            context.Configuration.LazyLoadingEnabled = false;
             var r = context.EFRepository(c => c.Invoices);
             r.EfException += repository_EfException;
 
@@ -268,6 +269,7 @@ namespace Services.Controllers
                 };
             
             var context = new ProductsEntities();
+            context.Configuration.LazyLoadingEnabled = false;
             var r = context.EFRepository(c => c.Invoices);
             var obj = r.Fetch<InvoiceFetcher>().GetInvoice(id);
 			

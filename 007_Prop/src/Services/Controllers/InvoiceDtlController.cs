@@ -18,6 +18,7 @@ namespace Services.Controllers
         protected override InvoiceDtl Detail(long Id)
         {
             var context = new ProductsEntities();
+            context.Configuration.LazyLoadingEnabled = false;
             var r = context.EFRepository(c => c.InvoiceDtls);
             var obj = r.Fetch<InvoiceDtlFetcher>().GetInvoiceDtl(Id);
             if (obj == null) throw new Exception("Object not found.");

@@ -15,6 +15,7 @@ namespace Services.Controllers
         protected override User Detail(long Id)
         {
             var ctx = new ProductsEntities();
+            ctx.Configuration.LazyLoadingEnabled = false;
             var repository = ctx.Users.EFRepository();
             var entity = repository.Fetch<UserFetcher>().GetUser(Id);
             return entity != null ? entity : null;
@@ -64,6 +65,7 @@ namespace Services.Controllers
                     {
 
                         var ctx = new ProductsEntities();
+                        ctx.Configuration.LazyLoadingEnabled = false;
                         var entity = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(helper.Login.User_MobileNumber, helper.Login.User_Password);
                         return entity;
                     }
@@ -71,6 +73,7 @@ namespace Services.Controllers
                     {
 
                         var ctx = new ProductsEntities();
+                        ctx.Configuration.LazyLoadingEnabled = false;
                         var entity = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(helper.Login.User_MobileNumber);
                         return entity;
                     }

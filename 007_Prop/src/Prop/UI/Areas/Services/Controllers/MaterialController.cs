@@ -11,6 +11,7 @@ namespace Prop.UI.Areas.Services.Controllers
         {
 
             var db = new PublishEntities();
+            db.Configuration.LazyLoadingEnabled = false;
 
             return db.Materials
                 .EFRepository()

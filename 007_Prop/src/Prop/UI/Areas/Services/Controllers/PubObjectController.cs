@@ -12,6 +12,7 @@ namespace Prop.UI.Areas.Services.Controllers
         protected override PubObject Detail(long id)
         {
             var entities = new PublishEntities();
+            entities.Configuration.LazyLoadingEnabled = false;
             return EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(id);
         }
         #endregion
@@ -24,6 +25,7 @@ namespace Prop.UI.Areas.Services.Controllers
                 case PubActions.PubObjectTypes:
                     {
                         var entities = new PublishEntities();
+                        entities.Configuration.LazyLoadingEnabled = false;
                         return EFExtentionMethods.EFRepository(entities, entities.PubObjectTypes).Fetch<PubObjectTypeFetcher>().All().ToList();
                     }
                 case PubActions.ImportCarrier: return PubObjectController.ImportCarrier(helper);

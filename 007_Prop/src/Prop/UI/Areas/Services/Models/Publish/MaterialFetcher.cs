@@ -7,7 +7,7 @@ namespace Prop.UI.Areas.Services.Models.Publish
     {
         public Material Get(long id)
         {
-            return Set.Include("MaterialTextures").Where(x => x.MaterialId == id).FirstOrDefault();
+            return Set.Include("MaterialTextures.Texture").Where(x => x.MaterialId == id).FirstOrDefault();
         }
 
     }

@@ -26,11 +26,13 @@ namespace Prop.UI.Areas.Services.Models.Publish
         public PubObject GetPubObject(long id)
         {
             return Set.Include("PubObjectType")
-            .Include("PubObjectRefs1")
-            .Include("PubObjects1")
+            .Include("PubObjectRefs.Position")
+            .Include("PubObjectRefs1.Position")
+            .Include("PubObjects1.Position")
             .Include("Position")
             .Include("GeometryMaterials.Geometry")
             .Include("GeometryMaterials.Material")
+            .Include("GeometryMaterials.Position")
             .Where(x => x.Id == id).FirstOrDefault();
         }
         public List<PubObjectFace> GetChildren(long id)
