@@ -245,6 +245,44 @@ namespace Tests
         }
 
         [Fact]
+        public void AnInvoiceOfAUserWithManyAndACopiedObjectAnswerWithTheRelationsTheirFetchersLoadOnly()
+        {
+            long Id(string api, object body) => (long)Call("/api/" + api, body)[api + "_ID"];
+            var product = Id("Product", new { Product_Groups_Ref = 1 });
+            var details = new[] { Id("ProductDtl", new { ProductDtl_Products_Ref = product }), Id("ProductDtl", new { ProductDtl_Products_Ref = product }) };
+            var user = Id("User", new { User_FirstName = "Sara" });
+            var invoice = 0L;
+            for (var i = 0; i < 10; i++)
+            {
+                invoice = Id("Invoice", new { Invoice_Users_Ref = user });
+                foreach (var d in details) Call("/api/InvoiceDtl", new { InvoiceDtl_Invoices_Ref = invoice, InvoiceDtl_ProductDtls_Ref = d, InvoiceDtl_Amount = 1 });
+            }
+            var src = NewObject(4, "shelf");
+            src.GeometryMaterials.Add(Part(new Material { Name = "m" }, 1));
+            src.PubObjects1.Add(NewObject(1, "child"));
+            src.PubObjectRefs.Add(new PubObjectRef { PubObject_Ref = 110, Position = At(0, 4) });
+            Stored(src);
+            var copy = 0L;
+            for (var i = 0; i < 3; i++) copy = (long)Call("/api/PubObject/" + (int)PubActions.Copy, new { PubId = src.Id });
+
+            var answer = Site.Send("GET", "/api/Invoice/" + invoice).Text();
+            Assert.True(answer.Length < 100000, answer.Length + " characters");
+            var lines = JToken.Parse(answer)["InvoiceDtls"];
+            Assert.Equal(details, lines.Select(l => (long)l["ProductDtl"]["ProductDtl_ID"]).OrderBy(x => x));
+            Assert.All(lines, l => Assert.Equal(product, (long)l["ProductDtl"]["Product"]["Product_ID"]));
+
+            answer = Site.Send("GET", "/api/PubObject/" + copy).Text();
+            Assert.True(answer.Length < 100000, answer.Length + " characters");
+            var shown = JToken.Parse(answer);
+            Assert.Equal(4, (int)shown["PubObjectType"]["Id"]);
+            Assert.Equal(new object[] { 110L, 4.0 }, shown["PubObjectRefs"].Select(r => new object[] { (long)r["PubObject_Ref"], (double)r["Position"]["Y"] }).Single());
+            Assert.Equal("copy " + src.PubObjects1.Single().Id + ":child", (string)shown["PubObjects1"].Single()["Name"]);
+            var part = shown["GeometryMaterials"].Single();
+            Assert.Equal(new object[] { src.GeometryMaterials.Single().GeometryId, "copy m", 1.0 },
+                new object[] { (long)part["Geometry"]["GeometryId"], (string)part["Material"]["Name"], (double)part["Position"]["X"] });
+        }
+
+        [Fact]
         public void LoadHolderPagesTheLayoutsProductsInP047OrderWithTheirObjects()
         {
             var layout = NewObject(4, "layout");
