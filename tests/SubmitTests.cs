@@ -171,7 +171,7 @@ namespace Tests
             long sell = Xoe.Category("فروش"), rent = Xoe.Category("اجاره");
             var id = Submit("{\"Part\":0,\"Cats\":[" + sell + "],\"Priorities\":[0,5],\"Data\":\"{title:'first car',rooms:3,show:true,note:'" + new string('x', 31) + "'}\"}");
             var values = Xoe.Values(id);
-            Assert.Equal(new[] { "first car", "3", "True|true", new string('x', 31) }, new[] { "title", "rooms", "show", "note" }.Select(x => values[x]));
+            Assert.Equal(new[] { "first car", "3", "True", new string('x', 31) }, new[] { "title", "rooms", "show", "note" }.Select(x => values[x]));
 
             Assert.Equal("\"success|" + id + "\"", Post("/api/Submit/" + Guid.NewGuid(), "{\"Id\":" + id + ",\"Part\":0,\"Cats\":[" + rent + "],\"Data\":\"{title:'second car'}\"}"));
             using (var xoe = new XOE())

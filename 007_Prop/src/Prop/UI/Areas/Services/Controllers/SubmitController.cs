@@ -191,7 +191,7 @@ namespace Prop.UI.Areas.Services.Controllers
             {
                 OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, Flag = bool.Parse(st.Value.ToString().ToLower()) });
             }
-            if (st.Name.IndexOf("tmp_") == 0)
+            else if (st.Name.IndexOf("tmp_") == 0)
             {
                 OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XTemp = new XTemp { Value = st.Value.ToString() } });
             }
