@@ -19,13 +19,11 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Runs once before SubmitTests: the ad tree (Initialize/FirstTime) and a dashboard draft (properties title, order,
-    /// color). api/Submit (SubmitController.BaseCache) knows only the properties and categories there are at its first call.
+    /// Runs once before SubmitTests: the ad tree (Initialize/FirstTime).
     /// </summary>
     public class SubmitSeed
     {
         public readonly string FirstTime = Site.Send("GET", "/Submit/Initialize/FirstTime").Text();
-        public SubmitSeed() { Site.Send("GET", "/Submit/Dashboard"); }
     }
 
     /// <summary>
@@ -91,6 +89,8 @@ namespace Tests
                 Assert.True(xoe.XObjects.Any(o => o.Id == obj));
                 Assert.Equal(cat, xoe.XCategories.Single(c => c.XName.XTerm.Value == "under-" + cat).Parent);
             }
+            var late = Submit("{\"Part\":0,\"Cats\":[" + Xoe.Category("under-" + cat) + "],\"Data\":\"{}\"}");
+            using (var xoe = new XOE()) Assert.Equal("under-" + cat, xoe.XCategoryObjectMaps.Single(m => m.Object == late).XCategory.XName.XTerm.Value);
         }
 
         [Fact]
@@ -173,14 +173,15 @@ namespace Tests
             var values = Xoe.Values(id);
             Assert.Equal(new[] { "first car", "3", "True", new string('x', 31) }, new[] { "title", "rooms", "show", "note" }.Select(x => values[x]));
 
-            Assert.Equal("\"success|" + id + "\"", Post("/api/Submit/" + Guid.NewGuid(), "{\"Id\":" + id + ",\"Part\":0,\"Cats\":[" + rent + "],\"Data\":\"{title:'second car'}\"}"));
+            Assert.Equal("\"success|" + id + "\"", Post("/api/Submit/" + Guid.NewGuid(), "{\"Id\":" + id + ",\"Part\":0,\"Cats\":[" + rent + "],\"Data\":\"{title:'second car',rooms:4}\"}"));
+            Submit("{\"Id\":" + id + ",\"Part\":0,\"Data\":\"{rooms:5}\"}");
             using (var xoe = new XOE())
             {
                 var obj = xoe.XObjects.Single(o => o.Id == id);
                 Assert.Equal(new object[] { 0, 5d, rent }, new object[] { obj.Partition, obj.XPriority.P1, obj.XCategoryObjectMaps.Single().Category });
-                Assert.Equal("first car", xoe.XValues.Where(v => v.Log_Object == id && v.Object == null).Single().XWord.Value);
+                Assert.Equal(new[] { "3", "4", "first car" }, xoe.XValues.Where(v => v.Log_Object == id && v.Object == null).ToList().Select(v => v.Face<ValueFace, XValue>().Value.ToString()).OrderBy(x => x));
             }
-            Assert.Equal("second car", Xoe.Values(id)["title"]);
+            Assert.Equal(new[] { "second car", "5" }, new[] { "title", "rooms" }.Select(x => Xoe.Values(id)[x]));
             Assert.Contains("Id:NotFound", Post("/api/Submit/" + Guid.NewGuid(), "{\"Id\":-5,\"Part\":0,\"Data\":\"{}\"}"));
         }
 

@@ -21,11 +21,9 @@ namespace Prop.UI.Areas.Services.Controllers
             var OE = new XOE();
             // init BaseCache
             if (BaseCache == null) BaseCache = new Dictionary<string, List<KV<long, string>>>();
-            if (!BaseCache.Keys.Any(y => y == "prp"))
-                BaseCache["prp"] = EFExtentionMethods.EFRepository(OE, OE.XProperties).Include(new[] { "XName.XTerm" }).Select(x => new KV<long, string> { Key = x.Name, Value = x.XName.XTerm.Value }).ToList();
+            BaseCache["prp"] = EFExtentionMethods.EFRepository(OE, OE.XProperties).Include(new[] { "XName.XTerm" }).Select(x => new KV<long, string> { Key = x.Name, Value = x.XName.XTerm.Value }).ToList();
             List<KV<string, XProperty>> newprp = new List<KV<string, XProperty>>();
-            if (!BaseCache.Keys.Any(y => y == "cat"))
-                BaseCache["cat"] = EFExtentionMethods.EFRepository(OE, OE.XCategories).Filter(x => true, "Error Exist(s)").Select(x => new KV<long, string> { Key = x.Name, Value = x.Name.ToString() }).ToList();
+            BaseCache["cat"] = EFExtentionMethods.EFRepository(OE, OE.XCategories).Filter(x => true, "Error Exist(s)").Select(x => new KV<long, string> { Key = x.Name, Value = x.Name.ToString() }).ToList();
             // init
             CommunicationBase STR = new CommunicationBase();
             // detect STR
