@@ -152,7 +152,9 @@ namespace Tests
             var wrong = signIn("secret3");
             Assert.Equal(HttpStatusCode.InternalServerError, wrong.StatusCode);
             Assert.Contains("User Is not Available!", wrong.Text());
-            Assert.DoesNotContain("SCKEAdmin01", Cookies(signIn("secret2")));
+            var plain = Cookies(signIn("secret2"));
+            Assert.DoesNotContain("SCKEAdmin01", plain);
+            Submit("{\"Part\":0,\"Data\":\"{}\"}", "Cookie: " + plain);
         }
 
         [Fact]
@@ -257,9 +259,9 @@ namespace Tests
             return Site.Send("POST", path, json, headers).Text();
         }
 
-        static long Submit(string json)
+        static long Submit(string json, params string[] headers)
         {
-            var answer = Post("/api/Submit/" + Guid.NewGuid(), json);
+            var answer = Post("/api/Submit/" + Guid.NewGuid(), json, headers);
             Assert.StartsWith("\"success|", answer);
             return long.Parse(answer.Trim('"').Split('|')[1]);
         }

@@ -120,7 +120,7 @@ namespace Prop.UI.Areas.Services.Controllers
 
         private static string UserData(MemberShipCook cook, MemberShipCook admin)
         {
-            return cook.Helper + "|" + admin.IsAdmin().ToString() + "|" + DateTime.Now.ToString() + "|" + HttpContext.Current.Request.UserHostName;
+            return cook.Helper + "|" + (admin != null && admin.IsAdmin()).ToString() + "|" + DateTime.Now.ToString() + "|" + HttpContext.Current.Request.UserHostName;
         }
 
         private static void AppendProperties(List<KV<string, XProperty>> newprp, CommunicationBase STR, XObject OBJ)
