@@ -193,14 +193,14 @@ namespace Tests
             var word = Guid.NewGuid().ToString("N").Substring(0, 10);
             var sell = Xoe.Category("فروش");
             var a = Submit("{\"Part\":0,\"Cats\":[" + sell + "],\"Priorities\":[0,2],\"Data\":\"{word:'a" + word + "',shown:true}\"}");
-            var b = Submit("{\"Part\":0,\"Priorities\":[0,1],\"Data\":\"{word:'b" + word + "',shown:false}\"}");
+            var b = Submit("{\"Part\":0,\"Priorities\":[0,1],\"Parent\":" + a + ",\"Data\":\"{word:'b" + word + "',shown:false}\"}");
             var c = Submit("{\"Part\":10321,\"Data\":\"{word:'c" + word + "'}\"}");
             Func<string, string> ids = query => string.Join(",", Regex.Matches(Site.Send("GET", "/api/XObjs?c=10&i=0&o=word&" + query).Text(), "\"o\":(\\d+)")
                 .Cast<Match>().Select(m => m.Groups[1].Value));
 
             Assert.Equal(b + "," + a, ids("p=Temp&s=*" + word + "*&pr=p1"));
-            Assert.Equal(a + "," + b, ids("p=Temp&s=*" + word + "*&pr=!p1"));
-            Assert.Equal("" + b, ids("p=Temp&s=b" + word));
+            Assert.Equal(a + "," + b, ids("p=Temp&s=*" + word + "*&pr=!p1&f=@word"));
+            Assert.Equal("" + b, ids("p=Temp&s=b" + word + "&spf=word"));
             Assert.Equal("" + c, ids("p=10321&s=*" + word));
             Assert.Equal("" + a, ids("p=All&s=" + a));
             Assert.Equal("" + a, ids("p=Temp&s=*" + word + "*&f=shown"));

@@ -77,7 +77,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     {
                         xobjs = xobjs.Join(xoe.XValues.Include("XProperty.XName.XTerm"), obj => obj.Id,
                                 val => val.Object, (obj, val) => new {obj, val})
-                            .Where(b => b.val.XProperty.XName.XTerm.Value == name)
+                            .Where(b => b.val.XProperty != null && b.val.XProperty.XName.XTerm.Value == name)
                             .Select(b => b.obj);
                     }
                     else
@@ -118,7 +118,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     .Where(
                         b =>
                             b.x.Object.HasValue && (part.HasValue ? b.obj.Partition == part : true) && (
-                                (!sfFlag || sf.Contains(b.x.XProperty.XName.XTerm.Value)) &&
+                                (!sfFlag || b.x.XProperty != null && sf.Contains(b.x.XProperty.XName.XTerm.Value)) &&
                                 (
                                     b.x.Object.ToString() == f.SearchTerm
                                     ||
@@ -260,7 +260,7 @@ namespace Prop.UI.Areas.Services.Controllers
 
                 try
                 {
-                    var _vals = values.Where(x => x.Object == o && x.XProperty.XName.XTerm.Value == y);
+                    var _vals = values.Where(x => x.Object == o && x.XProperty != null && x.XProperty.XName.XTerm.Value == y);
                     if (_vals == null)
                     {
                         return d;
