@@ -234,9 +234,14 @@ namespace Tests
         public void SubmitAdHideAllTurnsShowOffInThePartition()
         {
             var id = Submit("{\"Part\":10323,\"Data\":\"{show:true}\"}");
+            var parent = Submit("{\"Part\":10323,\"Data\":\"{title:'p2'}\"}");
+            var child = Submit("{\"Part\":10323,\"Parent\":" + parent + ",\"Data\":\"{title:'c2',show:true}\"}");
 
             Assert.Equal("\"success\"", Post("/api/SubmitAd/4", "{\"Partition\":\"10323\"}"));
-            Assert.Contains("\"o\":" + id + ",", Site.Send("GET", "/api/XObjs?c=10&i=0&o=show&p=10323&f=!show").Text());
+            var hidden = Site.Send("GET", "/api/XObjs?c=10&i=0&o=show&p=10323&f=!show").Text();
+            Assert.Contains("\"o\":" + id + ",", hidden);
+            Assert.Contains("\"o\":" + child + ",", hidden);
+            Assert.DoesNotContain("\"o\":" + child + ",", Site.Send("GET", "/api/XObjs?c=10&i=0&o=show&p=10323&f=show").Text());
         }
 
         [Fact]

@@ -271,7 +271,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     {
                         foreach (XObject item in xobjs)
                         {
-                            XValue val = item.XValues.FirstOrDefault(x => x.XProperty.XName.XTerm.Value == "show");
+                            XValue val = item.XValues.FirstOrDefault(x => x.XProperty != null && x.XProperty.XName.XTerm.Value == "show");
                             if (val != null)
                                 val.Flag = false;
                         }
