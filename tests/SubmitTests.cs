@@ -208,6 +208,10 @@ namespace Tests
             Assert.Equal("" + a, ids("p=Temp&s=*" + word + "*&cat=" + sell));
             Assert.Equal("", ids("p=Temp&s=" + a + "&o=word,missing"));
             Assert.Contains("\"p\":[\"a" + word + "\",\"\"]", Site.Send("GET", "/api/XObjs?c=10&i=0&p=Temp&s=" + a + "&o=word,missing?").Text());
+
+            // an encoded ampersand is part of the term
+            var d = Submit("{\"Part\":0,\"Data\":\"{word:'d&" + word + "'}\"}");
+            Assert.Equal("" + d, ids("p=Temp&s=*%26" + word + "*"));
         }
 
         [Fact]

@@ -51,6 +51,12 @@ namespace Tests
         }
 
         [Fact]
+        public void ApiFaceUploadHandsItsHelperToUploadOutsideARequest()
+        {
+            Assert.Equal("upload 1 logo", (string)new ApiFace<UploadProbeController, string, object, Nan, NanEnum, int>().Upload(1, new Nan { Value = "logo" }));
+        }
+
+        [Fact]
         public void NewInstanceL1TypesEachValueOfALenientForm()
         {
             var guid = Guid.NewGuid();
@@ -101,6 +107,17 @@ namespace Tests
         protected override string Detail(int id)
         {
             return "probe " + id;
+        }
+    }
+
+    /// <summary>
+    /// An API controller with an upload, for the ApiFace test.
+    /// </summary>
+    public class UploadProbeController : ApiBaseController<string, object, Nan, NanEnum, int>
+    {
+        protected override dynamic Upload(int id, Nan helper)
+        {
+            return "upload " + id + " " + helper.Value;
         }
     }
 

@@ -102,7 +102,7 @@ namespace System.Web.Http
                         string listStr = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
                         if (!listStr.StartsWith("{"))
                         {
-                            listStr = "{\"" + listStr.Replace("&", "\",\"").Replace("=", "\":\"").Replace("[", "[\"").Replace("]", "]\"") + "\"}";
+                            listStr = System.Text.RegularExpressions.Regex.Replace("{\"" + HttpContext.Current.Request.Url.Query.Substring(1).Replace("&", "\",\"").Replace("=", "\":\"").Replace("[", "[\"").Replace("]", "]\"") + "\"}", "(%[0-9A-Fa-f]{2}|\\+)+", m => HttpUtility.JavaScriptStringEncode(HttpContext.Current.Server.UrlDecode(m.Value)));
                         }
                         x = Newtonsoft.Json.JsonConvert.DeserializeObject<Filter>(listStr);
                     }
@@ -173,7 +173,7 @@ namespace System.Web.Http
         }
         public dynamic Post(Iden id)
         {
-            if (HttpContext.Current.Request.Files.Count == 0)
+            if (_HelperForPostFile == null && HttpContext.Current.Request.Files.Count == 0 && (DisableSecurity || ApiUtility.CheckSecurity()))
             {
                 var b = HttpContext.Current.Request.BinaryRead(HttpContext.Current.Request.ContentLength);
                 var xa = System.Text.Encoding.UTF8.GetString(b);
@@ -219,7 +219,7 @@ namespace System.Web.Http
                             string listStr = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
                             if (!listStr.StartsWith("{"))
                             {
-                                listStr = "{\"" + listStr.Replace("&", "\",\"").Replace("=", "\":\"").Replace("[", "[\"").Replace("]", "]\"") + "\"}";
+                                listStr = System.Text.RegularExpressions.Regex.Replace("{\"" + HttpContext.Current.Request.Url.Query.Substring(1).Replace("&", "\",\"").Replace("=", "\":\"").Replace("[", "[\"").Replace("]", "]\"") + "\"}", "(%[0-9A-Fa-f]{2}|\\+)+", m => HttpUtility.JavaScriptStringEncode(HttpContext.Current.Server.UrlDecode(m.Value)));
                             }
                             helper = Newtonsoft.Json.JsonConvert.DeserializeObject<Helper>(listStr);
                         }
