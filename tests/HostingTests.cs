@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using Xunit;
 
@@ -53,6 +54,9 @@ namespace Tests
             var before = logged();
             Site.Send("POST", "/api/SubmitAd/9", "{}");
             Assert.True(logged() > before);
+            // the stack trace is shown as text (Mono writes its frames "in <module>:0")
+            var entry = Site.Send("GET", "/logs/error").Text().Split(new[] { "SubmitAdController.Action" }, StringSplitOptions.None).Last();
+            Assert.DoesNotContain("<", entry.Substring(0, entry.IndexOf("<br/>")));
 
             var log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "007_Prop", "Logs", "err_19000102.htm");
             File.WriteAllText(log, "<div>an error</div>");
