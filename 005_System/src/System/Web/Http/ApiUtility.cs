@@ -21,10 +21,13 @@ namespace System.Web.Http
             throw new Exception(message);
         }
 
+        static readonly string unsetKey = Guid.NewGuid().ToString();
+
+        // appSettings["ApiKey"] and ["ApiCKey"]: the keys of the SecurityKey header and the propskey cookie. Unset, no key matches.
         public static void PrepareSecurity()
         {
-            Key = "{KEY-PLACEHOLDER}";
-            CKey = "{CKEY-PLACEHOLDER}";
+            Key = System.Configuration.ConfigurationManager.AppSettings["ApiKey"] ?? unsetKey;
+            CKey = System.Configuration.ConfigurationManager.AppSettings["ApiCKey"] ?? unsetKey;
         }
 
         public static bool CheckSecurity()
@@ -55,21 +58,21 @@ namespace System.Web.Http
                                 &&
                                 (
                                     (
-                                             HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://192.168.1.17")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://192.168.1.120")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://www.partner-site.example")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://203.0.113.218")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://203.0.113.45")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://203.0.113.44")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://203.0.113.248")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://203.0.113.137")
-                                          || HttpContext.Current.Request.UrlReferrer.ToString().ToLower().StartsWith("http://partner-site.example")
+                                             HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://192.168.1.17"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://192.168.1.120"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://www.partner-site.example"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://203.0.113.218"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://203.0.113.45"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://203.0.113.44"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://203.0.113.248"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://203.0.113.137"
+                                          || HttpContext.Current.Request.UrlReferrer.GetComponents(UriComponents.Scheme | UriComponents.Host, UriFormat.Unescaped) == "http://partner-site.example"
                                     )
                                     || HttpContext.Current.Request.IsLocal
                                 );
                     if (!ss)
                     {
-                        ThrowEx("{\"message\":\"Not Allowed Bridge for " + HttpContext.Current.Request.UrlReferrer.AbsolutePath + ".\" }", null);
+                        ThrowEx("{\"message\":\"Not Allowed Bridge for " + (HttpContext.Current.Request.UrlReferrer != null ? HttpContext.Current.Request.UrlReferrer.AbsolutePath : "") + ".\" }", null);
 
                         return false;
                     }
@@ -184,7 +187,7 @@ namespace Prop.Foundation.Keys
             }
             var s1 = key1.Split('&');
             var s2 = key2.Split('&');
-            return (s1[0] == s2[0] || s1[0] == s2[1] || s1[1] == s2[0]   );
+            return (s1[0] == s2[0] || s1[0] == s2[1] || s1.Length > 1 && s1[1] == s2[0]   );
         }
     }
 }

@@ -7,7 +7,10 @@ namespace Prop.Foundation.UI.Controllers
     public class SecureController : Controller
     {
 
-        protected string Securitykey = "YOUR_SECURITY_KEY";
+        static readonly string unsetSecuritykey = Guid.NewGuid().ToString();
+
+        // appSettings["Securitykey"]: the key of the Security header. Unset, no key matches.
+        protected string Securitykey = System.Configuration.ConfigurationManager.AppSettings["Securitykey"] ?? unsetSecuritykey;
 
         public SecureController()
         {
