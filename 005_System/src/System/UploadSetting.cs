@@ -104,7 +104,7 @@ namespace System
             {
                 return false;
             }
-            if (Exts != null && !Exts.Contains(f.ContentType.ToLower()))
+            if (Exts != null && !Exts.Contains(MimeMapping.GetMimeMapping(f.FileName).ToLower()))
             {
                 return false;
             }
