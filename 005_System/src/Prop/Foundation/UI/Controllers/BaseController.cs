@@ -120,7 +120,7 @@ namespace Prop.Foundation.UI.Controllers
 
         public bool IsMobile()
         {
-            string js = System.Web.HttpContext.Current.Request.UserAgent.ToLower();
+            string js = (System.Web.HttpContext.Current.Request.UserAgent ?? "").ToLower();
             if (js.IndexOf("android") > 0 ||
                 js.IndexOf("webos") > 0 ||
                 js.IndexOf("iphone") > 0 ||
