@@ -317,7 +317,7 @@ namespace Tests
             var cat = "cars-" + Guid.NewGuid().ToString("N");
 
             var id = long.Parse(((string)save(new SubmitHelpers { Partition = "Custom", CustomPartition = 7, Cat = cat, CatParent = "Ads",
-                Priorities = "{p1:4,p7:2}", Reference = parent, Data = "{title:'red car',show:true}" })).Substring(7));
+                Priorities = "{p1:4,p7:2}", Reference = parent, Data = "{title:'red car',show:true,tags:[red,null]}" })).Substring(7));
             using (var xoe = new XOE())
             {
                 var ad = xoe.XObjects.Single(o => o.Id == id);
@@ -326,7 +326,13 @@ namespace Tests
                 Assert.Equal(new[] { cat, "Ads" }, new[] { category.XName.XTerm.Value, category.XCategory1.XName.XTerm.Value });
                 Assert.Equal(parent, xoe.XValues.Single(v => v.Reference == id).Object);
             }
-            Assert.Equal(new[] { "red car", "True" }, new[] { "title", "show" }.Select(x => Xoe.Values(id)[x]));
+            Assert.Equal(new[] { "red car", "True", "red" }, new[] { "title", "show", "tags" }.Select(x => Xoe.Values(id)[x]));
+
+            // the same name under another parent is a category of its own, and a later ad filed there finds that one
+            save(new SubmitHelpers { Cat = cat, CatParent = "فروش", Data = "{}" });
+            var again = long.Parse(((string)save(new SubmitHelpers { Cat = cat, CatParent = "فروش", Data = "{}" })).Substring(7));
+            using (var xoe = new XOE())
+                Assert.Equal("فروش", xoe.XObjects.Single(o => o.Id == again).XCategoryObjectMaps.Single().XCategory.XCategory1.XName.XTerm.Value);
         }
 
         [Fact]

@@ -57,12 +57,13 @@ namespace System
     }
 
     public class SampleXKeyBase : XKeyBase {
+        static readonly Guid SampleKey = Guid.NewGuid();
         public SampleXKeyBase()
         {
-            // This handler returns its input unchanged. Each construction registers it under a
-            // fresh Guid, so the registry grows with every instance.
+            // This handler returns its input unchanged. Every construction registers it under the
+            // same Guid, replacing the earlier one.
             onReview = new XKeySecurtyReviewHandle((long obj, CommunicationBase com) => { return com; });
-            AppendKey(Guid.NewGuid(), onReview);
+            AppendKey(SampleKey, onReview);
         }
     }
     

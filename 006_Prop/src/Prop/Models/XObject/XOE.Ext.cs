@@ -6,7 +6,7 @@ using Prop.Models.XObject.Helpers;
 namespace Prop.Models.XObject
 {
     /// <summary>
-    /// Each call opens its own XOE context, which is not disposed here.
+    /// Each call opens its own XOE context; Values leaves it open for the values' lazy loads.
     /// </summary>
     public static class Extensions
     {
@@ -16,12 +16,12 @@ namespace Prop.Models.XObject
         /// </summary>
         public static List<string> PropertiesStartWith(this long objectId, string startPart)
         {
-            var o = new XOE();
-            return o.EFRepository<XOE, XValue>(o.XValues)
-                .Include("XDateTime", "XFloat", "XGuid", "XImage", "XLong", "XString", "XText", "XWord", "XTemp")
-                .Where(x => x.Object == objectId && x.XProperty.XName.XTerm.Value.StartsWith(startPart))
-                .Select(x => x.XProperty.XName.XTerm.Value).OrderBy(x => x)
-                .ToList();
+            using (var o = new XOE())
+                return o.EFRepository<XOE, XValue>(o.XValues)
+                    .Include("XDateTime", "XFloat", "XGuid", "XImage", "XLong", "XString", "XText", "XWord", "XTemp")
+                    .Where(x => x.Object == objectId && x.XProperty.XName.XTerm.Value.StartsWith(startPart))
+                    .Select(x => x.XProperty.XName.XTerm.Value).OrderBy(x => x)
+                    .ToList();
         }
 
         /// <summary>

@@ -102,11 +102,11 @@ namespace Prop.Models.XObject {
 
 
         /// <summary>
-        /// Compares the trimmed text against stored tag values. AppendTags stores tags with quotes
-        /// removed, so a tag containing quotes is never found and gets added again.
+        /// Compares the trimmed text, with quotes removed as AppendTags stores it, against stored
+        /// tag values.
         /// </summary>
         public static Boolean TagExist(this XObject o,String s, XOE oe) {
-            s = s.Trim();
+            s = s.Trim().Replace("\"", "");
 
             return EFExtentionMethods.EFRepository<XOE, XObject>(oe, oe.XObjects).Any(x => x.Id == o.Id && x.XWords.Any(y => y.Value == s), "Error Exist(s)");
         }
@@ -139,7 +139,7 @@ namespace Prop.Models.XObject {
         public static XObject AppendTags(this XObject o, List<String> tags, XOE xoe) {
 
             foreach (var t in tags) {
-                if (!o.TagExist(t, xoe)) {
+                if (!o.TagExist(t, xoe) && !o.XWords.Any(x => x.Value == t.Trim().Replace("\"", ""))) {
                     // New tags get a fixed weight of 90.
                     o.XWords.Add(new XWord() { Value = t.Trim().Replace("\"","") , XValue = new XValue() { Weight = 90}});
                 }
@@ -152,7 +152,7 @@ namespace Prop.Models.XObject {
             
             for (int i = 0; i < cats.Count; i++) {
                 var c = cats[i];
-                if (!o.CategoryExist(c, xoe)) {
+                if (!o.CategoryExist(c, xoe) && !o.XCategoryObjectMaps.Any(x => x.Category == c)) {
                     o.XCategoryObjectMaps.Add(new XCategoryObjectMap() { Category = c});
                     modified = true;
                 }
@@ -214,9 +214,8 @@ namespace Prop.Models.XObject {
             }
 
             else {
-               // This fallback looks the category up by name alone. Two stored categories with the
-               // same name under different parents make this ambiguous.
-               return EFExtentionMethods.EFRepository<XOE, XCategory>(xoe, xoe.XCategories).Get(x => x.XName.XTerm.Value == name.Replace("\"", ""), "Error Exist(s)");
+               // With a parent, the stored category is looked up under that parent.
+               return EFExtentionMethods.EFRepository<XOE, XCategory>(xoe, xoe.XCategories).Get(x => x.XName.XTerm.Value == name.Replace("\"", "") && (String.IsNullOrEmpty(parent) || x.XCategory1.XName.XTerm.Value == parent), "Error Exist(s)");
             }
         }
 
@@ -247,7 +246,7 @@ namespace Prop.Models.XObject {
             }
 
             else {
-                return EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.XName.XTerm.Value == name, "Error Exist(s)");
+                return EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.XName.XTerm.Value == name && (String.IsNullOrEmpty(parent) || x.XLocation1.XName.XTerm.Value == parent), "Error Exist(s)");
             }
         }
 
@@ -279,7 +278,7 @@ namespace Prop.Models.XObject {
             }
 
             else {
-                return EFExtentionMethods.EFRepository<XOE, XGroup>(xoe, xoe.XGroups).Get(x => x.XName.XTerm.Value == name, "Error Exist(s)");
+                return EFExtentionMethods.EFRepository<XOE, XGroup>(xoe, xoe.XGroups).Get(x => x.XName.XTerm.Value == name && (String.IsNullOrEmpty(parent) || x.XGroup1.XName.XTerm.Value == parent), "Error Exist(s)");
             }
         }
 
@@ -404,8 +403,7 @@ namespace Prop.Models.XObject {
 
                 foreach (var i in md) {
                     // A field with a null value is treated as a group. Every child value is stored
-                    // under the parent field's property, and children with null values pass to ddd
-                    // unchanged.
+                    // under the parent field's property; children with null values are skipped.
                     if(i.Value != null && !String.IsNullOrEmpty(i.Name)) {
                         var prop = xoe.NewProperty(i.Name);
                         var value = i.Value;
@@ -415,7 +413,7 @@ namespace Prop.Models.XObject {
                         var prop = xoe.NewProperty(i.Name);
                         foreach (var j in (CommunicationBase)i) {
                             var value = j.Value;
-                            ddd(value, prop);
+                            if (value != null) ddd(value, prop);
                         }
                     }
                 }

@@ -114,22 +114,26 @@ namespace Prop.Models.XObject.Helpers
             {
                 return Model.XLong == null ? def : Model.XLong.Value.To<T>(def);
             }
+            else if (typeof(T) == typeof(string))
+            {
+                return Model.XString == null ? def : Model.XString.Value.To<T>(def);
+            }
             else if (typeof(T) == typeof(XString))
             {
-                // For the wrapper types the Value string is converted to T, not the row itself.
-                return Model.XString == null ? def : Model.XString.Value.To<T>(def);
+                // For the wrapper types the row itself is passed, as for XImage.
+                return Model.XString == null ? def : Model.XString.To<T>(def);
             }
             else if (typeof(T) == typeof(XText))
             {
-                return Model.XText == null ? def : Model.XText.Value.To<T>(def);
+                return Model.XText == null ? def : Model.XText.To<T>(def);
             }
             else if (typeof(T) == typeof(XWord))
             {
-                return Model.XWord == null ? def : Model.XWord.Value.To<T>(def);
+                return Model.XWord == null ? def : Model.XWord.To<T>(def);
             }
             else if (typeof(T) == typeof(XTemp))
             {
-                return Model.XTemp == null ? def : Model.XTemp.Value.To<T>(def);
+                return Model.XTemp == null ? def : Model.XTemp.To<T>(def);
             }
             else if (typeof(T) == typeof(bool))
             {
