@@ -94,6 +94,7 @@ namespace System
         /// script file is known to exist.
         /// </summary>
         public static List<string> GeneratedList { get; set; }
+        static readonly object GeneratedListLock = new object();
 
         /// <summary>
         /// Returns the script URL when the name is cached or its file exists under
@@ -102,14 +103,17 @@ namespace System
         /// </summary>
         public static string ValidateJs(this string name)
         {
-            if (GeneratedList == null) GeneratedList = new List<string>();
-            //Validate
-            if (GeneratedList.Any(x => x == name)) return "/contents/scripts/dy/" + name + ".js";
+            lock (GeneratedListLock)
+            {
+                if (GeneratedList == null) GeneratedList = new List<string>();
+                //Validate
+                if (GeneratedList.Any(x => x == name)) return "/contents/scripts/dy/" + name + ".js";
+            }
             var appPath = System.Web.HttpContext.Current.Server.MapPath("/");
             var fileName = "contents\\scripts\\dy\\" + name + ".js";
             if (System.IO.File.Exists(appPath + fileName))
             {
-                GeneratedList.Add(name);
+                lock (GeneratedListLock) GeneratedList.Add(name);
                 return "/contents/scripts/dy/" + name + ".js";
             }
             
@@ -122,7 +126,7 @@ namespace System
         /// </summary>
         public static string GenerateJs(this string s, string name)
         {
-            if (GeneratedList == null) GeneratedList = new List<string>();
+            lock (GeneratedListLock) if (GeneratedList == null) GeneratedList = new List<string>();
             var fileName = "contents\\scripts\\dy\\" + name + ".js";
             
             if (ValidateJs(name) != "") return "/contents/scripts/dy/" + name + ".js";
@@ -134,13 +138,15 @@ namespace System
                 // CreateNew throws if the file appeared after the check or the folder is missing.
                 // The catch turns any failure into a returned "error:" string, so callers must
                 // test that prefix rather than expect an exception.
-                var myFile = new System.IO.FileStream(appPath + fileName, FileMode.CreateNew);
-                var fileSave = new byte[s.Length];
-                // Encoding.UTF8.GetBytes writes no byte order mark.
-                fileSave = System.Text.Encoding.UTF8.GetBytes(s);
-                myFile.Write(fileSave, 0, fileSave.Length);
-                myFile.Close();
-                GeneratedList.Add(name);
+                using (var myFile = new System.IO.FileStream(appPath + fileName, FileMode.CreateNew))
+                {
+                    var fileSave = new byte[s.Length];
+                    // Encoding.UTF8.GetBytes writes no byte order mark.
+                    fileSave = System.Text.Encoding.UTF8.GetBytes(s);
+                    myFile.Write(fileSave, 0, fileSave.Length);
+                    myFile.Close();
+                }
+                lock (GeneratedListLock) GeneratedList.Add(name);
                 return "/contents/scripts/dy/" + name + ".js";
             }
             catch (Exception ex)
