@@ -12,9 +12,10 @@ namespace System
     /// </summary>
     public static string ToDynamic(this string s, bool secondLanguage=false)
     {
-      var c = new DynamicEntities();
-      var f = c.EFRepository<DynamicEntities, DynamicText>(c.DynamicTexts).Fetch<DynamicTextFetcher>().GetTexts()
-        .Where(x => x.DynamicText_EnumName == s).FirstOrDefault();
+      DynamicText f;
+      using (var c = new DynamicEntities())
+        f = c.EFRepository<DynamicEntities, DynamicText>(c.DynamicTexts).Fetch<DynamicTextFetcher>().GetTexts()
+          .Where(x => x.DynamicText_EnumName == s).FirstOrDefault();
 
       // A missing key comes back as "#[key]", never as null.
       if (f == null) return "#[" + s + "]";

@@ -45,8 +45,9 @@ namespace System
       catch (Exception ex)
       {
         // Subscribers can't be attached inside the constructor, so this event is raised with no
-        // handler attached and Context stays null.
+        // handler attached; the exception goes on to the caller.
         this.OnExcaption(EFRepositoryErrorTypes.CreateInstance, "Please Check Connection And Try Again.",null, ex);
+        throw;
       }
     }
 
