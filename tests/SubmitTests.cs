@@ -109,6 +109,7 @@ namespace Tests
             Assert.Equal("Success{price:120}", Site.Send("GET", "/Submit/Dashboard/SaveProperties/" + id + "?data={price:120}").Text());
             Site.Send("GET", "/Submit/Dashboard/SaveProperties/" + id + "?data={price:130}");
             Assert.Equal("130", Xoe.Values(id)["price"]);
+            Assert.Equal("Success{note:&#39;&lt;b&gt;new&lt;/b&gt;&#39;}", Post("/Submit/Dashboard/SaveProperties/" + id, "{\"data\":\"{note:'<b>new</b>'}\"}"));
         }
 
         [Fact]
@@ -176,7 +177,7 @@ namespace Tests
             Assert.Equal(new[] { "first car", "3", "True", new string('x', 31) }, new[] { "title", "rooms", "show", "note" }.Select(x => values[x]));
 
             Assert.Equal("\"success|" + id + "\"", Post("/api/Submit/" + Guid.NewGuid(), "{\"Id\":" + id + ",\"Part\":0,\"Cats\":[" + rent + "],\"Data\":\"{title:'second car',rooms:4}\"}"));
-            Submit("{\"Id\":" + id + ",\"Part\":0,\"Data\":\"{rooms:5}\"}");
+            Submit("{\"Id\":" + id + ",\"Part\":0,\"Cats\":[],\"Data\":\"{rooms:5}\"}");
             using (var xoe = new XOE())
             {
                 var obj = xoe.XObjects.Single(o => o.Id == id);
@@ -220,7 +221,8 @@ namespace Tests
             var n = Guid.NewGuid().ToString("N").Substring(0, 8);
             var id = Submit("{\"Part\":0,\"Data\":\"{a" + n + ":one,b" + n + ":two,c" + n + ":three}\"}");
 
-            Assert.Equal("\"success\"", Post("/api/SubmitAd/2", "{\"ObjId\":" + id + ",\"Data\":\"{a" + n + ":1}\",\"Part\":\"b" + n + "\",\"Html\":\"x\"}"));
+            Assert.Equal("\"denied\"", Post("/api/SubmitAd/2", "{\"ObjId\":" + id + ",\"Data\":\"{a" + n + ":1}\"}"));
+            Assert.Equal("\"success\"", Post("/api/SubmitAd/2", "{\"SecKey\":\"" + AdminKey() + "\",\"ObjId\":" + id + ",\"Data\":\"{a" + n + ":1}\",\"Part\":\"b" + n + "\",\"Html\":\"x\"}"));
             Assert.Equal(new[] { "c" + n }, Xoe.Values(id).Keys.ToArray());
         }
 
@@ -229,7 +231,8 @@ namespace Tests
         {
             var id = Submit("{\"Part\":10322,\"Data\":\"{}\"}");
 
-            Assert.Equal("\"success\"", Post("/api/SubmitAd/3", "{\"ObjId\":" + id + "}"));
+            Assert.Equal("\"denied\"", Post("/api/SubmitAd/3", "{\"ObjId\":" + id + "}"));
+            Assert.Equal("\"success\"", Post("/api/SubmitAd/3", "{\"SecKey\":\"" + AdminKey() + "\",\"ObjId\":" + id + "}"));
             using (var xoe = new XOE()) Assert.Equal(5, xoe.XObjects.Single(o => o.Id == id).Partition);
             Assert.Equal("10322", Xoe.Values(id)["Partition"]);
         }
@@ -241,7 +244,8 @@ namespace Tests
             var parent = Submit("{\"Part\":10323,\"Data\":\"{title:'p2'}\"}");
             var child = Submit("{\"Part\":10323,\"Parent\":" + parent + ",\"Data\":\"{title:'c2',show:true}\"}");
 
-            Assert.Equal("\"success\"", Post("/api/SubmitAd/4", "{\"Partition\":\"10323\"}"));
+            Assert.Equal("\"denied\"", Post("/api/SubmitAd/4", "{\"Partition\":\"10323\"}"));
+            Assert.Equal("\"success\"", Post("/api/SubmitAd/4", "{\"SecKey\":\"" + AdminKey() + "\",\"Partition\":\"10323\"}"));
             var hidden = Site.Send("GET", "/api/XObjs?c=10&i=0&o=show&p=10323&f=!show").Text();
             Assert.Contains("\"o\":" + id + ",", hidden);
             Assert.Contains("\"o\":" + child + ",", hidden);
@@ -253,7 +257,8 @@ namespace Tests
         {
             var cat = Xoe.Category("پزشکی");
 
-            Assert.Equal("\"success\"", Post("/api/SubmitAd/5", "{\"CatTerm\":" + cat + ",\"CatEdit\":\"Medical\"}"));
+            Assert.Equal("\"denied\"", Post("/api/SubmitAd/5", "{\"CatTerm\":" + cat + ",\"CatEdit\":\"Medical\"}"));
+            Assert.Equal("\"success\"", Post("/api/SubmitAd/5", "{\"SecKey\":\"" + AdminKey() + "\",\"CatTerm\":" + cat + ",\"CatEdit\":\"Medical\"}"));
             using (var xoe = new XOE()) Assert.Equal("Medical", xoe.XTerms.Single(t => t.ValueId == cat).Value);
         }
 
@@ -273,6 +278,19 @@ namespace Tests
             var answer = Post("/api/Submit/" + Guid.NewGuid(), json, headers);
             Assert.StartsWith("\"success|", answer);
             return long.Parse(answer.Trim('"').Split('|')[1]);
+        }
+
+        /// <summary>
+        /// The SecKey a signed-in administrator sends: the AdminKey of the Admin01 cookie SignIn writes.
+        /// </summary>
+        static string AdminKey()
+        {
+            var name = "adm" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Xoe.NewUser(name, "pass-2", true);
+            var key = Guid.NewGuid();
+            Site.Send("GET", "/Submit/SignUp?key=" + key);
+            var cookies = Cookies(Site.Send("GET", "/Submit/SignUp/SignIn?user=" + name + "&pass=Adminpass-2&ikey=" + key));
+            return Regex.Match(cookies, "\"AdminKey\":\"([0-9a-f-]{36})\"").Groups[1].Value;
         }
 
         static string Cookies(HttpResponseMessage answer)

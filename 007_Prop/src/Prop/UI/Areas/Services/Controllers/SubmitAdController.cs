@@ -59,8 +59,9 @@ namespace Prop.UI.Areas.Services.Controllers
                     return " quest";
                 case SubmitAdActions.Save:
                     Guid sec_key = helper.SecKey;
-                    if (!session && !SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
-                        return "denied";
+                    lock (SignUpController.OnlineLock)
+                        if (!session && !SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
+                            return "denied";
                     XOE xoe = new XOE();
                     XObject xobj = null;
                     XCategory cat = null;
@@ -234,6 +235,9 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.Clear:
+                    lock (SignUpController.OnlineLock)
+                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
+                            return "denied";
                     xoe = new XOE();
                     xobj = null;
                     xobj = xoe.EFRepository(xoe.XObjects).Get(x => x.Id == helper.ObjId, "Error Exist(s)");
@@ -251,6 +255,9 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.Delete:
+                    lock (SignUpController.OnlineLock)
+                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
+                            return "denied";
                     xoe = new XOE();
                     xobj = null;
                     xobj = xoe.EFRepository(xoe.XObjects).Get(x => x.Id == helper.ObjId, "Error Exist(s)");
@@ -263,6 +270,9 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.HideAll:
+                    lock (SignUpController.OnlineLock)
+                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
+                            return "denied";
                     xoe = new XOE();
                     Int32 part = helper.Partition.To(0);
                     List<XObject> xobjs = xoe.EFRepository(xoe.XObjects).Include("XValues.XProperty.XName.XTerm")
@@ -280,6 +290,9 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.CatEdit:
+                    lock (SignUpController.OnlineLock)
+                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
+                            return "denied";
                     xoe = new XOE();
                     XTerm term = xoe.EFRepository(xoe.XTerms).Get(x => x.ValueId == helper.CatTerm, "Error Exist(s)");
                     if (term != null)

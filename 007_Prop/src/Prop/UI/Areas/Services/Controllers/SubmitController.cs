@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
@@ -10,7 +11,7 @@ namespace Prop.UI.Areas.Services.Controllers
 {
     public class SubmitController : ApiBaseController<Nan, Nan, XSubmit, NanEnum, Guid> 
     {
-        public static Dictionary<string, List<KV<long, string>>> BaseCache { get; set; } // prp , cat
+        public static ConcurrentDictionary<string, List<KV<long, string>>> BaseCache { get; set; } = new ConcurrentDictionary<string, List<KV<long, string>>>(); // prp , cat
 
         protected override object ActionKey(System.Guid action, XSubmit helper)
         {
@@ -20,7 +21,7 @@ namespace Prop.UI.Areas.Services.Controllers
             var sNowTicks = DateTime.Now.Ticks;
             var OE = new XOE();
             // init BaseCache
-            if (BaseCache == null) BaseCache = new Dictionary<string, List<KV<long, string>>>();
+            if (BaseCache == null) BaseCache = new ConcurrentDictionary<string, List<KV<long, string>>>();
             BaseCache["prp"] = EFExtentionMethods.EFRepository(OE, OE.XProperties).Include(new[] { "XName.XTerm" }).Select(x => new KV<long, string> { Key = x.Name, Value = x.XName.XTerm.Value }).ToList();
             List<KV<string, XProperty>> newprp = new List<KV<string, XProperty>>();
             BaseCache["cat"] = EFExtentionMethods.EFRepository(OE, OE.XCategories).Filter(x => true, "Error Exist(s)").Select(x => new KV<long, string> { Key = x.Name, Value = x.Name.ToString() }).ToList();
@@ -48,7 +49,7 @@ namespace Prop.UI.Areas.Services.Controllers
             }
             // adjust category
             var ExistsCat = false;
-            if (helper.Id != null && OBJ != null && helper.Cats != null && OBJ.XCategoryObjectMaps.FirstOrDefault() != null)
+            if (helper.Id != null && OBJ != null && helper.Cats != null && helper.Cats.Count > 0 && OBJ.XCategoryObjectMaps.FirstOrDefault() != null)
             {
                 OBJ.XCategoryObjectMaps.FirstOrDefault().Category = helper.Cats[0];
                 ExistsCat = true;
@@ -164,7 +165,7 @@ namespace Prop.UI.Areas.Services.Controllers
         {
             if (helper.Priorities != null)
             {
-                for (int i = 0; i <= 6; i++)
+                for (int i = 0; i <= 7; i++)
                 {
                     if (helper.Priorities.Count > i && helper.Priorities[i] > 0)
                     {

@@ -60,7 +60,7 @@ namespace Prop.UI.Areas.Submit.Controllers
             oe.XObjects.EFRepository().Save();
             result.NewInstanceL1(props, oe);
             oe.XObjects.EFRepository().Save();
-            return Content("Success" + data);
+            return Content("Success" + HttpUtility.HtmlEncode(data));
         }
 
 

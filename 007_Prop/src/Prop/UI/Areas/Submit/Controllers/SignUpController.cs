@@ -13,11 +13,13 @@ namespace Prop.UI.Areas.Submit.Controllers
     {
         public static List<Guid> MyKeys { get; set; } = new List<Guid>();
         public static Dictionary<string,long> OnlineAdministrators { get; set; }
-        public static Dictionary<string, string> OnlineAdministratorsKeys { get; set; }
+        public static Dictionary<string, string> OnlineAdministratorsKeys { get; set; } = new Dictionary<string, string>();
+        // requests share MyKeys, OnlineAdministrators and OnlineAdministratorsKeys: reach them under this lock
+        public static readonly object OnlineLock = new object();
 
         public ActionResult Index(Guid? key)
         {
-            if (key != null) MyKeys.Add(key.Value);
+            if (key != null) lock (OnlineLock) MyKeys.Add(key.Value);
             MemberShipCook test = new MemberShipCook().Get("User01");
             if (test != null && test.UserId != 0 && test.IsLogin()) return RedirectToAction("Panel");
             return View();
@@ -47,8 +49,11 @@ namespace Prop.UI.Areas.Submit.Controllers
 
         public ActionResult SignIn(string user, string pass, Guid ikey)
         {
-            if (!MyKeys.Contains(ikey)) return Content("try again after 5 sec!");
-            MyKeys.Remove(ikey);
+            lock (OnlineLock)
+            {
+                if (!MyKeys.Contains(ikey)) return Content("try again after 5 sec!");
+                MyKeys.Remove(ikey);
+            }
             
             var c = new XObjsCaller();
             var hpass = "";
@@ -57,7 +62,7 @@ namespace Prop.UI.Areas.Submit.Controllers
             if (pass.StartsWith("Admin"))
             {
                 isadmin = true;
-                pass = pass.Replace("Admin", "");
+                pass = pass.Substring("Admin".Length);
                 strc += " admin check > ";
             }
             Guid ipass = Guid.Empty;
@@ -80,15 +85,18 @@ namespace Prop.UI.Areas.Submit.Controllers
 
             mc.Create("User01");
 
-            if (OnlineAdministratorsKeys == null) OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
+            lock (OnlineLock) if (OnlineAdministratorsKeys == null) OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
             var asKey = Guid.NewGuid();
-            OnlineAdministratorsKeys.Add(asKey.ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
+            lock (OnlineLock) OnlineAdministratorsKeys.Add(asKey.ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
 
             if (isadmin && us.AdministratorKey != null && (us.AdministratorKey.ToString().ToLower() == MemberShipKeys.AdminAreaKey.ToString().ToLower()))
             {
                 new Prop.UI.Areas.Submit.Controllers.MemberShipCook { UserId = 0, AdminKey = asKey }.Create("Admin01");
-                if (OnlineAdministrators == null) OnlineAdministrators = new Dictionary<string, long>();
-                OnlineAdministrators.Add(asKey.ToString() + "SP" + Ut.Host(), us.Id);
+                lock (OnlineLock)
+                {
+                    if (OnlineAdministrators == null) OnlineAdministrators = new Dictionary<string, long>();
+                    OnlineAdministrators.Add(asKey.ToString() + "SP" + Ut.Host(), us.Id);
+                }
                 strc += " admin ";
             }
 
