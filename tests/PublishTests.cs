@@ -381,6 +381,7 @@ namespace Tests
             Assert.Equal(3, (int)Call("/api/Ftp/0", new { Data = "48656c", Key = key }));
             Assert.Equal(2, (int)Call("/api/Ftp/0", new { Data = "6c6f", Key = key }));
             Assert.Equal("Unpredictable Error Invalid file extension", (string)Call("/api/Ftp/0", new { Key = key, Done = true, Extension = "a/b" }, false));
+            Assert.Equal("Unpredictable Error Invalid file extension", (string)Call("/api/Ftp/0", new { Key = key, Done = true, Extension = "aspx" }, false));
 
             var path = (string)Call("/api/Ftp/0", new { Key = key, Done = true })[0]["path"];
             try

@@ -19,18 +19,23 @@ namespace Prop.UI.Areas.Services.Controllers
                 if (string.IsNullOrEmpty(helper.Extension))
                     helper.Extension = "mp4";
 
-                if (helper.Extension.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
+                // Musics is served as it is: only the media kinds it holds, no page or script the server would run
+                if (helper.Extension.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0
+                    || !new[] { "mp4", "mp3", "m4a", "aac", "wav", "ogg", "webm" }.Contains(helper.Extension.ToLowerInvariant()))
                 {
                     ApiUtility.ThrowEx("Invalid file extension");
                     return null;
                 }
 
                 var fileSave = System.Text.RegularExpressions.Regex.Replace(serverSave.Replace("/", "\\"), "api\\\\ftp", "Musics", System.Text.RegularExpressions.RegexOptions.IgnoreCase) + "\\" + g + "." + helper.Extension;
-                var fs = new System.IO.FileStream(fileSave, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.Write);
-                var all = FtpCache.Files[helper.Key].ToArray();
-                fs.Write(all, 0, all.Length);
-                fs.Close();
-                FtpCache.Files.Remove(helper.Key);
+                lock (FtpCache.Sync)
+                {
+                    var fs = new System.IO.FileStream(fileSave, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.Write);
+                    var all = FtpCache.Files[helper.Key].ToArray();
+                    fs.Write(all, 0, all.Length);
+                    fs.Close();
+                    FtpCache.Files.Remove(helper.Key);
+                }
                 return new List<object>().AddItem<object>(new { path = "/Musics/" + g + "." + helper.Extension });
             }
 
@@ -39,14 +44,17 @@ namespace Prop.UI.Areas.Services.Controllers
                                   .Select(x => Convert.ToByte(helper.Data.Substring(x, 2), 16)).ToArray().ToList();
 
 
-            if (FtpCache.Files == null)
-                FtpCache.Files = new Dictionary<Guid, List<byte>>();
-
-            if (!FtpCache.Files.Keys.Contains(helper.Key))
-                FtpCache.Files.Add(helper.Key, binax);
-            else
+            lock (FtpCache.Sync)
             {
-                FtpCache.Files[helper.Key].AddRange(binax);
+                if (FtpCache.Files == null)
+                    FtpCache.Files = new Dictionary<Guid, List<byte>>();
+
+                if (!FtpCache.Files.Keys.Contains(helper.Key))
+                    FtpCache.Files.Add(helper.Key, binax);
+                else
+                {
+                    FtpCache.Files[helper.Key].AddRange(binax);
+                }
             }
 
 
@@ -57,6 +65,8 @@ namespace Prop.UI.Areas.Services.Controllers
     public class FtpCache
     {
         public static Dictionary<Guid, List<byte>> Files { get; set; }
+        // uploads reach Files and its lists from several requests at once: under this lock
+        public static readonly object Sync = new object();
 
     }
     public class FTPModel
