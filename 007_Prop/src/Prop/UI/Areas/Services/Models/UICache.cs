@@ -10,25 +10,33 @@ namespace Prop.UI.Areas.Services.Models
         public static List<UICacheItem> Items { get; set; }
      
         public static Dictionary<string, Guid> ConstKeys { get; set; }
+        // requests add to and read Items at once: under this lock
+        static readonly object sync = new object();
 
         public static List<CommunicationBase> Get(Guid key, int page, int count)
         {
-            if (Items == null) return new List<CommunicationBase>();
-            var coms=Items.Where(x=>x.CacheKey==key).Select(x => x.Item).Skip(page * count).Take(count).ToList();
-            return coms;
+            lock (sync)
+            {
+                if (Items == null) return new List<CommunicationBase>();
+                var coms=Items.Where(x=>x.CacheKey==key).Select(x => x.Item).Skip(page * count).Take(count).ToList();
+                return coms;
+            }
         }
 
         public static void Add(Guid key, long partition, List<CommunicationBase> coms)
         {
-            if (Items == null) Items = new List<UICacheItem>();
-            foreach (var item in coms)
+            lock (sync)
             {
-                Items.Add(new UICacheItem
+                if (Items == null) Items = new List<UICacheItem>();
+                foreach (var item in coms)
                 {
-                    CacheKey = key,
-                    CachePartition = partition,
-                    Item = item
-                });
+                    Items.Add(new UICacheItem
+                    {
+                        CacheKey = key,
+                        CachePartition = partition,
+                        Item = item
+                    });
+                }
             }
         }
     }

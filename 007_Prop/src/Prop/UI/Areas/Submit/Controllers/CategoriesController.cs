@@ -32,18 +32,22 @@ namespace Prop.UI.Areas.Submit.Controllers
 
         public ActionResult Submit(CatSubmitModel model)
         {
-            XOE oe = new XOE();
-            model.CatLevelUpdate(oe, 0L);
-            oe.SaveChanges();
+            using (XOE oe = new XOE())
+            {
+                model.CatLevelUpdate(oe, 0L);
+                oe.SaveChanges();
+            }
             return Content("");
         }
 
         public ActionResult Remove(long id)
         {
-            XOE oe = new XOE();
-            oe.XCategoryObjectMaps.EFRepository().Delete(z => z.Category == id, "Error Delete(s)");  // remove all child items first
-            oe.XCategories.EFRepository().Delete(x => x.Name == id, "Error Delete(s)"); // XCategory name is targeted
-            oe.SaveChanges();
+            using (XOE oe = new XOE())
+            {
+                oe.XCategoryObjectMaps.EFRepository().Delete(z => z.Category == id, "Error Delete(s)");  // remove all child items first
+                oe.XCategories.EFRepository().Delete(x => x.Name == id, "Error Delete(s)"); // XCategory name is targeted
+                oe.SaveChanges();
+            }
             return Content("success");
         }
 
@@ -81,7 +85,7 @@ namespace Prop.UI.Areas.Submit.Controllers
                 }
                 else
                 {
-                    if (item.id.Value > 9999999L)
+                    if (item.id != null && item.id.Value > 9999999L)
                     {
                         var catnew = new XCategory()
                         {
