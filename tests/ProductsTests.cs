@@ -154,13 +154,17 @@ namespace Tests
         {
             string mobile = "09" + DateTime.Now.Ticks % 1000000000, other = "08" + DateTime.Now.Ticks % 1000000000;
             var id = Id("User", new JObject { ["User_FirstName"] = "Sara", ["User_MobileNumber"] = mobile, ["User_Password"] = "Pw1" });
-            Call("PUT", "/api/User/" + id, new JObject { ["User_FirstName"] = "Sarah", ["User_MobileNumber"] = mobile, ["User_Password"] = "Pw2", ["User_IsSingIn"] = true });
+            Assert.False((bool)Call("POST", "/api/User/0", new JObject { ["IsLogin"] = id }));
+            Assert.Equal(id, (long)Call("POST", "/api/User/3", new JObject { ["Login"] = new JObject { ["User_MobileNumber"] = mobile, ["User_Password"] = "Pw1" } })["User_ID"]);
+            // Signed in by the password; changing the profile keeps the user signed in.
+            Call("PUT", "/api/User/" + id, new JObject { ["User_FirstName"] = "Sarah", ["User_MobileNumber"] = mobile, ["User_Password"] = "Pw2" });
             Assert.Equal("Sarah", (string)Call("GET", "/api/User/" + id)["User_FirstName"]);
-
             Assert.True((bool)Call("POST", "/api/User/0", new JObject { ["IsLogin"] = id }));
+
             Assert.Equal(id, (long)Call("POST", "/api/User/3", new JObject { ["Login"] = new JObject { ["User_MobileNumber"] = mobile, ["User_Password"] = "Pw2" } })["User_ID"]);
             Assert.Equal(JTokenType.Null, Call("POST", "/api/User/3", new JObject { ["Login"] = new JObject { ["User_MobileNumber"] = mobile, ["User_Password"] = "Pw1" } }).Type);
-            Assert.Equal(id, (long)Call("POST", "/api/User/4", new JObject { ["Login"] = new JObject { ["User_MobileNumber"] = mobile } })["User_ID"]);
+            var byMobile = Call("POST", "/api/User/4", new JObject { ["Login"] = new JObject { ["User_MobileNumber"] = mobile } });
+            Assert.Equal(id + " ", byMobile["User_ID"] + " " + byMobile["User_Password"]);
             Call("POST", "/api/User/1", new JObject { ["LogOut"] = id });
             Assert.False((bool)Call("POST", "/api/User/0", new JObject { ["IsLogin"] = id }));
             Call("POST", "/api/User/2", new JObject { ["Login"] = new JObject { ["User_FirstName"] = "Ali", ["User_MobileNumber"] = other } });

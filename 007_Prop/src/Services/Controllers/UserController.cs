@@ -49,6 +49,7 @@ namespace Services.Controllers
                     var LogOut = helper.LogOut;
                     var user = new User();
                     user = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(Convert.ToInt64(LogOut));
+                    if (user == null) throw new Exception("Object not found.");
 
                     user.User_IsSingIn = false;
                     ctx.Users.EFRepository().Save("Save Changes");
@@ -67,6 +68,11 @@ namespace Services.Controllers
                         var ctx = new ProductsEntities();
                         ctx.Configuration.LazyLoadingEnabled = false;
                         var entity = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(helper.Login.User_MobileNumber, helper.Login.User_Password);
+                        if (entity != null)
+                        {
+                            entity.User_IsSingIn = true;
+                            ctx.Users.EFRepository().Save("Save Changes");
+                        }
                         return entity;
                     }
                 case UserAction.Loginmobile:
@@ -75,6 +81,7 @@ namespace Services.Controllers
                         var ctx = new ProductsEntities();
                         ctx.Configuration.LazyLoadingEnabled = false;
                         var entity = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(helper.Login.User_MobileNumber);
+                        if (entity != null) entity.User_Password = null;
                         return entity;
                     }
             }
@@ -125,7 +132,6 @@ namespace Services.Controllers
                 model.User_PostalCode,
                 model.User_RegistrationNumber,
                 model.User_IsGuest,
-                model.User_IsSingIn,
                 model.User_NationalID,
             }, "Error Update(s)");
             r.Save("Save Changes");
