@@ -64,6 +64,8 @@ namespace Tests
             Call("PUT", "/api/Invoice/" + sale[2], delivery);
             var row = Row("Invoices", "Invoice_ID", sale[2]);
             Assert.Equal("Tehran 09121234567 0 ", string.Join(" ", row["Invoice_Address"], row["Invoice_MobileNumber"], row["Invoice_PostalCode"], row["Invoice_Company"]));
+            delivery["Invoice_Location_Ref"] = 1;
+            Assert.Equal("Validate", (string)Call("PUT", "/api/Invoice/" + sale[2], delivery)["Type"]);
             Assert.True((bool)Call("POST", "/api/Invoice/updateTransdfereeInfo/" + sale[1], new JObject { ["Invoice_ID"] = sale[2], ["Invoice_Address"] = "Tabriz" }));
             Assert.Equal("Tabriz", (string)Row("Invoices", "Invoice_ID", sale[2])["Invoice_Address"]);
 

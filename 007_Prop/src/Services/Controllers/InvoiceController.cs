@@ -37,6 +37,7 @@ namespace Services.Controllers
                     {
                         var propertyName = ve.PropertyName;
                         var errorMessage = ve.ErrorMessage;
+                        throw new Exception(propertyName + ": " + errorMessage, ex);
                     }
                 }
             }
@@ -261,17 +262,18 @@ namespace Services.Controllers
             }
 
 
-            if (x1.Count != 0 || x2.Count != 0)
+            if (x1.Count != 0 || x2.Count != 0 || x3.Count != 0)
                 return new ValidationModel
                 {
                     Type = "Validate",
-                    Data = x1.Concat(x2).ToList()
+                    Data = x1.Concat(x2).Concat(x3).ToList()
                 };
             
             var context = new ProductsEntities();
             context.Configuration.LazyLoadingEnabled = false;
             var r = context.EFRepository(c => c.Invoices);
             var obj = r.Fetch<InvoiceFetcher>().GetInvoice(id);
+            if (obj == null) throw new Exception("Object not found.");
 			
 
 			obj.Invoice_Users_Ref = model.Invoice_Users_Ref;
@@ -311,6 +313,7 @@ namespace Services.Controllers
                     {
                         var propertyName = ve.PropertyName;
                         var errorMessage = ve.ErrorMessage;
+                        throw new Exception(propertyName + ": " + errorMessage, ex);
                     }
                 }
             }

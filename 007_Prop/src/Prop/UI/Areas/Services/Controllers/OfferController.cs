@@ -30,6 +30,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     {
                         var propertyName = ve.PropertyName;
                         var errorMessage = ve.ErrorMessage;
+                        throw new Exception(propertyName + ": " + errorMessage, e);
 
                     }
                 }
