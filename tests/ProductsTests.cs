@@ -99,6 +99,7 @@ namespace Tests
             // Left: the sale's first line, 2 × 22000 (20000 + 9% VAT, rounded) less 10% (2000 each) and its 100 bon.
             Assert.Equal("{\"FinalPrice\":\"39,900\",\"FactorPrice\":\"44,000\",\"SiteDiscount\":\"4,100\",\"ProductCount\":1}",
                 Call("DELETE", "/api/InvoiceDtl/" + added).ToString(Formatting.None));
+            Assert.False(Site.Send("DELETE", "/api/InvoiceDtl/" + added).IsSuccessStatusCode);
             Assert.Equal("0 1030", Sql("SELECT concat_ws(' ', (SELECT count(*) FROM \"dbo\".\"InvoiceDtls\" WHERE \"InvoiceDtl_ProductDtls_Ref\" = @p1), " +
                 "\"User_Bon\") FROM \"dbo\".\"Users\" WHERE \"User_ID\" = @p0", sale[1], gift));
         }

@@ -35,14 +35,12 @@ namespace Services.Controllers
                 var obj = r.Fetch<InvoiceDtlFetcher>().GetInvoiceDtl(id);
                 var UserObj = context.EFRepository(c => c.Users).Fetch<UserFetcher>().GetUser(obj.Invoice.Invoice_Users_Ref.Value);
                 UserObj.User_Bon += (int)obj.InvoiceDtl_DiscountBon;
-                context.SaveChanges();
                 context.EFRepository(c => c.InvoiceDtls)
-                 .Delete(w => w.InvoiceDtl_InvoiceDtls_Ref == id, "Error Delete(s)")
-                 .Save("Save Changes");
+                 .Delete(w => w.InvoiceDtl_InvoiceDtls_Ref == id, "Error Delete(s)");
 
                 context.EFRepository(c => c.InvoiceDtls)
-                       .Delete(w => w.InvoiceDtl_ID == id, "Error Delete(s)")
-                       .Save("Save Changes");
+                       .Delete(w => w.InvoiceDtl_ID == id, "Error Delete(s)");
+                context.SaveChanges();
 
 
                 InvoiceController protCtrl = new InvoiceController();
@@ -65,7 +63,7 @@ namespace Services.Controllers
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
         }
 
