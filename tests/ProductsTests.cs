@@ -134,6 +134,9 @@ namespace Tests
             Assert.False((bool)Call("POST", "/api/InvoiceStateDtl?invoiceid=" + invoice + "&state=3")["HasError"]);
             var row = Row("InvoiceStateDtls", "InvoiceStateDtl_ID", id);
             Assert.Equal("7 3", row["InvoiceStateDtl_Users_Ref"] + " " + row["InvoiceStateDtl_InvoiceStates_Ref"]);
+            var next = Id("InvoiceStateDtl", start);
+            Call("POST", "/api/InvoiceStateDtl?invoiceid=" + invoice + "&state=4");
+            Assert.Equal("3 4", Row("InvoiceStateDtls", "InvoiceStateDtl_ID", id)["InvoiceStateDtl_InvoiceStates_Ref"] + " " + Row("InvoiceStateDtls", "InvoiceStateDtl_ID", next)["InvoiceStateDtl_InvoiceStates_Ref"]);
 
             Call("DELETE", "/api/InvoiceStateDtl/" + id);
             Assert.Null(Row("InvoiceStateDtls", "InvoiceStateDtl_ID", id));

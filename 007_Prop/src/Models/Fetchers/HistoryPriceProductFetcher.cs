@@ -53,10 +53,10 @@ namespace Models.Fetchers
 
             List<HistoryPriceProduct> P3 = new List<HistoryPriceProduct>();
             // Builds three points from only the first price and first date: price 100 and date D
-            // give (D+5, 400), (D+6, 500), (D+7, 600).
+            // give (D+5, 400), (D+6, 500), (D+7, 600). Without a price or a date there is no point.
+            if (P1.Count == 0 || P2.Count == 0) return P3;
             for (int i = 1; i < 4; i++)
             {
-                // Indexing [0] throws when either list is empty.
                 P3.Add(new HistoryPriceProduct()
                 {
                     P_Date = P2[0].P_Date.AddDays(i + 4),

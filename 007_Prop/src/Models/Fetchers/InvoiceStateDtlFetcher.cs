@@ -33,13 +33,13 @@ namespace Models.Fetchers
             return invoiceStateDtlnew;
         }
         /// <summary>
-        /// SingleOrDefault throws when the invoice has more than one state row. When it has none, q
-        /// is null and the assignment throws.
+        /// Changes the invoice's latest state row; an invoice with no state row is not found.
         /// </summary>
         public void changestat(long invoiceid, long state)
         {
             ProductsEntities db = new ProductsEntities();
-            InvoiceStateDtl q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Invoices_Ref == invoiceid).SingleOrDefault();
+            InvoiceStateDtl q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Invoices_Ref == invoiceid).OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault();
+            if (q == null) throw new Exception("Object not found.");
             q.InvoiceStateDtl_InvoiceStates_Ref = state;
             db.SaveChanges();
         }
@@ -47,10 +47,9 @@ namespace Models.Fetchers
         public List<Invoice> GetInvoiceByPayment(long UserID)
         {
             ProductsEntities db = new ProductsEntities();
-            // Invoices in states 2 through 4 inclusive. An invoice with several matching rows
-            // appears once per row.
+            // Invoices in states 2 through 4 inclusive, each once however many rows match.
             var q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref >= 2 && w.InvoiceStateDtl_InvoiceStates_Ref <= 4)
-                    .Select(s => s.Invoice).ToList();
+                    .Select(s => s.Invoice).Distinct().ToList();
             return q;
         }
     }
