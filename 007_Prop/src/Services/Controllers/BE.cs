@@ -11,15 +11,17 @@ namespace Services.Controllers
     {
         protected override IEnumerable<S1> Search(F1 f)
         {
-            var ctx = new ProductsEntities();
-            var r = ctx.Groups.EFRepository();
-            var entityList = r.Fetch<GroupFetcher>().GetAll(f);
-            var result = new List<S1>();
-            foreach (var entity in entityList)
+            using (var ctx = new ProductsEntities())
             {
-                result.Add(entity.To(new S1(), new { Id = "Name", Name = "Id" }));
+                var r = ctx.Groups.EFRepository();
+                var entityList = r.Fetch<GroupFetcher>().GetAll(f);
+                var result = new List<S1>();
+                foreach (var entity in entityList)
+                {
+                    result.Add(entity.To(new S1(), new { Id = "Name", Name = "Id" }));
+                }
+                return result;
             }
-            return result;
         }
         protected override S1 Detail(int Id)
         {

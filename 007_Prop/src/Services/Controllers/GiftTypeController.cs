@@ -16,36 +16,42 @@ namespace Services.Controllers
         /// </summary>
         protected override object Insert(GiftTypeModel model)
         {
-            var db = new ProductsEntities();
-            var repository = EFExtentionMethods.EFRepository<ProductsEntities, GiftType>(db, db.GiftTypes);
-            // Subscribed before any repository call so failures are raised instead of passing
-            // silently.
-            repository.EfException += repository_EfException;
-            var item = model.To(new GiftType());
-            repository.Insert(item, "Error Insert").Save("Save Changes").Dispose();
-            return item;
+            using (var db = new ProductsEntities())
+            {
+                var repository = EFExtentionMethods.EFRepository<ProductsEntities, GiftType>(db, db.GiftTypes);
+                // Subscribed before any repository call so failures are raised instead of passing
+                // silently.
+                repository.EfException += repository_EfException;
+                var item = model.To(new GiftType());
+                repository.Insert(item, "Error Insert").Save("Save Changes").Dispose();
+                return item;
+            }
         }
 
         protected override object Update(Int64 id, GiftTypeModel model)
         {
-            var db = new ProductsEntities();
-            var repository = EFExtentionMethods.EFRepository<ProductsEntities, GiftType>(db, db.GiftTypes);
-            repository.EfException += repository_EfException;
-            var item = model.To(new GiftType());
-            // Rows are matched by GiftType_ID, and the item is built fresh from the model, so
-            // unset model fields are written as defaults.
-            repository.Update(o => o.GiftType_ID == id, item, "Error Update(s)").Save("Save Changes").Dispose();
-            return item;
+            using (var db = new ProductsEntities())
+            {
+                var repository = EFExtentionMethods.EFRepository<ProductsEntities, GiftType>(db, db.GiftTypes);
+                repository.EfException += repository_EfException;
+                var item = model.To(new GiftType());
+                // Rows are matched by GiftType_ID, and the item is built fresh from the model, so
+                // unset model fields are written as defaults.
+                repository.Update(o => o.GiftType_ID == id, item, "Error Update(s)").Save("Save Changes").Dispose();
+                return item;
+            }
         }
 
         protected override object Remove(Int64 id)
         {
-            var db = new ProductsEntities();
-            var repository = EFExtentionMethods.EFRepository<ProductsEntities, GiftType>(db, db.GiftTypes);
-            repository.EfException += repository_EfException;
-            // Returns null even when no row had this id.
-            repository.Delete(o => o.GiftType_ID == id, "Error Delete(s)").Save("Save Changes").Dispose();
-            return null;
+            using (var db = new ProductsEntities())
+            {
+                var repository = EFExtentionMethods.EFRepository<ProductsEntities, GiftType>(db, db.GiftTypes);
+                repository.EfException += repository_EfException;
+                // Returns null even when no row had this id.
+                repository.Delete(o => o.GiftType_ID == id, "Error Delete(s)").Save("Save Changes").Dispose();
+                return null;
+            }
         }
 
         /// <summary>

@@ -10,20 +10,22 @@ namespace Services.Controllers
 
         protected override object Insert(Payment model)
         {
-            ProductsEntities entity = new ProductsEntities();
-
-            var test = entity.Payments.Where(w => w.Payment_Users_Ref == model.Payment_Users_Ref && w.Payment_Invoices_Ref == model.Payment_Invoices_Ref).SingleOrDefault();
-
-            if (test != null)
+            using (ProductsEntities entity = new ProductsEntities())
             {
-                test.Payment_PaymentsTypes_Ref = model.Payment_PaymentsTypes_Ref;
-                entity.SaveChanges();
 
-            }
-            else
-            {
-                var repository = entity.Payments.EFRepository().Insert(model, "Error Insert").Save("Save Changes");
+                var test = entity.Payments.Where(w => w.Payment_Users_Ref == model.Payment_Users_Ref && w.Payment_Invoices_Ref == model.Payment_Invoices_Ref).SingleOrDefault();
 
+                if (test != null)
+                {
+                    test.Payment_PaymentsTypes_Ref = model.Payment_PaymentsTypes_Ref;
+                    entity.SaveChanges();
+
+                }
+                else
+                {
+                    var repository = entity.Payments.EFRepository().Insert(model, "Error Insert").Save("Save Changes");
+
+                }
             }
 
             return model;

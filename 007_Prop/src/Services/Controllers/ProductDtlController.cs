@@ -12,17 +12,19 @@ namespace Services.Controllers
 
         protected override ProductDtlModel Detail(long Id)
         {
-            ProductsEntities entity = new ProductsEntities();
-            var repository = entity.ProductDtls.EFRepository();
-            repository.EfException += repository_EfException;
+            using (ProductsEntities entity = new ProductsEntities())
+            {
+                var repository = entity.ProductDtls.EFRepository();
+                repository.EfException += repository_EfException;
 
 
-            var fetcher = repository.Fetch<ProductDtlFetcher>().GetProductDtl(Id);
+                var fetcher = repository.Fetch<ProductDtlFetcher>().GetProductDtl(Id);
 
-            if (fetcher == null)
-                throw new Exception("Object not found.");
+                if (fetcher == null)
+                    throw new Exception("Object not found.");
 
-            return fetcher;
+                return fetcher;
+            }
         }
 
         protected override object Insert(ProductDtlModel model)

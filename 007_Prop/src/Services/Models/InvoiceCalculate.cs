@@ -245,11 +245,13 @@ namespace Services.Models
 
         public static int CalcPriceWithAddedTaxRounded(decimal price)
         {
-            ProductsEntities _UOW = new ProductsEntities();
-            var _Tax = _UOW.EFRepository(_UOW.Settings).Fetch<SettingFetcher>().GetAmountOfField(Services.Enums.Setting.ValueAddedTax);
-            // The tax rate is truncated to an integer percent. For example, price 10000 at 9%
-            // gives 10900, which rounds to 11000.
-            return CalcRoundedPrice(price + (price * Convert.ToInt32(_Tax)) / 100);
+            using (ProductsEntities _UOW = new ProductsEntities())
+            {
+                var _Tax = _UOW.EFRepository(_UOW.Settings).Fetch<SettingFetcher>().GetAmountOfField(Services.Enums.Setting.ValueAddedTax);
+                // The tax rate is truncated to an integer percent. For example, price 10000 at 9%
+                // gives 10900, which rounds to 11000.
+                return CalcRoundedPrice(price + (price * Convert.ToInt32(_Tax)) / 100);
+            }
         } 
 
         #endregion

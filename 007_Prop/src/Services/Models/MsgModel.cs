@@ -36,11 +36,7 @@ namespace Services.Models
         public static string Enter11CharsForMobile { get { return (Utility.SecondLanguage() == false) ? "طول موبایل باید 11 تا باشد" : "Enter 11 Number For Mobile"; } } 
         public static string EnterReceivedMessage { get { return (Utility.SecondLanguage() == false) ? "پیام دریافتی را وارد کنید" : "Enter Received Message"; } } 
         public static string IncorrectUserTxtMsg { get { return (Utility.SecondLanguage() == false) ? "کد وارد شده معتبر نمی باشد" : "Incorrect Entry Code"; } } 
-        /// <summary>
-        /// Shares its English text with InsertedProductSuccessful, so in English a duplicate cart
-        /// item and a successful insert read alike.
-        /// </summary>
-        public static string ThisProductExisted { get { return (Utility.SecondLanguage() == false) ? "این کالا قبلا در سبد خرید شما ثبت شده است" : "This Product Has Been Registed"; } }
+        public static string ThisProductExisted { get { return (Utility.SecondLanguage() == false) ? "این کالا قبلا در سبد خرید شما ثبت شده است" : "This Product Is Already In Your Cart"; } }
         /// <summary>
         /// The Persian text starts with a space; keep it if callers join it after other text.
         /// </summary>
