@@ -44,12 +44,16 @@ namespace Tests
             var rules = new
             {
                 Invoice_MobileNumber = VU.Multi(VU.Empty(), VU.Length(11, 11, true, "11"), VU.OnlyNumber()),
-                Invoice_FirstName = VU.OnlyCharacter()
+                Invoice_FirstName = VU.OnlyCharacter(),
+                Invoice_Address = VU.Length(null, 20),
+                Invoice_Email = VU.Email(),
+                Invoice_PostType = VU.Range(1, 3)
             };
 
-            Assert.Empty(new Invoice { Invoice_MobileNumber = "09121234567", Invoice_FirstName = "علی رضا" }.Validate(rules));
-            Assert.Equal(new[] { "فقط عدد وارد کنید" },
-                new Invoice { Invoice_MobileNumber = "0912123456a", Invoice_FirstName = "Ali" }.Validate(rules).Select(x => x.Message).ToArray());
+            Assert.Empty(new Invoice { Invoice_MobileNumber = "09121234567", Invoice_FirstName = "علی رضا", Invoice_Address = "Tehran",
+                Invoice_Email = "ali@mail.info", Invoice_PostType = 2 }.Validate(rules));
+            Assert.Equal(new[] { "فقط عدد وارد کنید", "مقدار خارج از محدوده است" },
+                new Invoice { Invoice_MobileNumber = "0912123456a", Invoice_FirstName = "Ali", Invoice_PostType = 25 }.Validate(rules).Select(x => x.Message).ToArray());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 
 namespace System
@@ -31,17 +32,16 @@ namespace System
         /// <returns></returns>
         public static ValidateStruct Length(int? min , int? max=null, bool checkNull = false, string msg = "")
         {
-            // A null min or max is concatenated as nothing, so Length(null, 20) yields the
-            // quantifier {,20} and Length(3) yields {3,}.
+            // A null min counts as 0 and a null max is concatenated as nothing, so Length(null, 20)
+            // yields the quantifier {0,20} and Length(3) yields {3,}.
             var vs = new ValidateStruct
             {
                 HasValueChecked=checkNull,
-                ServerRegex = "^(?!.*  )(?=.*[\\w-])[\\w -]{"+min+","+max+"}$",
-                ClientScript = "/^([a-zA-Z0-9_-]){" + min + "," + max + "}$/"
+                ServerRegex = "^(?!.*  )(?=.*[\\w-])[\\w -]{"+(min ?? 0)+","+max+"}$",
+                ClientScript = "/^([a-zA-Z0-9_-]){" + (min ?? 0) + "," + max + "}$/"
             };
-            // When min equals max the caller's msg is used, and with the default msg the message
-            // is empty.
-            vs.Message= min == null ? $"طول داده باید حداکثر {max}باشد" : max==null ? $"حداقل طول داده باید {min} باشد" : min == max ? msg : $"طول داده باید از  {min}بزرگتر باشد و از{max}کوچکتر باشد";
+            // The caller's msg is used when given; otherwise the message names the bounds.
+            vs.Message= msg != "" ? msg : min == null ? $"طول داده باید حداکثر {max}باشد" : max==null ? $"حداقل طول داده باید {min} باشد" : min == max ? $"طول داده باید {min} باشد" : $"طول داده باید از  {min}بزرگتر باشد و از{max}کوچکتر باشد";
             return vs;
         }
 
@@ -53,8 +53,8 @@ namespace System
         /// <returns></returns>
         public static ValidateStruct Image<img>(string msg = "اندازه عکس مناسب نیست") where img : Image
         {
-            // HasValueChecked is set here, unlike Email and Range, which rely only on their
-            // patterns.
+            // HasValueChecked is set here, unlike Email and Range, which let a missing value
+            // pass.
             var vs = new ValidateStruct
             {
                 HasValueChecked = true,
@@ -132,7 +132,7 @@ namespace System
         {
             return new ValidateStruct
             {
-                ServerRegex = "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,3})+)$",
+                ServerRegex = "^([\\w\\.\\-]+)@([\\w\\-]+)((\\.(\\w){2,6})+)$",
                 ClientScript = "/^([\\w-]+(?:\\.[\\w-]+)*)@((?:[\\w-]+\\.)*\\w[\\w-]{0,66})\\.([a-z]{2,6}(?:\\.[a-z]{2})?)$/i",
                 Message = msg
             };
@@ -145,14 +145,17 @@ namespace System
         /// <param name="max"></param>
         /// <param name="msg"></param>
         /// <returns></returns>
-        public static ValidateStruct Range(int? min, int? max, string msg = "مقادیر با هم یکی نیستن")
+        public static ValidateStruct Range(int? min, int? max, string msg = "مقدار خارج از محدوده است")
         {
-            return new ValidateStruct
+            var vs = new ValidateStruct
             {
-                ServerRegex = "^(?!.*  )(?=.*[\\w-])[\\w -]{" + min + "," + max + "}$",
-                ClientScript = "",
+                ServerRegex = "^-?\\d+(\\.\\d+)?$",
+                ClientScript = "/^-?\\d+(\\.\\d+)?$/",
                 Message = msg
             };
+            // The value must be a number from min to max; a null bound leaves that side open.
+            vs.CheckValidate += x => decimal.TryParse(x.ToString(), NumberStyles.Number, CultureInfo.InvariantCulture, out var d) && (min == null || d >= min) && (max == null || d <= max);
+            return vs;
         }
     }
 }
