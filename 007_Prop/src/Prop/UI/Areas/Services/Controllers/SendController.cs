@@ -24,25 +24,29 @@ namespace Prop.UI.Areas.Services.Controllers
                 case SendActions.Default:
                     try
                     {
-                        SmtpClient client = new SmtpClient();
-                        // create a credential
-                        client.Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com";
-                        client.Port = int.Parse(System.Configuration.ConfigurationManager.AppSettings["SmtpPort"] ?? "587");
-                        client.EnableSsl = bool.Parse(System.Configuration.ConfigurationManager.AppSettings["SmtpSsl"] ?? "true");
-                        client.DeliveryMethod = SmtpDeliveryMethod.Network;
-                        client.UseDefaultCredentials = false;
-                        client.Credentials = new NetworkCredential("sender@mailbox.example", "<SMTP_PASSWORD>");
-                        client.Timeout = 20000;
-                        // create a message
-                        MailAddress fromAddress = new MailAddress("sender@mailbox.example", "From Contact Us");
-                        MailAddress toAddress = new MailAddress("inbox@mailbox.example");
-                        MailMessage Message = new MailMessage(fromAddress, toAddress);
-                        Message.Subject = helper.Subject;
-                        Message.Body = helper.Data;
-                        Message.IsBodyHtml = false;
-                        client.Send(Message);
+                        using (SmtpClient client = new SmtpClient())
+                        {
+                            // create a credential
+                            client.Host = System.Configuration.ConfigurationManager.AppSettings["SmtpHost"] ?? "smtp.gmail.com";
+                            client.Port = int.Parse(System.Configuration.ConfigurationManager.AppSettings["SmtpPort"] ?? "587");
+                            client.EnableSsl = bool.Parse(System.Configuration.ConfigurationManager.AppSettings["SmtpSsl"] ?? "true");
+                            client.DeliveryMethod = SmtpDeliveryMethod.Network;
+                            client.UseDefaultCredentials = false;
+                            client.Credentials = new NetworkCredential("sender@mailbox.example", System.Configuration.ConfigurationManager.AppSettings["SmtpPassword"]);
+                            client.Timeout = 20000;
+                            // create a message
+                            MailAddress fromAddress = new MailAddress("sender@mailbox.example", "From Contact Us");
+                            MailAddress toAddress = new MailAddress("inbox@mailbox.example");
+                            using (MailMessage Message = new MailMessage(fromAddress, toAddress))
+                            {
+                                Message.Subject = helper.Subject;
+                                Message.Body = helper.Data;
+                                Message.IsBodyHtml = false;
+                                client.Send(Message);
+                            }
 
-                        return true;
+                            return true;
+                        }
                     }
                     catch (Exception x)
                     {
