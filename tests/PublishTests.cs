@@ -209,12 +209,25 @@ namespace Tests
                 Assert.Equal(new object[] { 110L, pos, 1.0 }, new object[] { carrier.PubObject_Ref, carrier.Position_Ref, carrier.Position.SZ });
             }
 
-            var flat = Call("/api/PubObject/3", new { Ids = new[] { obj.Id } }).Single();
+            var flat = Call("/api/PubObject/3", new { Ids = new[] { obj.Id } }).Single(x => (long)x["pId"] == obj.Id); // and the carrier's
             Assert.Equal(new object[] { part.GeometryMaterialId, part.GeometryId, m.MaterialId, "{mx:2,sx:3,a:0}", obj.Id },
                 new object[] { (long)flat["geomatId"], (long)flat["geoId"], (long)flat["matId"], (string)flat["pos"], (long)flat["pId"] });
             var data = Call("/api/PubObject/4", new { gids = new[] { part.GeometryId }, mids = new[] { m.MaterialId } });
             Assert.Equal("v2", (string)data["gs"][part.GeometryId.ToString()]["v"]);
             Assert.Equal("{s:1}", (string)data["ms"][m.MaterialId.ToString()]);
+
+            // a referenced object's and a child's parts come with the object's position
+            var shelf = NewObject(4);
+            shelf.Position = At(1);
+            var child = NewObject(1, "child");
+            child.GeometryMaterials.Add(Part(m, 5));
+            shelf.PubObjects1.Add(child);
+            var shown = NewObject(1, "shown");
+            shown.GeometryMaterials.Add(Part(m, 7));
+            shelf.PubObjectRefs.Add(new PubObjectRef { PubObject1 = shown, Position = At(0) });
+            Stored(shelf);
+            Assert.Equal(new[] { "{mx:6,a:0}", "{mx:8,a:0}" },
+                Call("/api/PubObject/3", new { Ids = new[] { shelf.Id } }).Select(x => (string)x["pos"]).OrderBy(x => x));
         }
 
         [Fact]

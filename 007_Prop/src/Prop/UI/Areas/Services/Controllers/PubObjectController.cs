@@ -3,6 +3,7 @@ namespace Prop.UI.Areas.Services.Controllers
     using System;
     using System.Collections.Generic;
     using System.Data.SqlClient;
+    using System.Globalization;
     using System.Linq;
     using System.Web.Http;
     using Prop.UI.Areas.Services.Models.Publish;
@@ -422,24 +423,25 @@ namespace Prop.UI.Areas.Services.Controllers
             });
 
             var posid = new Dictionary<long, Position>();
-            // A duplicate id in helper.Ids throws on Dictionary.Add.
+            // Each id in helper.Ids gets an identity transform (zero offset and rotation, scale 1),
+            // also when it is listed twice or an earlier id reached it.
             foreach (var id in helper.Ids)
             {
-                posid.Add(id, new Position
+                posid[id] = new Position
                 {
                     SX = 1,
                     SY = 1,
                     SZ = 1
-                });
+                };
 
-                // Union returns a new sequence and does not change posid, so only the ids listed
-                // in helper.Ids are expanded below, each with an identity transform (zero offset
-                // and rotation, scale 1).
-                posid.Union(EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(id).PubObjectRefs1.Select(
-                    x => new KeyValuePair<long, Position>(x.PubObject_Ref, x.PubObject.Position)));
+                // The objects it references and its children are added with its own position;
+                // an object that is already in posid keeps its entry.
+                var pubObject = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(id);
+                posid = posid.Union(pubObject.PubObjectRefs.Select(
+                    x => new KeyValuePair<long, Position>(x.PubObject_Ref, x.PubObject.Position)).Where(x => !posid.ContainsKey(x.Key))).ToDictionary(x => x.Key, x => x.Value);
 
-                posid.Union(EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(id).PubObjects1.Select(
-                    x => new KeyValuePair<long, Position>(x.Id, x.PubObject1.Position)));
+                posid = posid.Union(pubObject.PubObjects1.Select(
+                    x => new KeyValuePair<long, Position>(x.Id, x.PubObject1.Position)).Where(x => !posid.ContainsKey(x.Key))).ToDictionary(x => x.Key, x => x.Value);
 
             }
             var geomatlist = new List<GeometryMaterial>();
@@ -454,35 +456,34 @@ namespace Prop.UI.Areas.Services.Controllers
             {
                 var transform = "{";
 
-                // Numbers are joined with the current culture's formatting, so under a culture
-                // that uses a comma decimal separator a value like 1.5 would put an extra comma
-                // into the string.
+                // Numbers are written with the invariant culture, so 1.5 stays "1.5" under a
+                // culture that uses a comma decimal separator.
                 if (x.X != 0)
-                    transform += "mx:" + x.X + ",";
+                    transform += "mx:" + x.X.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.Y != 0)
-                    transform += "my:" + x.Y + ",";
+                    transform += "my:" + x.Y.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.Z != 0)
-                    transform += "mz:" + x.Z + ",";
+                    transform += "mz:" + x.Z.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.RX != 0)
-                    transform += "rx:" + x.RX + ",";
+                    transform += "rx:" + x.RX.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.RY != 0)
-                    transform += "ry:" + x.RY + ",";
+                    transform += "ry:" + x.RY.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.RZ != 0)
-                    transform += "rz:" + x.RZ + ",";
+                    transform += "rz:" + x.RZ.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.SX != 1)
-                    transform += "sx:" + x.SX + ",";
+                    transform += "sx:" + x.SX.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.SY != 1)
-                    transform += "sy:" + x.SY + ",";
+                    transform += "sy:" + x.SY.ToString(CultureInfo.InvariantCulture) + ",";
 
                 if (x.SZ != 1)
-                    transform += "sz:" + x.SZ + ",";
+                    transform += "sz:" + x.SZ.ToString(CultureInfo.InvariantCulture) + ",";
 
                 return transform + "a:0}";
             };

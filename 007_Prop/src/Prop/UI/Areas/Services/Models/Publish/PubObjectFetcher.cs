@@ -14,7 +14,7 @@ namespace Prop.UI.Areas.Services.Models.Publish
             foreach (var item in xs)
             {
                 ys.Add(item);
-                ys.AddRange(GetCarrier(pe, item.PubObject1.Id, y));
+                ys.AddRange(GetCarrier(pe, item.PubObject1.Id, new List<PubObjectRef>()));
             }
             return ys;
         }
