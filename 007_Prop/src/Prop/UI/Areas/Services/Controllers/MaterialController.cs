@@ -10,13 +10,15 @@ namespace Prop.UI.Areas.Services.Controllers
         protected override Material Detail(long id)
         {
 
-            var db = new PublishEntities();
-            db.Configuration.LazyLoadingEnabled = false;
+            using (var db = new PublishEntities())
+            {
+                db.Configuration.LazyLoadingEnabled = false;
 
-            return db.Materials
-                .EFRepository()
-                .Fetch<MaterialFetcher>()
-                .Get(id);
+                return db.Materials
+                    .EFRepository()
+                    .Fetch<MaterialFetcher>()
+                    .Get(id);
+            }
         }
 
 
@@ -26,40 +28,41 @@ namespace Prop.UI.Areas.Services.Controllers
 
 
 
-            var db = new PublishEntities();
-
-            if (string.IsNullOrWhiteSpace(model.EashStruct) || string.IsNullOrWhiteSpace(model.Template))
+            using (var db = new PublishEntities())
             {
-                ApiUtility.ThrowEx("Please check aterial data.");
-            }
 
-            var ef = db.Materials.EFRepository();
-            ef.EfException += ef_EfException;
-            var mod = ef.Fetch<MaterialFetcher>().Get(id);
+                if (string.IsNullOrWhiteSpace(model.EashStruct) || string.IsNullOrWhiteSpace(model.Template))
+                {
+                    ApiUtility.ThrowEx("Please check aterial data.");
+                }
 
-            if (mod == null)
-            {
-                mod = model;
-                mod.MaterialId = 0;
-                ef.Insert(mod, "Error Insert")
-                             .Save("Save Changes");
+                var ef = db.Materials.EFRepository();
+                ef.EfException += ef_EfException;
+                var mod = ef.Fetch<MaterialFetcher>().Get(id);
 
-                return "اطلاعات با شناسه " + mod.MaterialId + " ذخیره شد";
-            }
+                if (mod == null)
+                {
+                    mod = model;
+                    mod.MaterialId = 0;
+                    ef.Insert(mod, "Error Insert")
+                                 .Save("Save Changes");
+
+                    return "اطلاعات با شناسه " + mod.MaterialId + " ذخیره شد";
+                }
                 
 
-                ef.Update(x => x.MaterialId == id, new
-                {
-                    Name = model.Name,
-                    GroupName = model.GroupName,
-                    EashStruct = model.EashStruct,
-                    Template = model.Template
-                }, "Error Update(s)")
-              .Save("Save Changes");
+                    ef.Update(x => x.MaterialId == id, new
+                    {
+                        Name = model.Name,
+                        GroupName = model.GroupName,
+                        EashStruct = model.EashStruct,
+                        Template = model.Template
+                    }, "Error Update(s)")
+                  .Save("Save Changes");
 
 
-                return "اطلاعات به روز شد";
-            
+                    return "اطلاعات به روز شد";
+            }
         }
 
         void ef_EfException(EFRepositoryErrorTypes type, string message, object model, System.Exception ex)

@@ -173,7 +173,9 @@ namespace Prop.UI.Areas.Services.Controllers
             if (!string.IsNullOrEmpty(f.pr))
             {
                 var prats = f.pr.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
-                for (int i = 0; i < prats.Length; i++)
+                // The keys are applied last to first: each OrderBy is stable, so the first key ends
+                // up as the primary order and the later ones break its ties.
+                for (int i = prats.Length - 1; i >= 0; i--)
                 {
                     if (prats[i].ToLower() == "p1")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P1);
@@ -301,7 +303,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     
                     mhlp.p = new List<string>();
 
-                    var gs = f.Output.Split(new char[] { ',' });
+                    var gs = f.Output.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var g in gs)
                     {
                         var v = GetValue(h.o, g.Replace("?", "").Replace("!", ""), "", "", g.IndexOf('!') == -1 ? false : true);
