@@ -13,7 +13,7 @@ namespace Tests
 
         /// <summary>
         /// Sends method to path with an optional JSON body and extra headers ("Name: value"); redirects are
-        /// not followed. BaseController reads the User-Agent, so one is always sent.
+        /// not followed. A User-Agent is always sent, as a browser sends one.
         /// </summary>
         public static HttpResponseMessage Send(string method, string path, string json = null, params string[] headers)
         {

@@ -18,8 +18,8 @@ namespace Prop.UI.Areas.Services.Controllers
             helper.DirFormat = "/";
             helper.Root = "Musics";
             // base parameters
-            long? objectId = long.Parse(HttpContext.Current.Request.QueryString["obj"]);
-            string propertyName = HttpContext.Current.Request.QueryString["prp"].ToLower();
+            long? objectId = long.TryParse(HttpContext.Current.Request.QueryString["obj"], out var obj) ? obj : (long?)null;
+            string propertyName = HttpContext.Current.Request.QueryString["prp"]?.ToLower();
             List<object> Result = new List<object>();
             for (int i = 0; i < HttpContext.Current.Request.Files.Count; i++)
             {

@@ -22,12 +22,15 @@ namespace Prop.UI.Areas.Submit.Controllers
                     if (remote.IndexOf("-sp-") == -1 && new DateTime(long.Parse(remote)) > DateTime.Now)
                     {
 
-                        if (Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys == null) Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
-                        var current = "Usr" + UserId + "SEP" + AdminKey.ToString() + "SP" + Ut.Host();
-                        if (!Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys.Values.Contains(current))
+                        lock (Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineLock)
                         {
-                            var asKey = Guid.NewGuid();
-                            Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys.Add(Guid.NewGuid().ToString(), current);
+                            if (Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys == null) Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
+                            var current = "Usr" + UserId + "SEP" + AdminKey.ToString() + "SP" + Ut.Host();
+                            if (!Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys.Values.Contains(current))
+                            {
+                                var asKey = Guid.NewGuid();
+                                Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys.Add(Guid.NewGuid().ToString(), current);
+                            }
                         }
                         return true;
                     }
@@ -44,6 +47,7 @@ namespace Prop.UI.Areas.Submit.Controllers
             MemberShipCook test = new MemberShipCook().Get("User01");
             try
             {
+                lock (Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineLock)
                 if (this != null && test.UserId > 0
                     && this.AdminKey.HasValue
                     && Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministrators != null
