@@ -209,6 +209,7 @@ namespace Tests
             Assert.Equal("" + a, ids("p=Temp&s=*" + word + "*&cat=" + sell));
             Assert.Equal("", ids("p=Temp&s=" + a + "&o=word,missing"));
             Assert.Contains("\"p\":[\"a" + word + "\",\"\"]", Site.Send("GET", "/api/XObjs?c=10&i=0&p=Temp&s=" + a + "&o=word,missing?").Text());
+            Assert.Equal("[]", Site.Send("GET", "/api/XObjs?c=10&i=0&p=Temp&s=" + a).Text()); // no outputs asked: no row is complete
 
             // an encoded ampersand is part of the term
             var d = Submit("{\"Part\":0,\"Data\":\"{word:'d&" + word + "'}\"}");

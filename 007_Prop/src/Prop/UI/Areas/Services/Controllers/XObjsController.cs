@@ -29,7 +29,7 @@ namespace Prop.UI.Areas.Services.Controllers
             f.SearchTerm = f.SearchTerm.To(f.s);
             f.Output = f.Output.To(f.o);
 
-            if (f.Output.Replace("?", "").Replace("!", "").IndexOf("UserPass", StringComparison.OrdinalIgnoreCase) != -1 && f.key != Ut.SPKey)
+            if ((f.Output ?? "").Replace("?", "").Replace("!", "").IndexOf("UserPass", StringComparison.OrdinalIgnoreCase) != -1 && f.key != Ut.SPKey)
             {
                 return null;
             }
