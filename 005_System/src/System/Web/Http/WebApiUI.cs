@@ -11,6 +11,13 @@ namespace System.Web.Http
     [EnableCors("*", "*", "*")]
     public class ApiBaseController<Model, Filter, Helper, Actions, Iden> : ApiController where Model : class
     {
+        // The query's key=value form as JSON: split on the raw query, then each run of encoded characters
+        // decoded and escaped for JSON, so an encoded & = " or bracket stays in its value.
+        static string QueryAsJson()
+        {
+            return System.Text.RegularExpressions.Regex.Replace("{\"" + HttpContext.Current.Request.Url.Query.Substring(1).Replace("&", "\",\"").Replace("=", "\":\"").Replace("[", "[\"").Replace("]", "]\"") + "\"}", "(%[0-9A-Fa-f]{2}|\\+)+", m => HttpUtility.JavaScriptStringEncode(HttpContext.Current.Server.UrlDecode(m.Value)));
+        }
+
         public ApiBaseController()
         {
             DisableSecurity = true;
@@ -102,7 +109,7 @@ namespace System.Web.Http
                         string listStr = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
                         if (!listStr.StartsWith("{"))
                         {
-                            listStr = System.Text.RegularExpressions.Regex.Replace("{\"" + HttpContext.Current.Request.Url.Query.Substring(1).Replace("&", "\",\"").Replace("=", "\":\"").Replace("[", "[\"").Replace("]", "]\"") + "\"}", "(%[0-9A-Fa-f]{2}|\\+)+", m => HttpUtility.JavaScriptStringEncode(HttpContext.Current.Server.UrlDecode(m.Value)));
+                            listStr = QueryAsJson();
                         }
                         x = Newtonsoft.Json.JsonConvert.DeserializeObject<Filter>(listStr);
                     }
@@ -219,7 +226,7 @@ namespace System.Web.Http
                             string listStr = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
                             if (!listStr.StartsWith("{"))
                             {
-                                listStr = System.Text.RegularExpressions.Regex.Replace("{\"" + HttpContext.Current.Request.Url.Query.Substring(1).Replace("&", "\",\"").Replace("=", "\":\"").Replace("[", "[\"").Replace("]", "]\"") + "\"}", "(%[0-9A-Fa-f]{2}|\\+)+", m => HttpUtility.JavaScriptStringEncode(HttpContext.Current.Server.UrlDecode(m.Value)));
+                                listStr = QueryAsJson();
                             }
                             helper = Newtonsoft.Json.JsonConvert.DeserializeObject<Helper>(listStr);
                         }

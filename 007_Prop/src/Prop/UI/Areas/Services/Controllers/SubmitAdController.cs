@@ -40,6 +40,12 @@ namespace Prop.UI.Areas.Services.Controllers
 
     public class SubmitAdController : ApiBaseController<Nan, Nan, SubmitHelpers, SubmitAdActions, long>
     {
+        // the SecKey of a signed-in administrator (SignUp's OnlineAdministratorsKeys, under its lock)
+        static bool AdminKeyOnline(Guid key)
+        {
+            lock (SignUpController.OnlineLock) return SignUpController.OnlineAdministratorsKeys.Keys.Contains(key.ToString());
+        }
+
         protected override Object Action(SubmitAdActions action, SubmitHelpers helper)
         {
             if (String.IsNullOrWhiteSpace(helper.Data))
@@ -59,9 +65,8 @@ namespace Prop.UI.Areas.Services.Controllers
                     return " quest";
                 case SubmitAdActions.Save:
                     Guid sec_key = helper.SecKey;
-                    lock (SignUpController.OnlineLock)
-                        if (!session && !SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
-                            return "denied";
+                    if (!session && !AdminKeyOnline(helper.SecKey))
+                        return "denied";
                     XOE xoe = new XOE();
                     XObject xobj = null;
                     XCategory cat = null;
@@ -235,9 +240,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.Clear:
-                    lock (SignUpController.OnlineLock)
-                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
-                            return "denied";
+                    if (!AdminKeyOnline(helper.SecKey)) return "denied";
                     xoe = new XOE();
                     xobj = null;
                     xobj = xoe.EFRepository(xoe.XObjects).Get(x => x.Id == helper.ObjId, "Error Exist(s)");
@@ -255,9 +258,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.Delete:
-                    lock (SignUpController.OnlineLock)
-                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
-                            return "denied";
+                    if (!AdminKeyOnline(helper.SecKey)) return "denied";
                     xoe = new XOE();
                     xobj = null;
                     xobj = xoe.EFRepository(xoe.XObjects).Get(x => x.Id == helper.ObjId, "Error Exist(s)");
@@ -270,9 +271,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.HideAll:
-                    lock (SignUpController.OnlineLock)
-                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
-                            return "denied";
+                    if (!AdminKeyOnline(helper.SecKey)) return "denied";
                     xoe = new XOE();
                     Int32 part = helper.Partition.To(0);
                     List<XObject> xobjs = xoe.EFRepository(xoe.XObjects).Include("XValues.XProperty.XName.XTerm")
@@ -290,9 +289,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                     break;
                 case SubmitAdActions.CatEdit:
-                    lock (SignUpController.OnlineLock)
-                        if (!SignUpController.OnlineAdministratorsKeys.Keys.Contains(helper.SecKey.ToString()))
-                            return "denied";
+                    if (!AdminKeyOnline(helper.SecKey)) return "denied";
                     xoe = new XOE();
                     XTerm term = xoe.EFRepository(xoe.XTerms).Get(x => x.ValueId == helper.CatTerm, "Error Exist(s)");
                     if (term != null)

@@ -85,9 +85,12 @@ namespace Prop.UI.Areas.Submit.Controllers
 
             mc.Create("User01");
 
-            lock (OnlineLock) if (OnlineAdministratorsKeys == null) OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
             var asKey = Guid.NewGuid();
-            lock (OnlineLock) OnlineAdministratorsKeys.Add(asKey.ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
+            lock (OnlineLock)
+            {
+                if (OnlineAdministratorsKeys == null) OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
+                OnlineAdministratorsKeys.Add(asKey.ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
+            }
 
             if (isadmin && us.AdministratorKey != null && (us.AdministratorKey.ToString().ToLower() == MemberShipKeys.AdminAreaKey.ToString().ToLower()))
             {
