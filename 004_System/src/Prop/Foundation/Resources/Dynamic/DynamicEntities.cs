@@ -1,6 +1,3 @@
-using System.Data.Entity;
-using System.Data.Entity.Infrastructure;
-
 namespace Prop.Foundation.Resources.Dynamic
 {
   using System.Data.Entity;
