@@ -7,22 +7,22 @@ namespace System
   public static class DynamicTextsExtensions
   {
     /// <summary>
-    /// Looks up the text whose enum name equals s. Only the first call reads the table; later calls
+    /// Looks up the text whose enum name equals key. Only the first call reads the table; later calls
     /// use DynamicCache.Texts.
     /// </summary>
-    public static string ToDynamic(this string s, bool secondLanguage=false)
+    public static string ToDynamic(this string key, bool secondLanguage=false)
     {
-      DynamicText f;
-      using (var c = new DynamicEntities())
-        f = c.EFRepository<DynamicEntities, DynamicText>(c.DynamicTexts).Fetch<DynamicTextFetcher>().GetTexts()
-          .Where(x => x.DynamicText_EnumName == s).FirstOrDefault();
+      DynamicText text;
+      using (var context = new DynamicEntities())
+        text = context.EFRepository<DynamicEntities, DynamicText>(context.DynamicTexts).Fetch<DynamicTextFetcher>().GetTexts()
+          .Where(x => x.DynamicText_EnumName == key).FirstOrDefault();
 
       // A missing key comes back as "#[key]", never as null.
-      if (f == null) return "#[" + s + "]";
+      if (text == null) return "#[" + key + "]";
 
-      if (secondLanguage) return f.DynamicText_English;
+      if (secondLanguage) return text.DynamicText_English;
 
-      return f.DynamicText_Farsi;
+      return text.DynamicText_Farsi;
     }
   }
 }

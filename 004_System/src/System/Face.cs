@@ -17,19 +17,19 @@ namespace System
     /// <summary>
     /// C is made by reflection and needs a public parameterless constructor.
     /// </summary>
-    public static C Face<C,T>(this T g)
+    public static C Face<C,T>(this T entity)
       where C:Face<T> where T:class
     {
-      var t = typeof(C);
-      var f = ((C)t.Assembly.CreateInstance(t.FullName));
-      f.Base = g;
-      return f;
+      var type = typeof(C);
+      var face = ((C)type.Assembly.CreateInstance(type.FullName));
+      face.Base = entity;
+      return face;
     }
 
-    public static T Base<T>(this Face<T> a)
+    public static T Base<T>(this Face<T> face)
       where T : class
     {
-      return a.Base;
+      return face.Base;
     }
   }
 }
