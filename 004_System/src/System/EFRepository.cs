@@ -168,10 +168,9 @@ namespace System
         var l = new List<S>();
         var c = Set.Where(filter).ToList();
 
-        var u = this;
         for (var i = 0; i < c.Count; i++)
         {
-          l.Add((dynamic)u.Update(c[i], obj, "Error Update").Result);
+          l.Add((dynamic)Update(c[i], obj, "Error Update").Result);
         }
 
         Result = l;
@@ -339,8 +338,7 @@ namespace System
       catch (Exception ex)
       {
         this.HasError = true;
-        var s = ex.TakeError();
-        this.ErrorResult = s;
+        this.ErrorResult = ex.TakeError();
       }
 
       return this;
@@ -364,9 +362,7 @@ namespace System
     public EFRepository<C,T> ToSet<T>(DbSet<T> set) where T:class
     {
       this.Result = null;
-      var r = new EFRepository<C, T>(this.Context, set);
-
-      return r;
+      return new EFRepository<C, T>(this.Context, set);
     }
     /// <summary>
     /// Disposes the shared Context, which also ends any repository made through ToSet.
