@@ -14,7 +14,7 @@ namespace System
 
   public interface IEFRepository:IDisposable
   {
-    void OnExcaption(EFRepositoryErrorTypes type, string message, object m, Exception ex);
+    void OnExcaption(EFRepositoryErrorTypes type, string message, object model, Exception ex);
   }
 
   /// <summary>
@@ -26,9 +26,9 @@ namespace System
     
     public event EFRepositoryErrorHandler EfException;
 
-    public void OnExcaption(EFRepositoryErrorTypes type, string message, object m, Exception ex)
+    public void OnExcaption(EFRepositoryErrorTypes type, string message, object model, Exception ex)
     {
-      if (EfException != null) EfException(type, message,m, ex);
+      if (EfException != null) EfException(type, message,model, ex);
     }
 
     /// <summary>
@@ -39,8 +39,8 @@ namespace System
     {
       try
       {
-        var t = typeof(C);
-        this.Context = ((C)t.Assembly.CreateInstance(t.FullName));
+        var type = typeof(C);
+        this.Context = ((C)type.Assembly.CreateInstance(type.FullName));
       }
       catch (Exception ex)
       {
@@ -51,17 +51,17 @@ namespace System
       }
     }
 
-    public EFRepository(C c)
+    public EFRepository(C context)
     {
-      this.Context = c;
+      this.Context = context;
     }
 
     /// <summary>
-    /// Set must belong to c, otherwise Save on Context won't write changes made through Set.
+    /// set must belong to context, otherwise Save on Context won't write changes made through Set.
     /// </summary>
-    public EFRepository(C c,DbSet<S> s):this(c)
+    public EFRepository(C context,DbSet<S> set):this(context)
     {
-      this.Set = s;
+      this.Set = set;
     }
 
     [Newtonsoft.Json.JsonIgnore] // a controller may return the repository itself (InvoiceDtl, InvoiceStateDtl)
@@ -94,16 +94,16 @@ namespace System
     /// <summary>
     /// Only marks the entity as added; nothing reaches the database until Save.
     /// </summary>
-    public EFRepository<C, S> Insert(S obj,string message = "Error Insert")
+    public EFRepository<C, S> Insert(S entity,string message = "Error Insert")
     {
       Result = null;
       try
       {
-        Result = Set.Add(obj);  
+        Result = Set.Add(entity);  
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
-        this.OnExcaption(EFRepositoryErrorTypes.Insert, message,new { Set = Set, Insert = obj }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Insert, message,new { Set = Set, Insert = entity }, ex);
       }
 
       return this;
@@ -113,71 +113,71 @@ namespace System
     /// Result is the list of added entities, in input order. If one item fails, its null Result is
     /// still added to the list.
     /// </summary>
-    public EFRepository<C, S> Insert(List<S> objs, string message = "Error Insert(s)")
+    public EFRepository<C, S> Insert(List<S> entities, string message = "Error Insert(s)")
     {
       Result = null;
       try
       {
-        var l = new List<S>();
+        var inserted = new List<S>();
         
-        for (var i = 0; i < objs.Count; i++)
+        for (var i = 0; i < entities.Count; i++)
         {
-          l.Add((dynamic)Insert(objs[i], "Error Insert").Result);
+          inserted.Add((dynamic)Insert(entities[i], "Error Insert").Result);
         }
 
-        Result = l;
+        Result = inserted;
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
-        this.OnExcaption(EFRepositoryErrorTypes.Insert, message, new { Set = Set, Inserts = objs }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Insert, message, new { Set = Set, Inserts = entities }, ex);
       }
 
       return this;
     }
 
     /// <summary>
-    /// Copies obj's values onto entity through To, and Result holds the value that To returned.
+    /// Copies source's values onto entity through To, and Result holds the value that To returned.
     /// </summary>
-    public EFRepository<C, S> Update<A>(S entity,A obj, string message = "Error Update")
+    public EFRepository<C, S> Update<A>(S entity,A source, string message = "Error Update")
     {
       Result = null;
       try
       {
         
-        entity = obj.To(entity);
+        entity = source.To(entity);
         Result = entity;
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
-        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Entity = entity, Update = obj }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Entity = entity, Update = source }, ex);
       }
 
       return this;
     }
 
     /// <summary>
-    /// Loads every matching row before applying obj to each, so a broad filter brings the whole
+    /// Loads every matching row before applying source to each, so a broad filter brings the whole
     /// matching set into memory.
     /// </summary>
-    public EFRepository<C, S> Update<A>(Expression<Func<S, bool>> filter, A obj, string message = "Error Update(s)")
+    public EFRepository<C, S> Update<A>(Expression<Func<S, bool>> filter, A source, string message = "Error Update(s)")
     {
       Result = null;
       try
       {
 
-        var l = new List<S>();
-        var c = Set.Where(filter).ToList();
+        var updated = new List<S>();
+        var matches = Set.Where(filter).ToList();
 
-        for (var i = 0; i < c.Count; i++)
+        for (var i = 0; i < matches.Count; i++)
         {
-          l.Add((dynamic)Update(c[i], obj, "Error Update").Result);
+          updated.Add((dynamic)Update(matches[i], source, "Error Update").Result);
         }
 
-        Result = l;
+        Result = updated;
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
-        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set, Update = obj }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set, Update = source }, ex);
       }
 
       return this;
@@ -193,9 +193,9 @@ namespace System
       {
         return Set.Any(filter);
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
-        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, ex);
       }
 
       return false;
@@ -254,9 +254,9 @@ namespace System
       {
         return Set.Where(filter);
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
-        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, ex);
       }
 
       return null;
@@ -272,9 +272,9 @@ namespace System
       {
         return Set.Where(filter).FirstOrDefault();
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
-        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Update, message, new { Set = Set }, ex);
       }
 
       return null;
@@ -292,10 +292,10 @@ namespace System
       {
         Set.Remove(entity);
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
         Result = false;
-        this.OnExcaption(EFRepositoryErrorTypes.Delete, message, new { Entity = entity, Set = Set },es);
+        this.OnExcaption(EFRepositoryErrorTypes.Delete, message, new { Entity = entity, Set = Set },ex);
       }
 
       return this;
@@ -310,13 +310,13 @@ namespace System
       Result = true;
       try
       {
-        var li = Set.Where(filter).ToList();
-        Set.RemoveRange(li);
+        var matches = Set.Where(filter).ToList();
+        Set.RemoveRange(matches);
       }
-      catch (Exception es)
+      catch (Exception ex)
       {
         Result = false;
-        this.OnExcaption(EFRepositoryErrorTypes.Delete, message, new { Set = Set }, es);
+        this.OnExcaption(EFRepositoryErrorTypes.Delete, message, new { Set = Set }, ex);
       }
 
       return this;
@@ -350,10 +350,10 @@ namespace System
     /// </summary>
     public F Fetch<F>() where F: FetchersBase<S>
     {
-      var t = typeof(F);
-      var f = ((F)t.Assembly.CreateInstance(t.FullName));
-      f.Set = this.Set;
-      return f;
+      var type = typeof(F);
+      var fetcher = ((F)type.Assembly.CreateInstance(type.FullName));
+      fetcher.Set = this.Set;
+      return fetcher;
     }
 
     /// <summary>
@@ -384,17 +384,17 @@ namespace System
     /// the cached copy is returned in place of the list. An empty or null list falls back to the
     /// cached copy when one exists, and otherwise returns an empty list.
     /// </summary>
-    public static List<T> Cache<T>(this List<T> li, string key, T def, bool owerWrite = true)
+    public static List<T> Cache<T>(this List<T> list, string key, T def, bool owerWrite = true)
     {
-      if (li == null) li = new List<T>();
-      if (li.Count != 0)
+      if (list == null) list = new List<T>();
+      if (list.Count != 0)
       {
         if (CacheItems == null) CacheItems = new Dictionary<string, List<object>>();
         if (CacheItems.Keys.Contains(key))
         {
           if (owerWrite)
           {
-            CacheItems[key] = li.Select(x => x.To<object>()).ToList();
+            CacheItems[key] = list.Select(x => x.To<object>()).ToList();
           }
           else
           {
@@ -403,8 +403,8 @@ namespace System
         }
         else
         {
-          CacheItems.Add(key, li.Select(x => x.To<object>()).ToList());
-          return li;
+          CacheItems.Add(key, list.Select(x => x.To<object>()).ToList());
+          return list;
         }
       }
       else
@@ -415,7 +415,7 @@ namespace System
         }
       }
 
-      return li;
+      return list;
     }
 
     public static EFRepository<C, S> EFRepository<C, S>(this C context, DbSet<S> set)
