@@ -536,7 +536,7 @@ public partial class InvoiceStateDtl
     public  long InvoiceStateDtl_Users_Ref { get; set; }
 
     /// <summary>
-    /// The same rule applies here. An unset value is DateTime.MinValue, and saving it fails against
+    /// As with ProductDtl_CreateDate, an unset value is DateTime.MinValue, and saving it fails against
     /// a SQL datetime column.
     /// </summary>
     public  System.DateTime InvoiceStateDtl_CreatedOn { get; set; }
