@@ -11,10 +11,10 @@ namespace Prop.Foundation.Dy
         /// </summary>
         public static void SetDefaultRoute()
         {
-            System.Web.Mvc.RazorViewEngine f = new RazorViewEngine();
+            System.Web.Mvc.RazorViewEngine engine = new RazorViewEngine();
             // Locations are searched in order and the first match wins. {0} is the view name, {1}
             // the controller and {2} the area.
-            f.PartialViewLocationFormats = f.ViewLocationFormats = f.MasterLocationFormats = new string[]{
+            engine.PartialViewLocationFormats = engine.ViewLocationFormats = engine.MasterLocationFormats = new string[]{
                         "~/Views/{1}/{0}.cshtml",
                         "~/Views/{0}.cshtml",
                         "~/Views/{0}.cshtml",
@@ -26,7 +26,7 @@ namespace Prop.Foundation.Dy
 
             };
 
-            f.AreaPartialViewLocationFormats = f.AreaViewLocationFormats = f.AreaMasterLocationFormats = new string[]{
+            engine.AreaPartialViewLocationFormats = engine.AreaViewLocationFormats = engine.AreaMasterLocationFormats = new string[]{
                         "~/Areas/{2}/Views/{1}/{0}.cshtml",
                         "~/Areas/{2}/Views/{0}.cshtml",
                          "~/Views/{0}.cshtml",
@@ -36,7 +36,7 @@ namespace Prop.Foundation.Dy
                         "~/Views/Dynamic/{0}.cshtml",
             };
             ViewEngines.Engines.Clear();
-            ViewEngines.Engines.Add(f);
+            ViewEngines.Engines.Add(engine);
 
         }
         /// <summary>
