@@ -21,7 +21,7 @@ namespace Prop.UI
         void Application_Start(object sender, EventArgs e)
         {
             System.Profiler.EnableProfiler = bool.Parse(ConfigurationManager.AppSettings["Profiler"]);
-            MvcApplication.SetDefaultRoute();
+            MvcApplication.SetViewEngines();
             GlobalConfiguration.Configuration.Formatters.JsonFormatter.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore;
             GlobalConfiguration.Configuration.Formatters.Remove(GlobalConfiguration.Configuration.Formatters.XmlFormatter);
             new SignUpXKeyBase().Initialize();

@@ -9,7 +9,7 @@ namespace Prop.Foundation.Dy
         /// Replaces every registered view engine with a single Razor engine, so only .cshtml views
         /// are found.
         /// </summary>
-        public static void SetDefaultRoute()
+        public static void SetViewEngines()
         {
             System.Web.Mvc.RazorViewEngine engine = new RazorViewEngine();
             // Locations are searched in order and the first match wins. {0} is the view name, {1}
@@ -45,7 +45,7 @@ namespace Prop.Foundation.Dy
         /// </summary>
         protected void Application_Start()
         {
-            SetDefaultRoute();
+            SetViewEngines();
             AreaRegistration.RegisterAllAreas();
             RouteConfig.RegisterRoutes(RouteTable.Routes);
         }

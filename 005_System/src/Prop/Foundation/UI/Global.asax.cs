@@ -13,7 +13,7 @@ namespace Prop.Foundation.UI
         void Application_Start(object sender, EventArgs e)
         {
             ApiUtility.CheckSecurity();
-            MvcApplication.SetDefaultRoute();
+            MvcApplication.SetViewEngines();
 
 
             // برای جلوگیری از نمایش محتویات داخل کنترلر باید دستور زیر در کامنت قرار گیرد
