@@ -84,9 +84,9 @@ namespace Prop.Foundation.Dy.Areas.Dynamic.Controllers
             // the controller that handled this request.
             var controllerName = httpContext.Request.RequestContext.RouteData.Values["controller"].ToString();
             var controller= (ControllerBase)ControllerBuilder.Current.GetControllerFactory().CreateController(httpContext.Request.RequestContext, controllerName);
-            var controlCont = new ControllerContext(httpContext.Request.RequestContext, controller);
+            var controllerContext = new ControllerContext(httpContext.Request.RequestContext, controller);
 
-            var view = ViewEngines.Engines.FindPartialView(controlCont, partialView.ViewName).View;
+            var view = ViewEngines.Engines.FindPartialView(controllerContext, partialView.ViewName).View;
             var sb = new StringBuilder();
             using (var sw = new System.IO.StringWriter(sb))
             {
@@ -94,7 +94,7 @@ namespace Prop.Foundation.Dy.Areas.Dynamic.Controllers
                 {
                     // Output goes into sb through the writer chain, so sb is read only after both
                     // writers are disposed.
-                    view.Render(new ViewContext(controlCont, view, partialView.ViewData, partialView.TempData, tw), tw);
+                    view.Render(new ViewContext(controllerContext, view, partialView.ViewData, partialView.TempData, tw), tw);
                 }
             }
 
