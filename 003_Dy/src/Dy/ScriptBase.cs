@@ -19,9 +19,9 @@ namespace Dy
         {
             if (emptyParts != null && emptyParts.Count() > 0)
             {
-                foreach (var item in emptyParts)
+                foreach (var part in emptyParts)
                 {
-                    MainContent = MainContent.Replace("#[" + item.ToString().ToLower() + "]", "");
+                    MainContent = MainContent.Replace("#[" + part.ToLower() + "]", "");
                 }
             }
             return MainContent;
