@@ -23,12 +23,12 @@ namespace System
         /// Fills only handlers that are blank or whitespace, so handlers set by the caller win. The
         /// failure string expects xhr to be in scope when it runs.
         /// </summary>
-        public static AjaxOptions FillEventsByDefault(this AjaxOptions aj,string ctlId)
+        public static AjaxOptions FillEventsByDefault(this AjaxOptions ajaxOptions,string ctlId)
         {
-            if (string.IsNullOrEmpty(aj.OnBegin.Trim())) aj.OnBegin = "Dy.__begin('" + ctlId + "')";
-            if (string.IsNullOrEmpty(aj.OnComplete.Trim())) aj.OnComplete = "Dy.__end('" + ctlId + "')";
-            if (string.IsNullOrEmpty(aj.OnFailure.Trim())) aj.OnFailure = "Dy.__error(xhr.responseText ,'" + ctlId + "')";
-            return aj;
+            if (string.IsNullOrEmpty(ajaxOptions.OnBegin.Trim())) ajaxOptions.OnBegin = "Dy.__begin('" + ctlId + "')";
+            if (string.IsNullOrEmpty(ajaxOptions.OnComplete.Trim())) ajaxOptions.OnComplete = "Dy.__end('" + ctlId + "')";
+            if (string.IsNullOrEmpty(ajaxOptions.OnFailure.Trim())) ajaxOptions.OnFailure = "Dy.__error(xhr.responseText ,'" + ctlId + "')";
+            return ajaxOptions;
 
         }
         /// <summary>
@@ -74,12 +74,12 @@ namespace System
             // Replacements run over the rendered text in dictionary order, so a later key can
             // match text inserted by an earlier value.
             if (replace == null) return  MvcHtmlString.Create(partialView.RenderToString());
-            var f = partialView.RenderToString();
+            var html = partialView.RenderToString();
             foreach (var key in replace.Keys)
             {
-                f = f.Replace(key, replace[key]);
+                html = html.Replace(key, replace[key]);
             }
-            return MvcHtmlString.Create(f);
+            return MvcHtmlString.Create(html);
         }
         /// <summary>
         /// The receiver's value is discarded; the result is only the rendered template.
@@ -122,9 +122,9 @@ namespace System
         }
         /// <summary>
         /// Writes the script only when no file exists yet. An existing file is kept unchanged, even
-        /// if s differs from its contents.
+        /// if script differs from its contents.
         /// </summary>
-        public static string GenerateJs(this string s, string name)
+        public static string GenerateJs(this string script, string name)
         {
             lock (GeneratedListLock) if (GeneratedList == null) GeneratedList = new List<string>();
             var fileName = "contents\\scripts\\dy\\" + name + ".js";
@@ -138,13 +138,13 @@ namespace System
                 // CreateNew throws if the file appeared after the check or the folder is missing.
                 // The catch turns any failure into a returned "error:" string, so callers must
                 // test that prefix rather than expect an exception.
-                using (var myFile = new System.IO.FileStream(appPath + fileName, FileMode.CreateNew))
+                using (var file = new System.IO.FileStream(appPath + fileName, FileMode.CreateNew))
                 {
-                    var fileSave = new byte[s.Length];
+                    var bytes = new byte[script.Length];
                     // Encoding.UTF8.GetBytes writes no byte order mark.
-                    fileSave = System.Text.Encoding.UTF8.GetBytes(s);
-                    myFile.Write(fileSave, 0, fileSave.Length);
-                    myFile.Close();
+                    bytes = System.Text.Encoding.UTF8.GetBytes(script);
+                    file.Write(bytes, 0, bytes.Length);
+                    file.Close();
                 }
                 lock (GeneratedListLock) GeneratedList.Add(name);
                 return "/contents/scripts/dy/" + name + ".js";
@@ -173,20 +173,20 @@ namespace System
         /// <summary>
         /// Only the template for the active language is invoked; the other one is never rendered.
         /// </summary>
-        public static string LangTemplate(this HtmlHelper htmlHelper, Func<dynamic, HelperResult> ftemplate, Func<dynamic, HelperResult> stemplate)
+        public static string LangTemplate(this HtmlHelper htmlHelper, Func<dynamic, HelperResult> firstLanguageTemplate, Func<dynamic, HelperResult> secondLanguageTemplate)
         {
            
-            string ss="";
+            string html="";
             if (Utility.SecondLanguage())
             {
-                ss = stemplate.Invoke(null).ToHtmlString();
+                html = secondLanguageTemplate.Invoke(null).ToHtmlString();
 
             }
             else
             {
-                ss = ftemplate.Invoke(null).ToHtmlString();
+                html = firstLanguageTemplate.Invoke(null).ToHtmlString();
             }
-            return ss;
+            return html;
             
         }
 
@@ -197,12 +197,12 @@ namespace System
         /// characters long, so Substring(5, 2) gives "ab". Anything shorter than 12 characters,
         /// such as an empty &lt;div&gt;&lt;/div&gt;, throws.
         /// </summary>
-        public static T ValueTemplate<T>(this T t, Func<dynamic, HelperResult> template) where T: Dy.Block
+        public static T ValueTemplate<T>(this T control, Func<dynamic, HelperResult> template) where T: Dy.Block
         {
-            var s = template.Invoke(null).ToHtmlString();
-            if (s.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
-            t.Value = s.Substring(5, s.Length - 11);
-            return t;
+            var html = template.Invoke(null).ToHtmlString();
+            if (html.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
+            control.Value = html.Substring(5, html.Length - 11);
+            return control;
         }
 
 
@@ -210,96 +210,96 @@ namespace System
         /// Uses the same &lt;div&gt; stripping as ValueTemplate and stores the result as the
         /// panel's editor markup.
         /// </summary>
-        public static T XPanel<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.XPanel
+        public static T XPanel<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.XPanel
         {
-            var s = template.Invoke(null).ToHtmlString();
-            if (s.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
-            t.Editor = s.Substring(5, s.Length - 11);
-            return t;
+            var html = template.Invoke(null).ToHtmlString();
+            if (html.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
+            control.Editor = html.Substring(5, html.Length - 11);
+            return control;
         }
         /// <summary>
         /// Uses the same &lt;div&gt; stripping as ValueTemplate and stores the result as the view
         /// markup.
         /// </summary>
-        public static T XView<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.XView
+        public static T XView<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.XView
         {
-            var s = template.Invoke(null).ToHtmlString();
-            if (s.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
-            t.View = s.Substring(5, s.Length - 11);
-            return t;
+            var html = template.Invoke(null).ToHtmlString();
+            if (html.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
+            control.View = html.Substring(5, html.Length - 11);
+            return control;
         }
 
         /// <summary>
         /// Only the exact tags &lt;script&gt;, &lt;/script&gt;, &lt;Script&gt; and &lt;/Script&gt;
         /// are removed. Other casings, and tags with attributes, remain in the stored text.
         /// </summary>
-        public static T XSuccess<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.XPanel
+        public static T XSuccess<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.XPanel
         {
-            t.Success = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
-            return t;
+            control.Success = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
+            return control;
         }
 
-        public static T XEdit<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.XPanel
+        public static T XEdit<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.XPanel
         {
-            t.BeforeEdit= template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
-            return t;
+            control.BeforeEdit= template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
+            return control;
         }
 
-        public static T XInitialize<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.XView
+        public static T XInitialize<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.XView
         {
-            t.Initialize = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
-            return t;
+            control.Initialize = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
+            return control;
         }
 
 
-        public static T ChangeScriptTemplate<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.Input
+        public static T ChangeScriptTemplate<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.Input
         {
-            t.ChangeScript = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
-            return t;
+            control.ChangeScript = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
+            return control;
         }
-        public static T LoadScriptTemplate<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.Select
+        public static T LoadScriptTemplate<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.Select
         {
-            t.Script = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
-            return t;
+            control.Script = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
+            return control;
         }
 
         /// <summary>
         /// Uses the same &lt;div&gt; stripping as ValueTemplate and stores the result as the item
         /// markup.
         /// </summary>
-        public static T ItemsTemplate<T>(this T t, Func<dynamic, HelperResult> template)  where T : Dy.Select
+        public static T ItemsTemplate<T>(this T control, Func<dynamic, HelperResult> template)  where T : Dy.Select
         {
-            var s = template.Invoke(null).ToHtmlString();
-            if (s.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
-            t.ItemsTemplate = s.Substring(5, s.Length - 11);
-            return t;
+            var html = template.Invoke(null).ToHtmlString();
+            if (html.Length < 12) throw new System.Exception("Please Create Template Between <div> And </div>");
+            control.ItemsTemplate = html.Substring(5, html.Length - 11);
+            return control;
         }
 
-        public static T ScriptTemplate<T>(this T t, Func<dynamic, HelperResult> template) where T : Dy.Form
+        public static T ScriptTemplate<T>(this T control, Func<dynamic, HelperResult> template) where T : Dy.Form
         {
-            t.Script = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
-            return t;
+            control.Script = template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
+            return control;
         }
 
         /// <summary>
         /// Fills one part of the script builder. A part named Main replaces everything built so
         /// far.
         /// </summary>
-        public static T PartTemplate<T, S>(this T t, S parts, Func<dynamic, HelperResult> template ) where T : Dy.ScriptBase<S>
+        public static T PartTemplate<T, S>(this T scriptBase, S part, Func<dynamic, HelperResult> template ) where T : Dy.ScriptBase<S>
         {
-            var s= template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
-            t.Build(parts,s);
-            return t;
+            var script= template.Invoke(null).ToHtmlString().Replace("<script>", "").Replace("</script>", "").Replace("<Script>", "").Replace("</Script>", "").Replace("<Script>", "").Replace("</Script>", "");
+            scriptBase.Build(part,script);
+            return scriptBase;
         }
 
 
         /// <summary>
         /// Stores the script exactly as given, with no tag stripping.
         /// </summary>
-        public static T ScriptTemplate<T>(this T t,  string s) where T : Dy.Form
+        public static T ScriptTemplate<T>(this T control,  string script) where T : Dy.Form
         {
-            t.Script = s;
-            return t;
+            control.Script = script;
+            return control;
         }
     }
 }
