@@ -86,8 +86,7 @@ namespace System
         /// </summary>
         public static string Template(this string s, Func<dynamic, HelperResult> template)
         {
-            s = template.Invoke(null).ToHtmlString();
-            return s;
+            return template.Invoke(null).ToHtmlString();
         }
         /// <summary>
         /// Static, so one list is shared by every request in the application. It holds names whose
