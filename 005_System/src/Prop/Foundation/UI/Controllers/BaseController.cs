@@ -120,14 +120,14 @@ namespace Prop.Foundation.UI.Controllers
 
         public bool IsMobile()
         {
-            string js = (System.Web.HttpContext.Current.Request.UserAgent ?? "").ToLower();
-            if (js.IndexOf("android") > 0 ||
-                js.IndexOf("webos") > 0 ||
-                js.IndexOf("iphone") > 0 ||
-                js.IndexOf("ipad") > 0 ||
-                js.IndexOf("ipod") > 0 ||
-                js.IndexOf("blackberry") > 0
-                || js.IndexOf("windows phone") > 0
+            string userAgent = (System.Web.HttpContext.Current.Request.UserAgent ?? "").ToLower();
+            if (userAgent.IndexOf("android") > 0 ||
+                userAgent.IndexOf("webos") > 0 ||
+                userAgent.IndexOf("iphone") > 0 ||
+                userAgent.IndexOf("ipad") > 0 ||
+                userAgent.IndexOf("ipod") > 0 ||
+                userAgent.IndexOf("blackberry") > 0
+                || userAgent.IndexOf("windows phone") > 0
                 )
 
                 return true;
@@ -168,11 +168,11 @@ namespace Prop.Foundation.UI.Controllers
                 Domains = Enum.GetNames(typeof(DomainsList)).Select(x => x.Replace("_u_", "-")).ToList();
                 Areas = Enum.GetNames(typeof(AreaList)).ToList();
             }
-            var sp = System.Web.HttpContext.Current.Request.Url.Host.ToLower().Split('.');
+            var hostParts = System.Web.HttpContext.Current.Request.Url.Host.ToLower().Split('.');
             var currentDomain = "localhost";
-            if (sp.Length > 1)
+            if (hostParts.Length > 1)
             {
-                currentDomain = (sp.Length > 2 ? sp[sp.Length - 3] + "_" : "") + sp[sp.Length - 2] + "_" + sp[sp.Length - 1];
+                currentDomain = (hostParts.Length > 2 ? hostParts[hostParts.Length - 3] + "_" : "") + hostParts[hostParts.Length - 2] + "_" + hostParts[hostParts.Length - 1];
             }
             if (currentDomain.StartsWith("168_1")) currentDomain = "ip" + currentDomain;
             if (currentDomain.StartsWith("88_152")) currentDomain = "ip" + currentDomain;
@@ -198,40 +198,40 @@ namespace Prop.Foundation.UI.Controllers
             if (id != null && id.ToLower() == "captcha")
             {
                 var random = new Random((int)DateTime.Now.Ticks);
-                int _code1 = random.Next(10, 99);
-                int _code2 = random.Next(0, 9);
-                var code = string.Format("{0} + {1} = ?", _code1, _code2);
-                var cookie = new SecureCookie() { Helper = (_code1 + _code2).ToString() };
+                int addend1 = random.Next(10, 99);
+                int addend2 = random.Next(0, 9);
+                var code = string.Format("{0} + {1} = ?", addend1, addend2);
+                var cookie = new SecureCookie() { Helper = (addend1 + addend2).ToString() };
                 cookie.Create("CaptchaCode");
-                FileContentResult fcr = null;
+                FileContentResult image = null;
 
                 MemoryStream ms = new MemoryStream();
-                Bitmap bit = new Bitmap(130, 30);
+                Bitmap bitmap = new Bitmap(130, 30);
 
-                using (Graphics g = Graphics.FromImage(bit))
+                using (Graphics g = Graphics.FromImage(bitmap))
                 {
                     g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                    g.FillRectangle(Brushes.White, new Rectangle(0, 0, bit.Width, bit.Height));
-                    Pen p = new Pen(Color.Yellow);
+                    g.FillRectangle(Brushes.White, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+                    Pen pen = new Pen(Color.Yellow);
                     for (int i = 1; i < 3; i++)
                     {
-                        p.Color = Color.FromArgb(random.Next(0, 255), random.Next(0, 255), random.Next(0, 255));
+                        pen.Color = Color.FromArgb(random.Next(0, 255), random.Next(0, 255), random.Next(0, 255));
                         int r = random.Next(0, 43); int x = random.Next(0, 130); int y = random.Next(0, 30);
 
-                        g.DrawEllipse(p, x - r, y - r, r, r);
+                        g.DrawEllipse(pen, x - r, y - r, r, r);
                     }
                     g.DrawString(code, new Font("Tahoma", 15), Brushes.Gray, 2, 3);
 
 
 
-                    bit.Save(ms, ImageFormat.Jpeg);
+                    bitmap.Save(ms, ImageFormat.Jpeg);
 
-                    fcr = File(ms.GetBuffer(), "image/Jpeg");
+                    image = File(ms.GetBuffer(), "image/Jpeg");
                 }
 
 
-                return fcr;
+                return image;
 
             }
             else if (id != null && id.ToLower() == "signup")
@@ -457,53 +457,53 @@ namespace Prop.Foundation.UI.Controllers
 
         public string GetServerContent(string url, bool sLan = false)
         {
-            var s = new WebClient();
-            s.Encoding = Encoding.UTF8;
-            s.Headers["User-Agent"] = "Mozilla/4.0 (Compatible; Windows NT 5.1; MSIE 6.0) (compatible; MSIE 6.0; Windows NT 5.1; .NET CLR 1.1.4322; .NET CLR 2.0.50727)";
-            s.Headers["Security"] = Securitykey;
-            s.Headers["SPIP"] = System.Web.HttpContext.Current.Request.UserHostAddress;
+            var client = new WebClient();
+            client.Encoding = Encoding.UTF8;
+            client.Headers["User-Agent"] = "Mozilla/4.0 (Compatible; Windows NT 5.1; MSIE 6.0) (compatible; MSIE 6.0; Windows NT 5.1; .NET CLR 1.1.4322; .NET CLR 2.0.50727)";
+            client.Headers["Security"] = Securitykey;
+            client.Headers["SPIP"] = System.Web.HttpContext.Current.Request.UserHostAddress;
             if (ApiUtility.CKey == null) ApiUtility.PrepareSecurity();
-            var myCookie = new HttpCookie("propskey")
+            var keyCookie = new HttpCookie("propskey")
             {
                 Value =Prop.Foundation.Keys.TimeCreditKey.GenerateCKey(ApiUtility.CKey),
                 Expires = DateTime.Now.AddYears(100)
             };
-            System.Web.HttpContext.Current.Response.SetCookie(myCookie);
+            System.Web.HttpContext.Current.Response.SetCookie(keyCookie);
             foreach (var key in System.Web.HttpContext.Current.Request.Cookies.AllKeys.Where(x => x.StartsWith("SCKE")))
             {
 
-                if (!s.Headers.AllKeys.Contains(key))
-                    s.Headers.Add(key, System.Web.HttpContext.Current.Request.Cookies.Get(key).Value);
+                if (!client.Headers.AllKeys.Contains(key))
+                    client.Headers.Add(key, System.Web.HttpContext.Current.Request.Cookies.Get(key).Value);
             }
             if (sLan)
             {
-                s.Headers.Add("SecondLanguage", "true");
+                client.Headers.Add("SecondLanguage", "true");
             }
             string result;
             try
             {
-                s.Encoding = System.Web.HttpContext.Current.Request.ContentEncoding;
+                client.Encoding = System.Web.HttpContext.Current.Request.ContentEncoding;
                 result = "";
                 if (System.Web.HttpContext.Current.Request.ContentLength > 0 && System.Web.HttpContext.Current.Request.Files.Count == 0)
                 {
-                    var param = Encoding.UTF8.GetString(System.Web.HttpContext.Current.Request.BinaryRead(System.Web.HttpContext.Current.Request.ContentLength));
-                    s.Headers.Add("Content-Type", System.Web.HttpContext.Current.Request.ContentType);
-                    result = s.UploadString(new Uri(url), "POST", param);
+                    var body = Encoding.UTF8.GetString(System.Web.HttpContext.Current.Request.BinaryRead(System.Web.HttpContext.Current.Request.ContentLength));
+                    client.Headers.Add("Content-Type", System.Web.HttpContext.Current.Request.ContentType);
+                    result = client.UploadString(new Uri(url), "POST", body);
                 }
                 else
                 {
-                    result = s.DownloadString(new Uri(url));
+                    result = client.DownloadString(new Uri(url));
                 }
-                if (s.ResponseHeaders.AllKeys.Any(x => x.StartsWith("SCKE")))
+                if (client.ResponseHeaders.AllKeys.Any(x => x.StartsWith("SCKE")))
                 {
-                    foreach (var key in s.ResponseHeaders.AllKeys.Where(x => x.StartsWith("SCKE")))
+                    foreach (var key in client.ResponseHeaders.AllKeys.Where(x => x.StartsWith("SCKE")))
                     {
-                        var myCookie2 = new HttpCookie(key)
+                        var responseCookie = new HttpCookie(key)
                         {
-                            Value = s.ResponseHeaders[key],
+                            Value = client.ResponseHeaders[key],
                             Expires = DateTime.Now.AddYears(100)
                         };
-                        System.Web.HttpContext.Current.Response.SetCookie(myCookie2);
+                        System.Web.HttpContext.Current.Response.SetCookie(responseCookie);
                     }
                 }
 
