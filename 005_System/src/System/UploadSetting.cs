@@ -33,78 +33,76 @@ namespace System
         public string P1 { get; set; }
         public ImageSetting Image { get; set; }
 
-        public string UploadRaw(HttpPostedFile f, string p, string term)
+        public string UploadRaw(HttpPostedFile file, string mapPath, string term)
         {
-            var ff = f.FileName.Split(new string[] { "/", "\\" }, StringSplitOptions.RemoveEmptyEntries);
-            var fn = ff.LastOrDefault();
-            var ex = fn.Split('.').LastOrDefault();
-            this.Ext = ex;
-            this.Name = fn.Replace("." + this.Ext, "");
-            var ph = this.GetPath(p, term, "", false, true);
-            if (!Directory.Exists(ph))
+            var pathParts = file.FileName.Split(new string[] { "/", "\\" }, StringSplitOptions.RemoveEmptyEntries);
+            var fileName = pathParts.LastOrDefault();
+            this.Ext = fileName.Split('.').LastOrDefault();
+            this.Name = fileName.Replace("." + this.Ext, "");
+            var dirPath = this.GetPath(mapPath, term, "", false, true);
+            if (!Directory.Exists(dirPath))
             {
-                Directory.CreateDirectory(ph);
+                Directory.CreateDirectory(dirPath);
             }
-            var ph1 = this.GetPath(p, term, "", false);
-            if (Directory.Exists(ph))
-                if (!File.Exists(ph1))
-                    f.SaveAs(ph1);
-            return (this.GetPath(p, term, "", true, false));
+            var filePath = this.GetPath(mapPath, term, "", false);
+            if (Directory.Exists(dirPath))
+                if (!File.Exists(filePath))
+                    file.SaveAs(filePath);
+            return (this.GetPath(mapPath, term, "", true, false));
         }
 
 
-        public string UploadUniqe(HttpPostedFile f, string p, string term, string name = "", bool overwrite = false)
+        public string UploadUniqe(HttpPostedFile file, string mapPath, string term, string name = "", bool overwrite = false)
         {
-            var ff = f.FileName.Split(new string[] { "/", "\\" }, StringSplitOptions.RemoveEmptyEntries);
-            var fn = ff.LastOrDefault();
+            var pathParts = file.FileName.Split(new string[] { "/", "\\" }, StringSplitOptions.RemoveEmptyEntries);
+            var fileName = pathParts.LastOrDefault();
 
-            var ex = fn.Split('.').LastOrDefault();
-            this.Ext = ex;
+            this.Ext = fileName.Split('.').LastOrDefault();
             if (name == "")
                 this.Name = Guid.NewGuid().ToString().Replace("_", "U").Replace("-", "u");
             else
             {
                 this.Name = name;
             }
-            var ph = this.GetPath(p, term, "", false, true);
-            if (!Directory.Exists(ph))
+            var dirPath = this.GetPath(mapPath, term, "", false, true);
+            if (!Directory.Exists(dirPath))
             {
-                Directory.CreateDirectory(ph);
+                Directory.CreateDirectory(dirPath);
             }
-            var ph1 = this.GetPath(p, term, "", false);
-            if (Directory.Exists(ph))
-                if ((overwrite || !File.Exists(ph1)))
-                    f.SaveAs(ph1);
+            var filePath = this.GetPath(mapPath, term, "", false);
+            if (Directory.Exists(dirPath))
+                if ((overwrite || !File.Exists(filePath)))
+                    file.SaveAs(filePath);
 
-            return (this.GetPath(p, term, "", true));
+            return (this.GetPath(mapPath, term, "", true));
         }
 
         public string GetPath(string mapPath, string term, string size = "", bool url = true, bool dir = false)
         {
-            var ph = Text.RegularExpressions.Regex.Replace(mapPath.Replace("/", "\\"), Text.RegularExpressions.Regex.Escape(term.Replace("/", "\\")), this.Root.Replace("/", "\\"), Text.RegularExpressions.RegexOptions.IgnoreCase);
-            var ds = DirFormat.Replace("#[Name]", Name).Replace("#[Group]", Group).Replace("#[Hour]", DateTime.Now.Hour.ToString("00")).Replace("#[Day]", DateTime.Now.Day.ToString("00")).Replace("#[Month]", DateTime.Now.Month.ToString("00")).Replace("#[Year]", DateTime.Now.Year.ToString("0000")).Replace("#[Owner]", "Admin").Replace("#[Ext]", Ext).Replace("#[Size]", size);
-            var nn = NameFormat.Replace("#[Name]", Name).Replace("#[Group]", Group).Replace("#[Hour]", DateTime.Now.Hour.ToString("00")).Replace("#[Day]", DateTime.Now.Day.ToString("00")).Replace("#[Month]", DateTime.Now.Month.ToString("00")).Replace("#[Year]", DateTime.Now.Year.ToString("0000")).Replace("#[Owner]", "Admin").Replace("#[Ext]", Ext).Replace("#[Size]", size);
+            var rootPath = Text.RegularExpressions.Regex.Replace(mapPath.Replace("/", "\\"), Text.RegularExpressions.Regex.Escape(term.Replace("/", "\\")), this.Root.Replace("/", "\\"), Text.RegularExpressions.RegexOptions.IgnoreCase);
+            var directory = DirFormat.Replace("#[Name]", Name).Replace("#[Group]", Group).Replace("#[Hour]", DateTime.Now.Hour.ToString("00")).Replace("#[Day]", DateTime.Now.Day.ToString("00")).Replace("#[Month]", DateTime.Now.Month.ToString("00")).Replace("#[Year]", DateTime.Now.Year.ToString("0000")).Replace("#[Owner]", "Admin").Replace("#[Ext]", Ext).Replace("#[Size]", size);
+            var fileName = NameFormat.Replace("#[Name]", Name).Replace("#[Group]", Group).Replace("#[Hour]", DateTime.Now.Hour.ToString("00")).Replace("#[Day]", DateTime.Now.Day.ToString("00")).Replace("#[Month]", DateTime.Now.Month.ToString("00")).Replace("#[Year]", DateTime.Now.Year.ToString("0000")).Replace("#[Owner]", "Admin").Replace("#[Ext]", Ext).Replace("#[Size]", size);
             if (url)
             {
-                return ("/" + Root + ds + nn);
+                return ("/" + Root + directory + fileName);
             }
             else
             {
                 if (dir)
-                    return (ph + ds.Replace("/", "\\"));
+                    return (rootPath + directory.Replace("/", "\\"));
                 else
-                    return (ph + ds.Replace("/", "\\") + nn);
+                    return (rootPath + directory.Replace("/", "\\") + fileName);
             }
 
         }
 
-        public bool Validate(HttpPostedFile f)
+        public bool Validate(HttpPostedFile file)
         {
-            if ((LenMin.HasValue && f.ContentLength < LenMin.Value * 1024) || (LenMax.HasValue && f.ContentLength > LenMax.Value * 1024))
+            if ((LenMin.HasValue && file.ContentLength < LenMin.Value * 1024) || (LenMax.HasValue && file.ContentLength > LenMax.Value * 1024))
             {
                 return false;
             }
-            if (Exts != null && !Exts.Contains(MimeMapping.GetMimeMapping(f.FileName).ToLower()))
+            if (Exts != null && !Exts.Contains(MimeMapping.GetMimeMapping(file.FileName).ToLower()))
             {
                 return false;
             }
@@ -114,12 +112,11 @@ namespace System
         public static string ImageToBase64(string path, System.Drawing.Imaging.ImageFormat format)
         {
             using (System.Drawing.Image image = System.Drawing.Image.FromFile(path))
-            using (MemoryStream m = new MemoryStream())
+            using (MemoryStream stream = new MemoryStream())
             {
-                image.Save(m, format);
-                byte[] imageBytes = m.ToArray();
-                string base64String = Convert.ToBase64String(imageBytes);
-                return base64String;
+                image.Save(stream, format);
+                byte[] imageBytes = stream.ToArray();
+                return Convert.ToBase64String(imageBytes);
             }
         }
         public class ImageSetting
