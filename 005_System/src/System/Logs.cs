@@ -17,11 +17,11 @@ namespace System
                     string userName = " --- ";
                     try
                     {
-                        var ssck = (new SecureCookie()).Get("User01");
-                        if (ssck != null)
+                        var userCookie = (new SecureCookie()).Get("User01");
+                        if (userCookie != null)
                         {
-                            userid = ssck.UserId.ToString();
-                            userName = ssck.Helper;
+                            userid = userCookie.UserId.ToString();
+                            userName = userCookie.Helper;
                         }
                     }
                     catch
@@ -72,11 +72,11 @@ namespace System
                     string userName = " --- ";
                     try
                     {
-                        var ssck = (new SecureCookie()).Get("User01");
-                        if (ssck != null)
+                        var userCookie = (new SecureCookie()).Get("User01");
+                        if (userCookie != null)
                         {
-                            userid = ssck.UserId.ToString();
-                            userName = ssck.Helper;
+                            userid = userCookie.UserId.ToString();
+                            userName = userCookie.Helper;
                         }
                     }
                     catch

@@ -84,10 +84,10 @@ namespace System
 
 
 
-        public static void Write<T>(this T sc,string name) where T : SecureCookie
+        public static void Write<T>(this T cookie,string name) where T : SecureCookie
         {
 
-            var cookieRawData = (sc).ToJson(false,false);
+            var cookieRawData = cookie.ToJson(false,false);
             if (HttpContext.Current.Response.Cookies.AllKeys.Contains(name))
                 HttpContext.Current.Response.Cookies.Remove(name);
             if (HttpContext.Current.Request.Cookies.AllKeys.Contains(name))
@@ -99,35 +99,35 @@ namespace System
             else
                 HttpContext.Current.Response.Headers.Add("SCKE" + name, cookieRawData);
         }
-        public static void Create<T>(this T sc, string name) where T : SecureCookie
+        public static void Create<T>(this T cookie, string name) where T : SecureCookie
         {
-            var cookieRawData = (sc).ToJson(false, false);
-            HttpCookie hc = new HttpCookie("SCKE" + name)
+            var cookieRawData = cookie.ToJson(false, false);
+            HttpCookie httpCookie = new HttpCookie("SCKE" + name)
             {
                 Value = cookieRawData,
                 Expires = DateTime.Now.AddYears(100),
 
             };
-            if (HttpContext.Current.Response.Cookies.AllKeys.Contains(hc.Name))
-                HttpContext.Current.Response.Cookies.Remove(hc.Name);
-            if (HttpContext.Current.Request.Cookies.AllKeys.Contains(hc.Name))
-                HttpContext.Current.Request.Cookies.Remove(hc.Name);
-            HttpContext.Current.Response.Cookies.Set(hc);
+            if (HttpContext.Current.Response.Cookies.AllKeys.Contains(httpCookie.Name))
+                HttpContext.Current.Response.Cookies.Remove(httpCookie.Name);
+            if (HttpContext.Current.Request.Cookies.AllKeys.Contains(httpCookie.Name))
+                HttpContext.Current.Request.Cookies.Remove(httpCookie.Name);
+            HttpContext.Current.Response.Cookies.Set(httpCookie);
         }
-        public static T Read<T>(this T sc, string name) where T : SecureCookie
+        public static T Read<T>(this T cookie, string name) where T : SecureCookie
         {
             if (HttpContext.Current.Response.Headers.AllKeys.Any(x => x == "SCKE" + name))
             {
                 var cookieSerialized = HttpContext.Current.Response.Headers["SCKE" + name];
 
-                (cookieSerialized).JsonTo(sc);
-                return sc;
+                (cookieSerialized).JsonTo(cookie);
+                return cookie;
             }
             else if (HttpContext.Current.Request.Headers.AllKeys.Any(x => string.Equals(x, "SCKE" + name, StringComparison.OrdinalIgnoreCase)))
             {
                 var cookieSerialized = HttpContext.Current.Request.Headers["SCKE" + name];
-                (cookieSerialized).JsonTo(sc);
-                return sc;
+                (cookieSerialized).JsonTo(cookie);
+                return cookie;
             }
 
             return null;
@@ -136,22 +136,22 @@ namespace System
         /// <summary>
         /// response cookies, request cookies, then headers
         /// </summary>
-        public static T Get<T>(this T sc, string name) where T : SecureCookie
+        public static T Get<T>(this T cookie, string name) where T : SecureCookie
         {
             if (HttpContext.Current.Response.Cookies.AllKeys.Any(x => x == "SCKE" + name))
             {
                 var cookieSerialized =  HttpContext.Current.Response.Cookies["SCKE" + name].Value;
-                (cookieSerialized).JsonTo(sc);
-                return sc;
+                (cookieSerialized).JsonTo(cookie);
+                return cookie;
             }
             else if (HttpContext.Current.Request.Cookies.AllKeys.Any(x => x == "SCKE" + name))
             {
                 var cookieSerialized =  HttpContext.Current.Request.Cookies["SCKE" + name].Value;
-                (cookieSerialized).JsonTo(sc);
-                return sc;
+                (cookieSerialized).JsonTo(cookie);
+                return cookie;
             }
 
-            return Read<T>(sc, name);
+            return Read<T>(cookie, name);
         }
     
     }

@@ -20,23 +20,23 @@ namespace System
         {
             get
             {
-                var ssck = (new SecureCookie()).Read("states");
-                if (ssck == null) { ssck = new SecureCookie(); }
-                if (!ssck.Mobile)
+                var cookie = (new SecureCookie()).Read("states");
+                if (cookie == null) { cookie = new SecureCookie(); }
+                if (!cookie.Mobile)
                 {
-                    ssck = (new SecureCookie()).Get("states");
+                    cookie = (new SecureCookie()).Get("states");
                 }
-                if (ssck == null) { ssck = new SecureCookie(); }
-                return ssck.Mobile;
+                if (cookie == null) { cookie = new SecureCookie(); }
+                return cookie.Mobile;
             }
         }
 
-        public static string Lang(string p1, string p2)
+        public static string Lang(string text, string secondLanguageText)
         {
             if (IsSecoundLang) {
-                return string.IsNullOrWhiteSpace(p2)? p1:p2;
+                return string.IsNullOrWhiteSpace(secondLanguageText)? text:secondLanguageText;
             }
-            return p1;
+            return text;
         }
         public static string Url(string url)
         {
@@ -50,14 +50,14 @@ namespace System
         {
             get
             {
-                var ssck = (new SecureCookie()).Read("lang");
-                if (ssck == null) { ssck = new SecureCookie(); }
-                if (!ssck.Lang)
+                var cookie = (new SecureCookie()).Read("lang");
+                if (cookie == null) { cookie = new SecureCookie(); }
+                if (!cookie.Lang)
                 {
-                    ssck = (new SecureCookie()).Get("lang");
+                    cookie = (new SecureCookie()).Get("lang");
                 }
-                if (ssck == null) { ssck = new SecureCookie(); }
-                return ssck.Lang;
+                if (cookie == null) { cookie = new SecureCookie(); }
+                return cookie.Lang;
             }
         }
     }
