@@ -101,23 +101,23 @@ namespace System.Web.Http
             if (DisableSecurity || ApiUtility.CheckSecurity())
             {
                 var t = typeof(Filter);
-                var x = (Filter)t.Assembly.CreateInstance(t.FullName);
+                var filter = (Filter)t.Assembly.CreateInstance(t.FullName);
                 if (_Filter == null)
                 {
                     if (HttpContext.Current.Request.Url.Query.Length > 0)
                     {
-                        string listStr = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
-                        if (!listStr.StartsWith("{"))
+                        string query = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
+                        if (!query.StartsWith("{"))
                         {
-                            listStr = QueryAsJson();
+                            query = QueryAsJson();
                         }
-                        x = Newtonsoft.Json.JsonConvert.DeserializeObject<Filter>(listStr);
+                        filter = Newtonsoft.Json.JsonConvert.DeserializeObject<Filter>(query);
                     }
                 }
                 else
-                    x = _Filter;
+                    filter = _Filter;
 
-                return Search(x);
+                return Search(filter);
             }
             else
             {
@@ -182,11 +182,11 @@ namespace System.Web.Http
         {
             if (_HelperForPostFile == null && HttpContext.Current.Request.Files.Count == 0 && (DisableSecurity || ApiUtility.CheckSecurity()))
             {
-                var b = HttpContext.Current.Request.BinaryRead(HttpContext.Current.Request.ContentLength);
-                var xa = System.Text.Encoding.UTF8.GetString(b);
+                var body = HttpContext.Current.Request.BinaryRead(HttpContext.Current.Request.ContentLength);
+                var json = System.Text.Encoding.UTF8.GetString(body);
                 var t = typeof(Helper);
                 var helper = (Helper)t.Assembly.CreateInstance(t.FullName);
-                helper = Newtonsoft.Json.JsonConvert.DeserializeObject<Helper>(xa);
+                helper = Newtonsoft.Json.JsonConvert.DeserializeObject<Helper>(json);
                 if (id.Is<Guid>(default(Guid)))
                 {
 
@@ -200,10 +200,10 @@ namespace System.Web.Http
                         ApiUtility.ThrowEx("Unpredictable Error " + ex.Message, ex);
                     }
                 }
-                var ad = Enum.ToObject(typeof(Actions), id);
+                var action = Enum.ToObject(typeof(Actions), id);
                 try
                 {
-                    return Action((Actions)ad, helper);
+                    return Action((Actions)action, helper);
 
                 }
                 catch (Exception ex)
@@ -223,12 +223,12 @@ namespace System.Web.Http
                     {
                         if (HttpContext.Current.Request.Url.Query.Length > 0)
                         {
-                            string listStr = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
-                            if (!listStr.StartsWith("{"))
+                            string query = HttpContext.Current.Server.UrlDecode(HttpContext.Current.Request.Url.Query).Substring(1);
+                            if (!query.StartsWith("{"))
                             {
-                                listStr = QueryAsJson();
+                                query = QueryAsJson();
                             }
-                            helper = Newtonsoft.Json.JsonConvert.DeserializeObject<Helper>(listStr);
+                            helper = Newtonsoft.Json.JsonConvert.DeserializeObject<Helper>(query);
                         }
                     }
                     else
