@@ -12,17 +12,17 @@ namespace System
     {
         public static string GetPropertyName<T>(Expression<Func<T>> propertyLambda)
         {
-            MemberExpression me = propertyLambda.Body as MemberExpression;
-            if (me == null)
+            MemberExpression memberExpression = propertyLambda.Body as MemberExpression;
+            if (memberExpression == null)
             {
                 throw new ArgumentException("You must pass a lambda of the form: '() => Class.Property' or '() => object.Property'");
             }
             string result = string.Empty;
             do
             {
-                result = me.Member.Name + "." + result;
-                me = me.Expression as MemberExpression;
-            } while (me != null);
+                result = memberExpression.Member.Name + "." + result;
+                memberExpression = memberExpression.Expression as MemberExpression;
+            } while (memberExpression != null);
 
             result = result.Remove(result.Length - 1);
             return result;
