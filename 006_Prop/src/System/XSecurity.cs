@@ -18,24 +18,21 @@ namespace System
         /// </summary>
         public static CommunicationBase Watch(Guid key, Int64 obj, CommunicationBase data)
         {
-            foreach (var field in (List<ICommunication>)data) {
-                var temp = keys[key](obj, (CommunicationBase)field);
-                field.Name = temp.Name;
-                field.Value = temp.Value;
+            foreach (var field in data) {
+                var reviewed = keys[key](obj, (CommunicationBase)field);
+                field.Name = reviewed.Name;
+                field.Value = reviewed.Value;
             }
             return data;
         }
         public static CommunicationBase Pick(Guid key, Int64 obj, CommunicationBase data)
         {
             // Only the first field is reviewed, so empty data throws.
-            var temp = keys[key](obj, (CommunicationBase)((List<ICommunication>)data)[0]);
-            return temp;
+            return keys[key](obj, (CommunicationBase)data[0]);
         }
         public static CommunicationBase Pack(Guid key, Int64 obj, CommunicationBase data)
         {
-            var temp = keys[key](obj, data);
-
-            return temp;
+            return keys[key](obj, data);
         }
 
     }
@@ -44,14 +41,14 @@ namespace System
     public class XKeyBase : XSecurity
     {
         public XKeySecurtyReviewHandle onReview;
-        protected void AppendKey(Guid Ukey, XKeySecurtyReviewHandle key) {
+        protected void AppendKey(Guid key, XKeySecurtyReviewHandle handler) {
             if(keys == null) keys = new Dictionary<Guid, XKeySecurtyReviewHandle>();
             // Registering the same Guid again replaces the earlier handler instead of throwing.
-            if(!keys.Keys.Contains(Ukey)) {
-                keys.Add(Ukey, key);
+            if(!keys.Keys.Contains(key)) {
+                keys.Add(key, handler);
             }
             else {
-                keys[Ukey] = key;
+                keys[key] = handler;
             }
         }
     }
