@@ -10,13 +10,13 @@ namespace System {
         public static Dictionary<Int64, List<Object>> Cache { get; set; }
 
         /// <summary>
-        /// Runs the XList stored procedure and maps each row into a new instance built from t. The
-        /// t argument is used only as a template through CreateNewInstance, so its own values are
-        /// never read. cats defaults to "0", and obj to 0.
+        /// Runs the XList stored procedure and maps each row into a new instance built from template.
+        /// The template is used only through CreateNewInstance, so its own values are never read.
+        /// cats defaults to "0", and obj to 0.
         /// </summary>
-        public static List<T> Page<T>(String part, Int32 start, Int32 top, String fields, String group, String tags, String parents, Int32 sort, Boolean showAll, T t, Int64 obj = 0, String cats = "0") {
+        public static List<T> Page<T>(String part, Int32 start, Int32 top, String fields, String group, String tags, String parents, Int32 sort, Boolean showAll, T template, Int64 obj = 0, String cats = "0") {
 
-            var PageResults = new List<T> ();
+            var results = new List<T> ();
             using (SqlConnection conn = new SqlConnection(Connection)) {
                 SqlCommand cmd = conn.CreateCommand();
                 // Each procedure argument is bound to a named "...1" parameter, so no caller
@@ -57,14 +57,14 @@ namespace System {
                         while (reader.Read()) {
                             // Each row becomes one CommunicationBase holding a child entry per
                             // column name and value. DBNull values are passed on as they are.
-                            var RawClass = new CommunicationBase();
+                            var row = new CommunicationBase();
 
                             for (int i = 0; i < reader.FieldCount; i++) {
-                                RawClass.Add(new CommunicationBase() { Name = reader.GetName(i), Value = reader[i] });
+                                row.Add(new CommunicationBase() { Name = reader.GetName(i), Value = reader[i] });
                             }
 
                             // With no rows the method returns an empty list, never null.
-                            PageResults.Add(RawClass.To<T>(t.CreateNewInstance()));
+                            results.Add(row.To<T>(template.CreateNewInstance()));
 
                         }
                     }
@@ -73,7 +73,7 @@ namespace System {
                 conn.Close();
             }
 
-            return PageResults;
+            return results;
         }
 
     }
