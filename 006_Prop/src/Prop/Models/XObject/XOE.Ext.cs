@@ -16,8 +16,8 @@ namespace Prop.Models.XObject
         /// </summary>
         public static List<string> PropertiesStartWith(this long objectId, string startPart)
         {
-            using (var o = new XOE())
-                return o.EFRepository<XOE, XValue>(o.XValues)
+            using (var xoe = new XOE())
+                return xoe.EFRepository<XOE, XValue>(xoe.XValues)
                     .Include("XDateTime", "XFloat", "XGuid", "XImage", "XLong", "XString", "XText", "XWord", "XTemp")
                     .Where(x => x.Object == objectId && x.XProperty.XName.XTerm.Value.StartsWith(startPart))
                     .Select(x => x.XProperty.XName.XTerm.Value).OrderBy(x => x)
@@ -25,19 +25,20 @@ namespace Prop.Models.XObject
         }
 
         /// <summary>
-        /// y is the property name; d is the fallback and p a format or the text for false.
+        /// name is the property name; fallback is the fallback and format a format or the text for
+        /// false.
         /// </summary>
-        public static string Value(this List<XValue> values, string y, string d = "", string p = "")
+        public static string Value(this List<XValue> values, string name, string fallback = "", string format = "")
         {
-            // A missing property gives null to Face, and a null Value then returns d.
-            var r = values.Where(x => x.XProperty.XName.XTerm.Value == y).FirstOrDefault().Face<ValueFace, XValue>().Value;
-            // With p set, true gives d, false gives p; other values use p as a long format, e.g.
-            // 1500 with "N0" gives "1,500".
-            return r == null ? d : (
-                string.IsNullOrEmpty(p) ? r.ToString() : (
-                r.ToString().ToLower() == "true" ? d : (
-                r.ToString().ToLower() == "false" ? p : (
-                    (Func<string>)(() => { try { return ((long)r).ToString(p); } catch { return r.ToString(); } }))())));
+            // A missing property gives null to Face, and a null Value then returns fallback.
+            var value = values.Where(x => x.XProperty.XName.XTerm.Value == name).FirstOrDefault().Face<ValueFace, XValue>().Value;
+            // With format set, true gives fallback, false gives format; other values use format as a
+            // long format, e.g. 1500 with "N0" gives "1,500".
+            return value == null ? fallback : (
+                string.IsNullOrEmpty(format) ? value.ToString() : (
+                value.ToString().ToLower() == "true" ? fallback : (
+                value.ToString().ToLower() == "false" ? format : (
+                    (Func<string>)(() => { try { return ((long)value).ToString(format); } catch { return value.ToString(); } }))())));
         }
 
         /// <summary>
@@ -45,9 +46,9 @@ namespace Prop.Models.XObject
         /// </summary>
         public static List<XValue> Values(this long obj)
         {
-            var o = new XOE();
+            var xoe = new XOE();
             return
-                o.EFRepository<XOE, XValue>(o.XValues)
+                xoe.EFRepository<XOE, XValue>(xoe.XValues)
                 .Include("XDateTime", "XFloat", "XGuid", "XImage", "XLong", "XString", "XText", "XWord", "XTemp")
                 .Where(x => x.Object == obj).Select(x => x).ToList();
         }
