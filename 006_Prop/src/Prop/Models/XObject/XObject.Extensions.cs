@@ -151,18 +151,18 @@ namespace Prop.Models.XObject {
             var modified = false;
             
             for (int i = 0; i < cats.Count; i++) {
-                var c = cats[i];
-                if (!o.CategoryExist(c, xoe) && !o.XCategoryObjectMaps.Any(x => x.Category == c)) {
-                    o.XCategoryObjectMaps.Add(new XCategoryObjectMap() { Category = c});
+                var id = cats[i];
+                if (!o.CategoryExist(id, xoe) && !o.XCategoryObjectMaps.Any(x => x.Category == id)) {
+                    o.XCategoryObjectMaps.Add(new XCategoryObjectMap() { Category = id});
                     modified = true;
                 }
             }
             // After any addition, all maps are renumbered 1..n in collection order. For example,
             // two existing maps plus one new one get weights 1, 2, 3.
             if (modified) {
-                int j = 1;
+                int weight = 1;
                 foreach (var item in o.XCategoryObjectMaps) {
-                    item.Weight = (j++);
+                    item.Weight = (weight++);
                 }
             }
             return o;
@@ -174,8 +174,8 @@ namespace Prop.Models.XObject {
                 if (!o.TargetLocationExist(id, xoe)) {
                     // Looks a location up by its Name id. Get fails with the given message when no
                     // location matches.
-                    var temp = EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.Name == id, "Error Exist(s)");
-                    o.XLocations.Add(temp);
+                    var location = EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.Name == id, "Error Exist(s)");
+                    o.XLocations.Add(location);
                 }
             }
             return o;
@@ -192,16 +192,16 @@ namespace Prop.Models.XObject {
                 parent = parent.Trim().Replace("\"", "");
             }
             
-            var p = new XName();
-            var cat = new XCategory();
+            var parentName = new XName();
+            var parentCategory = new XCategory();
             // An unknown parent is created as a new category along with the child. It is attached
             // only through XCategory1.
             if(!String.IsNullOrEmpty(parent) && !parent.CategoryExist(xoe)) {
-                p = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent.Replace("\"", "") } };
-                cat = new XCategory() { XName = p };
+                parentName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent.Replace("\"", "") } };
+                parentCategory = new XCategory() { XName = parentName };
             }
             else if(!String.IsNullOrEmpty(parent)) {
-                cat = EFExtentionMethods.EFRepository<XOE, XCategory>(xoe, xoe.XCategories).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
+                parentCategory = EFExtentionMethods.EFRepository<XOE, XCategory>(xoe, xoe.XCategories).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
             }
             // With a parent, existence is checked under that parent only. A name stored elsewhere
             // still yields a new category.
@@ -209,8 +209,7 @@ namespace Prop.Models.XObject {
                 (String.IsNullOrEmpty(parent) && !name.CategoryExist(xoe)) ||
                 (!String.IsNullOrEmpty(parent) && !name.CategoryExist(parent, xoe))
                 ) {
-                var temp = new XCategory() {XCategory1 = String.IsNullOrEmpty(parent)?null:cat,XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "") } } };
-                return temp;
+                return new XCategory() {XCategory1 = String.IsNullOrEmpty(parent)?null:parentCategory,XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "") } } };
             }
 
             else {
@@ -227,22 +226,20 @@ namespace Prop.Models.XObject {
             if(!String.IsNullOrEmpty(parent)) {
                 parent = parent.Trim().Replace("\"", "");
             }
-            var p = new XName();
-            var loc = new XLocation();
+            var parentName = new XName();
+            var parentLocation = new XLocation();
             if(!String.IsNullOrEmpty(parent) && !parent.LocationExist(xoe)) {
-                p = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent } };
-                loc = new XLocation() { XName = p };
+                parentName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent } };
+                parentLocation = new XLocation() { XName = parentName };
             }
             else if(!String.IsNullOrEmpty(parent)) {
-                loc = EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
+                parentLocation = EFExtentionMethods.EFRepository<XOE, XLocation>(xoe, xoe.XLocations).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
             }
             if (
                 (String.IsNullOrEmpty(parent) && !name.LocationExist(xoe)) ||
                 (!String.IsNullOrEmpty(parent) && !name.LocationExist(parent,xoe))
                 ) {
-                var temp = new XLocation() { XLocation1 = String.IsNullOrEmpty(parent) ? null : loc, XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name } } };
-
-                return temp;
+                return new XLocation() { XLocation1 = String.IsNullOrEmpty(parent) ? null : parentLocation, XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name } } };
             }
 
             else {
@@ -259,22 +256,21 @@ namespace Prop.Models.XObject {
             if(!String.IsNullOrEmpty(parent)) {
                 parent = parent.Trim().Replace("\"", "");
             }
-            var p = new XName();
-            var loc = new XGroup();
+            var parentName = new XName();
+            var parentGroup = new XGroup();
             if(!String.IsNullOrEmpty(parent) && !parent.GroupExist(xoe)) {
-                p = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent } };
-                loc = new XGroup() { XName = p };
+                parentName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = parent } };
+                parentGroup = new XGroup() { XName = parentName };
             }
             else if(!String.IsNullOrEmpty(parent)) {
-                loc = EFExtentionMethods.EFRepository<XOE, XGroup>(xoe, xoe.XGroups).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
+                parentGroup = EFExtentionMethods.EFRepository<XOE, XGroup>(xoe, xoe.XGroups).Get(x => x.XName.XTerm.Value == parent, "Error Exist(s)");
             }
             if (
                 (String.IsNullOrEmpty(parent) && !name.GroupExist(xoe)) ||
                   (!String.IsNullOrEmpty(parent) && !name.GroupExist(parent, xoe))
                 ) {
                
-                var temp = new XGroup() { XGroup1 = String.IsNullOrEmpty(parent) ? null : loc, XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name } } };
-                return temp;
+                return new XGroup() { XGroup1 = String.IsNullOrEmpty(parent) ? null : parentGroup, XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name } } };
             }
 
             else {
@@ -289,8 +285,7 @@ namespace Prop.Models.XObject {
         public static XProperty NewProperty(this XOE xoe, String name) {
             name = name.Trim().Replace("\"", "");
            if(!name.PropertyExist(xoe)) {
-                var temp = new XProperty() { XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "")  } } };
-                return temp;
+                return new XProperty() { XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "")  } } };
             }
 
             else  {
@@ -304,8 +299,7 @@ namespace Prop.Models.XObject {
         public static XBrand NewBrand(this XOE xoe, String name, String image = "/images/shapes/bodoo.svg") {
             name = name.Trim().Replace("\"", "");
             if (!name.BrandExist(xoe)) {
-                var temp = new XBrand() { XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "") } }, XImage = new XImage() { XValue = new XValue(), Value = image } };
-                return temp;
+                return new XBrand() { XName = new XName() { XTerm = new XTerm() { XValue = new XValue(), Value = name.Replace("\"", "") } }, XImage = new XImage() { XValue = new XValue(), Value = image } };
             }
 
             else {
