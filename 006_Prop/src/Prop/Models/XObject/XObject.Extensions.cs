@@ -308,106 +308,105 @@ namespace Prop.Models.XObject {
         }
 
         /// <summary>
-        /// Converts each named field of ob into a typed XValue on obj, all with weight 10. Fields
-        /// go through the review handler first when a "Key" field is present.
+        /// Converts each named field of values into a typed XValue on obj, all with weight 10.
+        /// Fields go through the review handler first when a "Key" field is present.
         /// </summary>
-        public static XObject NewInstanceL1(this XObject obj, Object ob, XOE xoe) {
-            var md = ob.To<CommunicationBase>(new CommunicationBase());
+        public static XObject NewInstanceL1(this XObject obj, Object values, XOE xoe) {
+            var fields = values.To<CommunicationBase>(new CommunicationBase());
 
-            if (md.Count > 0) {
-                Guid Key = Guid.Empty;
-                Action<Object,XProperty> ddd = new Action<object, XProperty>((o, p)=>{
+            if (fields.Count > 0) {
+                Guid key = Guid.Empty;
+                Action<Object,XProperty> addValue = new Action<object, XProperty>((value, property)=>{
                     // Properties whose names start with "Temp" are always stored raw as text,
                     // before any type test.
-                    if(p.XName.XTerm.Value.StartsWith("Temp")) {
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p ,XTemp = new XTemp() { Value = o.ToString()  } });
+                    if(property.XName.XTerm.Value.StartsWith("Temp")) {
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property ,XTemp = new XTemp() { Value = value.ToString()  } });
                     }
-                    else if(o.Is<Boolean>(false)) {
-                        var temp = o.To(false);
-                        obj.XValues.Add(new XValue() { Weight = 10, Flag = temp, XProperty = p });
+                    else if(value.Is<Boolean>(false)) {
+                        var flag = value.To(false);
+                        obj.XValues.Add(new XValue() { Weight = 10, Flag = flag, XProperty = property });
                     }
-                    else if(o.ToString().IndexOf(".") == -1 && o.Is<byte>((byte)0)) {
-                        var temp = o.To((byte)0);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value =temp } });
+                    else if(value.ToString().IndexOf(".") == -1 && value.Is<byte>((byte)0)) {
+                        var number = value.To((byte)0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XLong = new XLong() { Value =number } });
                     }
-                    else if(o.ToString().IndexOf(".") == -1 && o.Is<short>(short.MinValue)) {
-                        var temp = o.To((short)0);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value = temp } });
+                    else if(value.ToString().IndexOf(".") == -1 && value.Is<short>(short.MinValue)) {
+                        var number = value.To((short)0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XLong = new XLong() { Value = number } });
                     }
-                    else if(o.ToString().IndexOf(".") == -1 && o.Is<Int32>(Int32.MinValue)) {
-                        var temp = o.To(0);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value = temp } });
+                    else if(value.ToString().IndexOf(".") == -1 && value.Is<Int32>(Int32.MinValue)) {
+                        var number = value.To(0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XLong = new XLong() { Value = number } });
                     }
-                    else if(o.ToString().IndexOf(".") == -1 && o.Is<Int64>(Int64.MinValue)) {
-                        var temp = o.To((long)0);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XLong = new XLong() { Value = temp } });
+                    else if(value.ToString().IndexOf(".") == -1 && value.Is<Int64>(Int64.MinValue)) {
+                        var number = value.To((long)0);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XLong = new XLong() { Value = number } });
                     }
-                    else if(o.ToString().IndexOf(".") == -1 && o.Is<Single>(Single.MinValue)) {
-                        var temp = o.To(0F);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = temp } });
+                    else if(value.ToString().IndexOf(".") == -1 && value.Is<Single>(Single.MinValue)) {
+                        var number = value.To(0F);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XFloat = new XFloat() { Value = number } });
                     }
-                    else if(o.Is<float>(float.MinValue)) {
-                        var temp = o.To(0F);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = temp } });
+                    else if(value.Is<float>(float.MinValue)) {
+                        var number = value.To(0F);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XFloat = new XFloat() { Value = number } });
                     }
-                    else if(o.Is<Double>(Double.MinValue)) {
-                        var temp = o.To(0D);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = temp } });
+                    else if(value.Is<Double>(Double.MinValue)) {
+                        var number = value.To(0D);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XFloat = new XFloat() { Value = number } });
                     }
-                    else if(o.Is<decimal>(decimal.MinValue)) {
-                        var temp = o.To(0.0M);
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XFloat = new XFloat() { Value = (double)temp } });
+                    else if(value.Is<decimal>(decimal.MinValue)) {
+                        var number = value.To(0.0M);
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XFloat = new XFloat() { Value = (double)number } });
                     }
-                    else if(o.Is<DateTime>(default(DateTime))) {
-                        var temp = o.To(default(DateTime));
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XDateTime = new XDateTime() { Value = temp } });
+                    else if(value.Is<DateTime>(default(DateTime))) {
+                        var date = value.To(default(DateTime));
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XDateTime = new XDateTime() { Value = date } });
                     }
-                    else if(o.Is<Guid>(default(Guid))) {
-                        var temp = o.To(default(Guid));
-                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XGuid = new XGuid() { Value = temp } });
+                    else if(value.Is<Guid>(default(Guid))) {
+                        var guid = value.To(default(Guid));
+                        obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XGuid = new XGuid() { Value = guid } });
                     }
-                    else if(o.Is<String>("") && o.ToString() == "False") {
-                        obj.XValues.Add(new XValue() { Weight = 10, Flag = false, XProperty = p});
+                    else if(value.Is<String>("") && value.ToString() == "False") {
+                        obj.XValues.Add(new XValue() { Weight = 10, Flag = false, XProperty = property});
 
                     }
-                    else if(o.Is<String>("") && o.ToString() == "True") {
-                        obj.XValues.Add(new XValue() { Weight = 10, Flag = true, XProperty = p});
+                    else if(value.Is<String>("") && value.ToString() == "True") {
+                        obj.XValues.Add(new XValue() { Weight = 10, Flag = true, XProperty = property});
 
                     }
-                    else if(o.Is<String>("")) {
-                        var temp = o.To(String.Empty);
+                    else if(value.Is<String>("")) {
+                        var text = value.To(String.Empty);
                         // Strings longer than 700 characters go to XText. Shorter ones go to
                         // XString, with the "#[NULL]" marker and quotes removed.
-                        if(temp.Length > 700)
+                        if(text.Length > 700)
                         {
-                            obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XText = new XText() { Value = temp.Replace("\"" ,"")} });
+                            obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XText = new XText() { Value = text.Replace("\"" ,"")} });
                         }
                         else {
-                            obj.XValues.Add(new XValue() { Weight = 10, XProperty = p, XString = new XString() { Value = temp.Replace("#[NULL]","").Replace("\"", "") } });
+                            obj.XValues.Add(new XValue() { Weight = 10, XProperty = property, XString = new XString() { Value = text.Replace("#[NULL]","").Replace("\"", "") } });
                         }
                        
                     }
                 });
                 // Key must parse as a Guid, or Guid.Parse throws. Its registered handler may
                 // rename fields before properties are resolved.
-                if (md.Any(x => x.Name == "Key")) {
-                    Key = Guid.Parse(md.Where(x => x.Name == "Key").FirstOrDefault().Value.ToString());
-                    md = XSecurity.Watch(Key, obj.Id, md);
+                if (fields.Any(x => x.Name == "Key")) {
+                    key = Guid.Parse(fields.Where(x => x.Name == "Key").FirstOrDefault().Value.ToString());
+                    fields = XSecurity.Watch(key, obj.Id, fields);
                 }
 
-                foreach (var i in md) {
+                foreach (var field in fields) {
                     // A field with a null value is treated as a group. Every child value is stored
                     // under the parent field's property; children with null values are skipped.
-                    if(i.Value != null && !String.IsNullOrEmpty(i.Name)) {
-                        var prop = xoe.NewProperty(i.Name);
-                        var value = i.Value;
-                        ddd(value, prop);
+                    if(field.Value != null && !String.IsNullOrEmpty(field.Name)) {
+                        var prop = xoe.NewProperty(field.Name);
+                        addValue(field.Value, prop);
                     }
-                    else if(((CommunicationBase)i).Count > 0 && !String.IsNullOrEmpty(i.Name)) {
-                        var prop = xoe.NewProperty(i.Name);
-                        foreach (var j in (CommunicationBase)i) {
-                            var value = j.Value;
-                            if (value != null) ddd(value, prop);
+                    else if(((CommunicationBase)field).Count > 0 && !String.IsNullOrEmpty(field.Name)) {
+                        var prop = xoe.NewProperty(field.Name);
+                        foreach (var child in (CommunicationBase)field) {
+                            var value = child.Value;
+                            if (value != null) addValue(value, prop);
                         }
                     }
                 }
@@ -415,32 +414,30 @@ namespace Prop.Models.XObject {
             return obj;
         }
         /// <summary>
-        /// Removes obj's values for every property named in ob. Property lookup calls NewProperty,
-        /// which may return new unsaved properties, and those match no values.
+        /// Removes obj's values for every property named in values. Property lookup calls
+        /// NewProperty, which may return new unsaved properties, and those match no values.
         /// </summary>
-        public static XObject ClearProperties(this XObject obj, Object ob, XOE xoe) {
-            var md = ob.To<CommunicationBase>(new CommunicationBase());
+        public static XObject ClearProperties(this XObject obj, Object values, XOE xoe) {
+            var fields = values.To<CommunicationBase>(new CommunicationBase());
             
-            if (md.Count > 0) {
-                Action<Object, XProperty> ddd = new Action<object, XProperty>((o, p) => {
+            if (fields.Count > 0) {
+                Action<Object, XProperty> removeValues = new Action<object, XProperty>((value, property) => {
 
                 // This query searches xoe.XValues across all objects by property id. Only matches
                 // that are in obj.XValues are removed.
-                foreach(var v in xoe.XValues.Where(x => x.Property == p.Name).ToList()) {
+                foreach(var v in xoe.XValues.Where(x => x.Property == property.Name).ToList()) {
                             obj.XValues.Remove(v);
                         }
                     });
-                foreach (var i in md) {
-                    if(i.Value != null && !String.IsNullOrEmpty(i.Name)) {
-                        var prop = xoe.NewProperty(i.Name.Replace("\"",""));
-                        var value = i.Value;
-                        ddd(value, prop);
+                foreach (var field in fields) {
+                    if(field.Value != null && !String.IsNullOrEmpty(field.Name)) {
+                        var prop = xoe.NewProperty(field.Name.Replace("\"",""));
+                        removeValues(field.Value, prop);
                     }
-                    else if (((CommunicationBase)i).Count > 0 && !String.IsNullOrEmpty(i.Name)) {
-                        var prop = xoe.NewProperty(i.Name.Replace("\"", ""));
-                        foreach (var j in (CommunicationBase)i) {
-                            var value = j.Value;
-                            ddd(value, prop);
+                    else if (((CommunicationBase)field).Count > 0 && !String.IsNullOrEmpty(field.Name)) {
+                        var prop = xoe.NewProperty(field.Name.Replace("\"", ""));
+                        foreach (var child in (CommunicationBase)field) {
+                            removeValues(child.Value, prop);
                         }
                     }
                 }
