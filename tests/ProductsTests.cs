@@ -187,7 +187,7 @@ namespace Tests
             Sql("INSERT INTO \"dbo\".\"Groups\" (\"Group_Title\") VALUES (@p0), (@p1)", "a" + title, title + " b");
 
             var found = Call("GET", "/api/Sample3?ContainsName=" + title);
-            // S1 is filled through a rename table that names properties ("Name", "Id") a Group has not got.
+            // Sample3Model is filled through a rename table that names properties ("Name", "Id") a Group has not got.
             Assert.Equal(new[] { "{\"Id\":0,\"Name\":null}", "{\"Id\":0,\"Name\":null}" }, found.Select(x => x.ToString(Formatting.None)));
             Assert.Single(Call("GET", "/api/Sample3?Name=a" + title + "&ContainsName=" + Guid.NewGuid().ToString("N")));
         }

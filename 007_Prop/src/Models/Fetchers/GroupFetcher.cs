@@ -9,7 +9,7 @@ namespace Models.Fetchers
     public class GroupFetcher : FetchersBase<Group>
     {
 
-        public List<Group> GetAll(F1 filter)
+        public List<Group> GetAll(GroupFilter filter)
         {
             // Name matches exactly only when set; ContainsName is always applied, so ordinary OR
             // precedence decides the result.
@@ -18,7 +18,7 @@ namespace Models.Fetchers
         }
 
     }
-    public class F1
+    public class GroupFilter
     {
         public string Name { get; set; }
         public string ContainsName { get; set; }

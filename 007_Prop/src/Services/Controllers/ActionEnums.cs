@@ -5,7 +5,7 @@ namespace Services.Controllers
         UpdateAmount, InsertInvoiceDtl
     }
 
-    public enum Sactions
+    public enum Sample3Actions
     {
         Approved, Special
     }
@@ -13,7 +13,7 @@ namespace Services.Controllers
     /// <summary>
     /// CheckOut's action enum; the code names no action.
     /// </summary>
-    public enum Actions
+    public enum CheckOutActions
     {
     }
 }

@@ -7,52 +7,52 @@ using System.Web.Http;
 
 namespace Services.Controllers
 {
-    public class Sample3Controller : ApiBaseController<S1, F1, sHelpers, Sactions, int>
+    public class Sample3Controller : ApiBaseController<Sample3Model, GroupFilter, Sample3Helper, Sample3Actions, int>
     {
-        protected override IEnumerable<S1> Search(F1 f)
+        protected override IEnumerable<Sample3Model> Search(GroupFilter f)
         {
             using (var ctx = new ProductsEntities())
             {
                 var r = ctx.Groups.EFRepository();
                 var entityList = r.Fetch<GroupFetcher>().GetAll(f);
-                var result = new List<S1>();
+                var result = new List<Sample3Model>();
                 foreach (var entity in entityList)
                 {
-                    result.Add(entity.To(new S1(), new { Id = "Name", Name = "Id" }));
+                    result.Add(entity.To(new Sample3Model(), new { Id = "Name", Name = "Id" }));
                 }
                 return result;
             }
         }
-        protected override S1 Detail(int Id)
+        protected override Sample3Model Detail(int Id)
         {
-            return new S1() { Id = 1, Name = "11" };
+            return new Sample3Model() { Id = 1, Name = "11" };
         }
-        protected override object Insert(S1 model)
+        protected override object Insert(Sample3Model model)
         {
             return 1;
         }
-        protected override object Update(int id, S1 model)
+        protected override object Update(int id, Sample3Model model)
         {
             return 3;
         }
-        protected override object Action(Sactions action, sHelpers helper)
+        protected override object Action(Sample3Actions action, Sample3Helper helper)
         {
             switch (action)
             {
-                case Sactions.Approved:
+                case Sample3Actions.Approved:
                     break;
-                case Sactions.Special:
+                case Sample3Actions.Special:
                     break;
             }
             return 1;
         }
     }
-    public class S1
+    public class Sample3Model
     {
         public int Id { get; set; }
         public string Name { get; set; }
     }
-    public class sHelpers
+    public class Sample3Helper
     {
         public List<int> Approved { get; set; }
         public SpecialStruct Special { get; set; }
