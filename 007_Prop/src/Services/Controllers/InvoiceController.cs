@@ -30,9 +30,6 @@ namespace Services.Controllers
             {
                 foreach (var eve in ex.EntityValidationErrors)
                 {
-                    var entityName = eve.Entry.Entity.GetType().Name;
-                    var state = eve.Entry.State;
-
                     foreach (var ve in eve.ValidationErrors)
                     {
                         var propertyName = ve.PropertyName;
@@ -52,30 +49,30 @@ namespace Services.Controllers
             var r = context.EFRepository(c => c.Invoices);
             r.EfException += repository_EfException;
 
-            var obj = r.Fetch<InvoiceFetcher>().GetInvoice(Id);
+            var invoice = r.Fetch<InvoiceFetcher>().GetInvoice(Id);
 
-            if (obj == null) throw new Exception("Object not found.");
+            if (invoice == null) throw new Exception("Object not found.");
 
-            return obj;
+            return invoice;
         }
 
         protected override object Action(InvoiceActions action, InvoiceModel helper)
         {
-            var obj = new Invoice();
+            var invoice = new Invoice();
             var context = new ProductsEntities();
             context.EFRepository(c => c.Invoices).EfException += repository_EfException;
             if (helper != null && helper.Invoice_ID != 0)
             {
-                obj = context.EFRepository(c => c.Invoices).Fetch<InvoiceFetcher>().GetInvoice(helper.Invoice_ID);
-                if (obj == null) throw new Exception("Object not found.");
+                invoice = context.EFRepository(c => c.Invoices).Fetch<InvoiceFetcher>().GetInvoice(helper.Invoice_ID);
+                if (invoice == null) throw new Exception("Object not found.");
             }
 
-            if (obj.Invoice_ID == 0)
+            if (invoice.Invoice_ID == 0)
             {
-                context.EFRepository(c => c.Invoices).Insert(obj, "Error Insert");
-                obj.InvoiceStateDtls.Add(new InvoiceStateDtl
+                context.EFRepository(c => c.Invoices).Insert(invoice, "Error Insert");
+                invoice.InvoiceStateDtls.Add(new InvoiceStateDtl
                 {
-                    InvoiceStateDtl_InvoiceStates_Ref = 1,
+                    InvoiceStateDtl_InvoiceStates_Ref = (long)InvoiceStates.Start,
                     InvoiceStateDtl_CreatedOn = DateTime.Now,
                     InvoiceStateDtl_Users_Ref = 1,
                 });
@@ -89,27 +86,27 @@ namespace Services.Controllers
                     {
                         if (helper.InvoiceDtls != null)
                         {
-                            var list = new List<long>();
-                            var list2 = new List<GiftProduct>();
+                            var productDtlIds = new List<long>();
+                            var gifts = new List<GiftProduct>();
                             foreach (var item in helper.InvoiceDtls)
                             {
-                                obj.InvoiceDtls.Add(new InvoiceDtl
+                                invoice.InvoiceDtls.Add(new InvoiceDtl
                                 {
                                     InvoiceDtl_ProductDtls_Ref = item.InvoiceDtl_ProductDtls_Ref,
                                     InvoiceDtl_Amount = 1,
                                     InvoiceDtl_Discount = 0,
                                     InvoiceDtl_Price = item.InvoiceDtl_Price
                                 });
-                                list.Add(item.InvoiceDtl_ProductDtls_Ref);
+                                productDtlIds.Add(item.InvoiceDtl_ProductDtls_Ref);
                             }
 
-                            list2 = context.EFRepository(x => x.GiftProducts)
+                            gifts = context.EFRepository(x => x.GiftProducts)
                                 .Fetch<GiftProductFetcher>()
-                                .GetGifts(list);
+                                .GetGifts(productDtlIds);
 
-                            foreach (var item in list2)
+                            foreach (var item in gifts)
                             {
-                                obj.InvoiceDtls.Add(new InvoiceDtl
+                                invoice.InvoiceDtls.Add(new InvoiceDtl
                                 {
                                     InvoiceDtl_ProductDtls_Ref = item.GiftProduct_LinkedProductDtls_Ref,
                                     InvoiceDtl_Amount = 1,
@@ -118,7 +115,7 @@ namespace Services.Controllers
                                 });
                             }
 
-                            var res = context.EFRepository(c => c.Invoices).Save("Save Changes");
+                            context.EFRepository(c => c.Invoices).Save("Save Changes");
                         }
                     }
                     break;
@@ -127,13 +124,13 @@ namespace Services.Controllers
                         if (helper.InvoiceDtl_ID != 0)
                         {
                             var invoiceDtl = new InvoiceDtl();
-                            invoiceDtl = obj.InvoiceDtls.Where(o => o.InvoiceDtl_ID == helper.InvoiceDtl_ID)
+                            invoiceDtl = invoice.InvoiceDtls.Where(o => o.InvoiceDtl_ID == helper.InvoiceDtl_ID)
                                 .FirstOrDefault();
                             if (invoiceDtl != null)
                             {
                                 context.EFRepository(x => x.InvoiceDtls)
                                     .Delete(invoiceDtl, "Error Delete");
-                                var res = context.EFRepository(c => c.Invoices).Save("Save Changes");
+                                context.EFRepository(c => c.Invoices).Save("Save Changes");
                             }
                             else
                             {
@@ -150,14 +147,14 @@ namespace Services.Controllers
                     {
                         if (helper.InvoiceStateDtl_Invoices_Ref != 0)
                         {
-                            obj.InvoiceStateDtls.Add(new InvoiceStateDtl
+                            invoice.InvoiceStateDtls.Add(new InvoiceStateDtl
                             {
                                 InvoiceStateDtl_InvoiceStates_Ref = helper.InvoiceStateDtl_InvoiceStates_Ref,
                                 InvoiceStateDtl_CreatedOn = DateTime.Now,
                                 InvoiceStateDtl_Users_Ref = helper.InvoiceStateDtl_Users_Ref,
                             });
 
-                            var res = context.EFRepository(c => c.Invoices).Save("Save Changes");
+                            context.EFRepository(c => c.Invoices).Save("Save Changes");
                         }
                         else
                         {
@@ -167,35 +164,35 @@ namespace Services.Controllers
                     break;
                 case InvoiceActions.Delivery:
                     {
-                        obj.Invoice_Address = helper.Invoice_Address;
-                        obj.Invoice_PostalCode = helper.Invoice_PostalCode;
-                        obj.Invoice_MobileNumber = helper.Invoice_MobileNumber;
+                        invoice.Invoice_Address = helper.Invoice_Address;
+                        invoice.Invoice_PostalCode = helper.Invoice_PostalCode;
+                        invoice.Invoice_MobileNumber = helper.Invoice_MobileNumber;
 
-                        obj.Invoice_Phone = helper.Invoice_Phone;
+                        invoice.Invoice_Phone = helper.Invoice_Phone;
 
-                        obj.Invoice_Company = helper.Invoice_Company;
-                        obj.Invoice_EconomicCode = helper.Invoice_EconomicCode;
+                        invoice.Invoice_Company = helper.Invoice_Company;
+                        invoice.Invoice_EconomicCode = helper.Invoice_EconomicCode;
 
-                        obj.Invoice_NationalID = helper.Invoice_NationalID;
-                        obj.Invoice_RegistrationNumber = helper.Invoice_RegistrationNumber;
-                        obj.Invoice_LegalInfo = helper.Invoice_LegalInfo;
-                        obj.Invoice_PostType = Convert.ToInt32(helper.Invoice_PostType);
-                        obj.Location = helper.Location;
-                        obj.GiftType = helper.GiftType;
-                        var res = context.EFRepository(c => c.Invoices).Save("Save Changes");
+                        invoice.Invoice_NationalID = helper.Invoice_NationalID;
+                        invoice.Invoice_RegistrationNumber = helper.Invoice_RegistrationNumber;
+                        invoice.Invoice_LegalInfo = helper.Invoice_LegalInfo;
+                        invoice.Invoice_PostType = Convert.ToInt32(helper.Invoice_PostType);
+                        invoice.Location = helper.Location;
+                        invoice.GiftType = helper.GiftType;
+                        context.EFRepository(c => c.Invoices).Save("Save Changes");
                     }
                     break;
                 case InvoiceActions.UpdateAmount:
                     {
                         if (helper.InvoiceDtl_ID != 0)
                         {
-                            var obj2 = new InvoiceDtl();
-                            obj2 = obj.InvoiceDtls.Where(o => o.InvoiceDtl_ID == helper.InvoiceDtl_ID).FirstOrDefault();                            
+                            var invoiceDtl = new InvoiceDtl();
+                            invoiceDtl = invoice.InvoiceDtls.Where(o => o.InvoiceDtl_ID == helper.InvoiceDtl_ID).FirstOrDefault();                            
 
-                            if (obj2 != null)
+                            if (invoiceDtl != null)
                             {
-                                obj2.InvoiceDtl_Amount = helper.InvoiceDtl_Amount;
-                                var res = context.EFRepository(c => c.Invoices).Save("Save Changes");
+                                invoiceDtl.InvoiceDtl_Amount = helper.InvoiceDtl_Amount;
+                                context.EFRepository(c => c.Invoices).Save("Save Changes");
                             }
                             else
                             {
@@ -211,9 +208,7 @@ namespace Services.Controllers
             }
 
 
-            object returnString = null;
-
-            return returnString;
+            return null;
         }
 
         private void repository_EfException(EFRepositoryErrorTypes type, string message, object model, Exception e)
@@ -224,7 +219,7 @@ namespace Services.Controllers
         // PUT api/<controller>/5
         protected override object Update(long id, Invoice model)
         {
-            var x1 = model.Validate(new
+            var errors = model.Validate(new
             {
                 Invoice_Address = VU.Multi(
                     VU.Empty("آدرس را پر کنید")),
@@ -239,10 +234,10 @@ namespace Services.Controllers
                 Invoice_LastName = VU.OnlyCharacter("برای نام خانوادگی فقط حروف وارد کنید")
             });
 
-            var x2 = new List<ValidateItem>();
+            var legalInfoErrors = new List<ValidateItem>();
             if ((bool) model.Invoice_LegalInfo)
             {
-                x2 = model.Validate(new
+                legalInfoErrors = model.Validate(new
                 {
                     Invoice_CompanyPhone = VU.Multi(
                         VU.Empty("تلفن شرکت را پر کنید")
@@ -250,10 +245,10 @@ namespace Services.Controllers
                 });
             }
             
-            var x3 = new List<ValidateItem>();
+            var locationErrors = new List<ValidateItem>();
             if (model.Invoice_Location_Ref == 1)
             {
-                x3 = model.Validate(new
+                locationErrors = model.Validate(new
                 {
                     Invoice_CompanyPhone = VU.Multi(
                         VU.Empty("تلفن شرکت را پر کنید")
@@ -262,41 +257,41 @@ namespace Services.Controllers
             }
 
 
-            if (x1.Count != 0 || x2.Count != 0 || x3.Count != 0)
+            if (errors.Count != 0 || legalInfoErrors.Count != 0 || locationErrors.Count != 0)
                 return new ValidationModel
                 {
                     Type = "Validate",
-                    Data = x1.Concat(x2).Concat(x3).ToList()
+                    Data = errors.Concat(legalInfoErrors).Concat(locationErrors).ToList()
                 };
             
             var context = new ProductsEntities();
             context.Configuration.LazyLoadingEnabled = false;
             var r = context.EFRepository(c => c.Invoices);
-            var obj = r.Fetch<InvoiceFetcher>().GetInvoice(id);
-            if (obj == null) throw new Exception("Object not found.");
+            var invoice = r.Fetch<InvoiceFetcher>().GetInvoice(id);
+            if (invoice == null) throw new Exception("Object not found.");
 			
 
-			obj.Invoice_Users_Ref = model.Invoice_Users_Ref;
-            obj.Invoice_Company = model.Invoice_Company == null ? "" : model.Invoice_Company;
-            obj.Invoice_ActionType = model.Invoice_ActionType;
-            obj.Invoice_Address = model.Invoice_Address;
-            obj.Invoice_Description = model.Invoice_Description == null ? "" : model.Invoice_Description;
-            obj.Invoice_EconomicCode = model.Invoice_EconomicCode == null ? "" : model.Invoice_EconomicCode;
-            obj.Invoice_Email = model.Invoice_Email == null ? "" : model.Invoice_Email;
-            obj.Invoice_GiftTypesPaper_Ref = model.Invoice_GiftTypesPaper_Ref;
-            obj.Invoice_IsGift = model.Invoice_IsGift;
-            obj.Invoice_LegalInfo = model.Invoice_LegalInfo;
-            obj.Invoice_Location_Ref = model.Invoice_Location_Ref;
-            obj.Invoice_MobileNumber = model.Invoice_MobileNumber;
-            obj.Invoice_NationalID = model.Invoice_NationalID == null ? "" : model.Invoice_NationalID;
-            obj.Invoice_Phone = model.Invoice_Phone;
-            obj.Invoice_PostalCode = model.Invoice_PostalCode == null ? "0" : model.Invoice_PostalCode;
-			obj.Invoice_PostType = model.Invoice_PostType;
-            obj.Invoice_RegistrationNumber = model.Invoice_RegistrationNumber == null ? "" : model.Invoice_RegistrationNumber;
-			obj.Invoice_SendFactor = model.Invoice_SendFactor;
-            obj.Invoice_CompanyPhone = model.Invoice_CompanyPhone == null ? "" : model.Invoice_CompanyPhone;
-            obj.Invoice_FirstName = model.Invoice_FirstName;
-            obj.Invoice_LastName = model.Invoice_LastName;
+			invoice.Invoice_Users_Ref = model.Invoice_Users_Ref;
+            invoice.Invoice_Company = model.Invoice_Company == null ? "" : model.Invoice_Company;
+            invoice.Invoice_ActionType = model.Invoice_ActionType;
+            invoice.Invoice_Address = model.Invoice_Address;
+            invoice.Invoice_Description = model.Invoice_Description == null ? "" : model.Invoice_Description;
+            invoice.Invoice_EconomicCode = model.Invoice_EconomicCode == null ? "" : model.Invoice_EconomicCode;
+            invoice.Invoice_Email = model.Invoice_Email == null ? "" : model.Invoice_Email;
+            invoice.Invoice_GiftTypesPaper_Ref = model.Invoice_GiftTypesPaper_Ref;
+            invoice.Invoice_IsGift = model.Invoice_IsGift;
+            invoice.Invoice_LegalInfo = model.Invoice_LegalInfo;
+            invoice.Invoice_Location_Ref = model.Invoice_Location_Ref;
+            invoice.Invoice_MobileNumber = model.Invoice_MobileNumber;
+            invoice.Invoice_NationalID = model.Invoice_NationalID == null ? "" : model.Invoice_NationalID;
+            invoice.Invoice_Phone = model.Invoice_Phone;
+            invoice.Invoice_PostalCode = model.Invoice_PostalCode == null ? "0" : model.Invoice_PostalCode;
+			invoice.Invoice_PostType = model.Invoice_PostType;
+            invoice.Invoice_RegistrationNumber = model.Invoice_RegistrationNumber == null ? "" : model.Invoice_RegistrationNumber;
+			invoice.Invoice_SendFactor = model.Invoice_SendFactor;
+            invoice.Invoice_CompanyPhone = model.Invoice_CompanyPhone == null ? "" : model.Invoice_CompanyPhone;
+            invoice.Invoice_FirstName = model.Invoice_FirstName;
+            invoice.Invoice_LastName = model.Invoice_LastName;
             
             try
             {
@@ -306,9 +301,6 @@ namespace Services.Controllers
             {
                 foreach (var eve in ex.EntityValidationErrors)
                 {
-                    var entityName = eve.Entry.Entity.GetType().Name;
-                    var state = eve.Entry.State;
-
                     foreach (var ve in eve.ValidationErrors)
                     {
                         var propertyName = ve.PropertyName;
@@ -318,17 +310,17 @@ namespace Services.Controllers
                 }
             }
 
-            return obj;
+            return invoice;
         }
 
         protected override object Remove(long id)
         {
-            var obj = new Invoice();
+            var invoice = new Invoice();
             using (var context = new ProductsEntities())
             {
                 var r = context.EFRepository(c => c.Invoices);
-                obj = r.Fetch<InvoiceFetcher>().GetInvoice(id);
-                r.Delete(obj, "Error Delete");
+                invoice = r.Fetch<InvoiceFetcher>().GetInvoice(id);
+                r.Delete(invoice, "Error Delete");
                 r.Save("Save Changes");
             }
             return new { Success = "حذف کاربر" };
@@ -341,11 +333,11 @@ namespace Services.Controllers
             var context = new ProductsEntities();
             var r = context.EFRepository(c => c.Invoices);
 
-            var LastInvoive = r.Fetch<InvoiceFetcher>().GetLastInvoiceValidByUserID(id, 1);
-            if (LastInvoive != null)
+            var lastInvoice = r.Fetch<InvoiceFetcher>().GetLastInvoiceValidByUserID(id, (long)InvoiceStates.Start);
+            if (lastInvoice != null)
             {
-                LastInvoive.Invoice_Address = model.Invoice_Address;
-                LastInvoive.Invoice_PostalCode = model.Invoice_PostalCode;
+                lastInvoice.Invoice_Address = model.Invoice_Address;
+                lastInvoice.Invoice_PostalCode = model.Invoice_PostalCode;
             }
 
 
