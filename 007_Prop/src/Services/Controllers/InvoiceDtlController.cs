@@ -20,9 +20,9 @@ namespace Services.Controllers
             var context = new ProductsEntities();
             context.Configuration.LazyLoadingEnabled = false;
             var r = context.EFRepository(c => c.InvoiceDtls);
-            var obj = r.Fetch<InvoiceDtlFetcher>().GetInvoiceDtl(Id);
-            if (obj == null) throw new Exception("Object not found.");
-            return obj;
+            var invoiceDtl = r.Fetch<InvoiceDtlFetcher>().GetInvoiceDtl(Id);
+            if (invoiceDtl == null) throw new Exception("Object not found.");
+            return invoiceDtl;
         }
 
         // DELETE api/<controller>/5
@@ -32,9 +32,9 @@ namespace Services.Controllers
             {
                 var context = new ProductsEntities();
                 var r = context.EFRepository(c => c.InvoiceDtls);
-                var obj = r.Fetch<InvoiceDtlFetcher>().GetInvoiceDtl(id);
-                var UserObj = context.EFRepository(c => c.Users).Fetch<UserFetcher>().GetUser(obj.Invoice.Invoice_Users_Ref.Value);
-                UserObj.User_Bon += (int)obj.InvoiceDtl_DiscountBon;
+                var invoiceDtl = r.Fetch<InvoiceDtlFetcher>().GetInvoiceDtl(id);
+                var user = context.EFRepository(c => c.Users).Fetch<UserFetcher>().GetUser(invoiceDtl.Invoice.Invoice_Users_Ref.Value);
+                user.User_Bon += (int)invoiceDtl.InvoiceDtl_DiscountBon;
                 context.EFRepository(c => c.InvoiceDtls)
                  .Delete(w => w.InvoiceDtl_InvoiceDtls_Ref == id, "Error Delete(s)");
 
@@ -43,22 +43,22 @@ namespace Services.Controllers
                 context.SaveChanges();
 
 
-                InvoiceController protCtrl = new InvoiceController();
-                protCtrl.DisableSecurity = true;
+                InvoiceController invoiceController = new InvoiceController();
+                invoiceController.DisableSecurity = true;
 
 
-                var inv = protCtrl.Get(obj.InvoiceDtl_Invoices_Ref);
+                var invoice = invoiceController.Get(invoiceDtl.InvoiceDtl_Invoices_Ref);
 
-                var cal = new InvoiceCalculate(inv);
+                var calculation = new InvoiceCalculate(invoice);
 
 
                 return new
                 {
 
-                    FinalPrice = cal.CalcFinalPayPriceAll(inv).ToString("N0"),
-                    FactorPrice = cal.CalcPriceWithAddedTaxRoundedAll(inv).ToString("N0"),
-                    SiteDiscount = cal.CalcDisountSiteProductWithBonAll(inv).ToString("N0"),
-                    ProductCount = inv.InvoiceDtls.Count
+                    FinalPrice = calculation.CalcFinalPayPriceAll(invoice).ToString("N0"),
+                    FactorPrice = calculation.CalcPriceWithAddedTaxRoundedAll(invoice).ToString("N0"),
+                    SiteDiscount = calculation.CalcDisountSiteProductWithBonAll(invoice).ToString("N0"),
+                    ProductCount = invoice.InvoiceDtls.Count
                 };
             }
             catch (Exception)
@@ -72,10 +72,10 @@ namespace Services.Controllers
         {
             var context = new ProductsEntities();
             var r = context.EFRepository(c => c.InvoiceDtls);
-            var x = r.Insert(model, "Error Insert")
+            var saved = r.Insert(model, "Error Insert")
                 .Save("Save Changes");
             context.SaveChanges();
-            return x;
+            return saved;
         }
 
         protected override object Action(InvoiceDtlActions action, InvoiceDtlHelper helper)
@@ -86,13 +86,13 @@ namespace Services.Controllers
                     var context = new ProductsEntities();
                     var r = context.EFRepository(w => w.InvoiceDtls);
 
-                    var TestController = new InvoiceController();
+                    var invoiceController = new InvoiceController();
 
-                    var obj = r.Fetch<InvoiceDtlFetcher>()
+                    var invoiceDtl = r.Fetch<InvoiceDtlFetcher>()
                         .GetInvoiceDtlByID(helper.InvoiceDtlId.Value);
 
                     //Check Count To Product
-                    double count = r.Fetch<InvoiceDtlFetcher>().CalcCountProduct(obj.InvoiceDtl_ProductDtls_Ref);
+                    double count = r.Fetch<InvoiceDtlFetcher>().CalcCountProduct(invoiceDtl.InvoiceDtl_ProductDtls_Ref);
                     if (count < helper.UpdateAmount.Value)
                     {
                         return ("1");
@@ -100,35 +100,34 @@ namespace Services.Controllers
                     else
                     {
 
-                        obj.InvoiceDtl_Amount = helper.UpdateAmount.Value;
+                        invoiceDtl.InvoiceDtl_Amount = helper.UpdateAmount.Value;
                         r.Save("Save Changes");
 
-                        InvoiceCalculate.CalcSpendBonForProduct(obj.ProductDtl, obj.Invoice.Invoice_Users_Ref.Value,(int)helper.UpdateAmount.Value, obj);
+                        InvoiceCalculate.CalcSpendBonForProduct(invoiceDtl.ProductDtl, invoiceDtl.Invoice.Invoice_Users_Ref.Value,(int)helper.UpdateAmount.Value, invoiceDtl);
                         
-                        var ctInvoce = TestController.Get(obj.InvoiceDtl_Invoices_Ref);
-                        var cal = new InvoiceCalculate(ctInvoce);
+                        var invoice = invoiceController.Get(invoiceDtl.InvoiceDtl_Invoices_Ref);
+                        var calculation = new InvoiceCalculate(invoice);
 
 
-                        var x3 = ctInvoce.InvoiceDtls.Where(x => x.InvoiceDtl_ID == helper.InvoiceDtlId.Value).First();
+                        var updatedDtl = invoice.InvoiceDtls.Where(x => x.InvoiceDtl_ID == helper.InvoiceDtlId.Value).First();
 
 
-                        Boolean t = Utility.SecondLanguage();
-                        var disc = (Utility.SecondLanguage() ? "Site Discount: " : "تخفیف سایت: ");
-                        var discount = disc + InvoiceCalculate.CalcDisountSiteProduct((decimal)x3.InvoiceDtl_Price,
-                            (int)x3.InvoiceDtl_Discount, (int)x3.InvoiceDtl_Amount).ToString("N0") + (Utility.SecondLanguage() ? "Toman" : "تومان");
+                        var discountLabel = (Utility.SecondLanguage() ? "Site Discount: " : "تخفیف سایت: ");
+                        var discount = discountLabel + InvoiceCalculate.CalcDisountSiteProduct((decimal)updatedDtl.InvoiceDtl_Price,
+                            (int)updatedDtl.InvoiceDtl_Discount, (int)updatedDtl.InvoiceDtl_Amount).ToString("N0") + (Utility.SecondLanguage() ? "Toman" : "تومان");
 
-                        var discBon = (Utility.SecondLanguage() ? "Bon Discount: " : "تخفیف بن: ");
-                        var discountBon = discBon + x3.InvoiceDtl_DiscountBon.ToString("N0") + (Utility.SecondLanguage() ? "Toman" : "تومان");
+                        var discountBonLabel = (Utility.SecondLanguage() ? "Bon Discount: " : "تخفیف بن: ");
+                        var discountBon = discountBonLabel + updatedDtl.InvoiceDtl_DiscountBon.ToString("N0") + (Utility.SecondLanguage() ? "Toman" : "تومان");
 
                         var totalPrice =
-                            InvoiceCalculate.CalcFinalPayPrice((decimal)x3.InvoiceDtl_Price,(int)x3.InvoiceDtl_Discount,
-                            (int)x3.InvoiceDtl_DiscountBon, (int)x3.InvoiceDtl_Amount).ToString("N0");
+                            InvoiceCalculate.CalcFinalPayPrice((decimal)updatedDtl.InvoiceDtl_Price,(int)updatedDtl.InvoiceDtl_Discount,
+                            (int)updatedDtl.InvoiceDtl_DiscountBon, (int)updatedDtl.InvoiceDtl_Amount).ToString("N0");
 
                         //total Factor Cost
 
-                        var totalFactorCost = cal.CalcFinalPayPriceAll(ctInvoce).ToString("N0");
-                        var subTotalFactorCost = cal.CalcPriceWithAddedTaxRoundedAll(ctInvoce).ToString("N0");
-                        var totalSiteDiscountCost = cal.CalcDisountSiteProductWithBonAll(ctInvoce).ToString("N0");
+                        var totalFactorCost = calculation.CalcFinalPayPriceAll(invoice).ToString("N0");
+                        var subTotalFactorCost = calculation.CalcPriceWithAddedTaxRoundedAll(invoice).ToString("N0");
+                        var totalSiteDiscountCost = calculation.CalcDisountSiteProductWithBonAll(invoice).ToString("N0");
 
 
 
@@ -138,10 +137,10 @@ namespace Services.Controllers
 
                 case InvoiceDtlActions.InsertInvoiceDtl:
                     var ctx = new ProductsEntities();
-                    var rp = ctx.EFRepository(c => c.InvoiceDtls);
+                    var repository = ctx.EFRepository(c => c.InvoiceDtls);
 
 
-                    var xp = rp.Insert(helper.InvoiceDtlObj, "Error Insert");
+                    var inserted = repository.Insert(helper.InvoiceDtlObj, "Error Insert");
 
 
                     var getGiftProductsList = ctx.EFRepository(c => c.GiftProducts).Fetch<GiftProductFetcher>().GetGifts(
@@ -150,7 +149,7 @@ namespace Services.Controllers
 
                     foreach (var item in getGiftProductsList)
                     {
-                        rp.Insert(new InvoiceDtl
+                        repository.Insert(new InvoiceDtl
                         {
                             InvoiceDtl_Amount = 1,
                             InvoiceDtl_Discount = 100,
@@ -162,8 +161,8 @@ namespace Services.Controllers
                             InvoiceDtl1 = helper.InvoiceDtlObj
                         }, "Error Insert");
                     }
-                    rp.Save("Save Changes");
-                    return xp;
+                    repository.Save("Save Changes");
+                    return inserted;
             }
 
             return base.Action(action, helper);
