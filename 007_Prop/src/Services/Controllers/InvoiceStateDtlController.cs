@@ -17,10 +17,10 @@ namespace Services.Controllers
             var repository = entity.InvoiceStateDtls.EFRepository();
             repository.EfException += repository_EfException;
 
-            var invoiceStats = entity.InvoiceStateDtls.EFRepository().
+            var startStateDtl = entity.InvoiceStateDtls.EFRepository().
                               Fetch<InvoiceStateDtlFetcher>()
                               .GetInvoiceStateDtl(model.InvoiceStateDtl_Users_Ref, model.InvoiceStateDtl_Invoices_Ref, InvoiceStates.Start);
-            if (invoiceStats == null)
+            if (startStateDtl == null)
             {
                 var item = model.To<InvoiceStateDtl>();
 
@@ -56,7 +56,6 @@ namespace Services.Controllers
         {
             var entity = new ProductsEntities();
             var repository = entity.InvoiceStateDtls.EFRepository();
-            InvoiceController i = new InvoiceController();
             repository.Fetch<InvoiceStateDtlFetcher>().changestat(invoiceid, state);
             return repository;
         }

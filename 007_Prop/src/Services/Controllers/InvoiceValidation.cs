@@ -7,25 +7,23 @@ namespace Services.Controllers
     {
 
 
-        public static double CalculateAmountProduct(InvoiceDtl obj)
+        public static double CalculateAmountProduct(InvoiceDtl invoiceDtl)
         {
-            InvoiceDtlFetcher db = new InvoiceDtlFetcher();
-            double input = db.InputCountProduct(obj);
-            double output = db.OutputCountProduct(obj);
+            InvoiceDtlFetcher fetcher = new InvoiceDtlFetcher();
+            double input = fetcher.InputCountProduct(invoiceDtl);
+            double output = fetcher.OutputCountProduct(invoiceDtl);
 
-            double final = input - output;
-            return final;
+            return input - output;
 
         }
 
-        public static double CalculateAmountProduct(ProductDtl obj)
+        public static double CalculateAmountProduct(ProductDtl productDtl)
         {
-            InvoiceDtlFetcher db = new InvoiceDtlFetcher();
-            double input = db.InputCountProduct(obj);
-            double output = db.OutputCountProduct(obj);
+            InvoiceDtlFetcher fetcher = new InvoiceDtlFetcher();
+            double input = fetcher.InputCountProduct(productDtl);
+            double output = fetcher.OutputCountProduct(productDtl);
 
-            double final = input - output;
-            return final;
+            return input - output;
 
         }
 

@@ -13,17 +13,17 @@ namespace Services.Controllers
             using (ProductsEntities entity = new ProductsEntities())
             {
 
-                var test = entity.Payments.Where(w => w.Payment_Users_Ref == model.Payment_Users_Ref && w.Payment_Invoices_Ref == model.Payment_Invoices_Ref).SingleOrDefault();
+                var payment = entity.Payments.Where(w => w.Payment_Users_Ref == model.Payment_Users_Ref && w.Payment_Invoices_Ref == model.Payment_Invoices_Ref).SingleOrDefault();
 
-                if (test != null)
+                if (payment != null)
                 {
-                    test.Payment_PaymentsTypes_Ref = model.Payment_PaymentsTypes_Ref;
+                    payment.Payment_PaymentsTypes_Ref = model.Payment_PaymentsTypes_Ref;
                     entity.SaveChanges();
 
                 }
                 else
                 {
-                    var repository = entity.Payments.EFRepository().Insert(model, "Error Insert").Save("Save Changes");
+                    entity.Payments.EFRepository().Insert(model, "Error Insert").Save("Save Changes");
 
                 }
             }

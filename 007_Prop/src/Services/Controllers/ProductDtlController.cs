@@ -18,12 +18,12 @@ namespace Services.Controllers
                 repository.EfException += repository_EfException;
 
 
-                var fetcher = repository.Fetch<ProductDtlFetcher>().GetProductDtl(Id);
+                var productDtl = repository.Fetch<ProductDtlFetcher>().GetProductDtl(Id);
 
-                if (fetcher == null)
+                if (productDtl == null)
                     throw new Exception("Object not found.");
 
-                return fetcher;
+                return productDtl;
             }
         }
 

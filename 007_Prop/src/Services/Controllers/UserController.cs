@@ -27,9 +27,8 @@ namespace Services.Controllers
                 case UserAction.IsLogin:
                     {
                                         var ctx = new ProductsEntities();
-        var IsLogin = helper.IsLogin;
         var user = new User();
-        user = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(Convert.ToInt64(IsLogin));
+        user = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(helper.IsLogin);
         
         if (user == null || user.User_IsGuest || !user.User_IsSingIn)
         return false;
@@ -46,9 +45,8 @@ namespace Services.Controllers
                 case UserAction.LogOut:
                     {
                     var ctx = new ProductsEntities();
-                    var LogOut = helper.LogOut;
                     var user = new User();
-                    user = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(Convert.ToInt64(LogOut));
+                    user = ctx.Users.EFRepository().Fetch<UserFetcher>().GetUser(helper.LogOut);
                     if (user == null) throw new Exception("Object not found.");
 
                     user.User_IsSingIn = false;
@@ -57,7 +55,6 @@ namespace Services.Controllers
                     break;
                 case UserAction.Insert:
                     {
-                        var ctx = new ProductsEntities();
                         var entity = helper.Login.To(new User());
                         Insert(entity);
                     }
@@ -91,7 +88,7 @@ namespace Services.Controllers
         protected override object Insert(User model)
         {
             var ctx = new ProductsEntities();
-            var r = ctx.Users.EFRepository()
+            ctx.Users.EFRepository()
                     .Insert(model, "Error Insert")
                     .Save("Save Changes");
             return model;
