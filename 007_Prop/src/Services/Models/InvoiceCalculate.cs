@@ -16,15 +16,15 @@ namespace Services.Models
     {
         public InvoiceCalculate() { }
 
-        public InvoiceCalculate(Invoice invoiceobj)
+        public InvoiceCalculate(Invoice invoice)
         {
             // Runs in a fixed order: postage, then discounts plus bonus points, then taxed gross,
             // then the amount payable. Each step fills its own property and reads the invoice
             // lines directly.
-            CalcPostPrice(invoiceobj);
-            CalcDisountSiteProductWithBonAll(invoiceobj);
-            CalcPriceWithAddedTaxRoundedAll(invoiceobj);
-            CalcFinalPayPriceAll(invoiceobj);
+            CalcPostPrice(invoice);
+            CalcDisountSiteProductWithBonAll(invoice);
+            CalcPriceWithAddedTaxRoundedAll(invoice);
+            CalcFinalPayPriceAll(invoice);
         }
 
         public double PriceWithAddedTaxRoundedAll { get; set; }
@@ -68,7 +68,7 @@ namespace Services.Models
                                      })
                                      .ToList();
 
-            var ssfkf = _UOW.InvoiceDtls.Where(w => UserAmount.Select(s => s.key).Contains(w.ProductDtl.ProductDtl_ID) && w.Invoice.Invoice_ActionType == false)
+            var countProductOutput = _UOW.InvoiceDtls.Where(w => UserAmount.Select(s => s.key).Contains(w.ProductDtl.ProductDtl_ID) && w.Invoice.Invoice_ActionType == false)
                                      .GroupBy(g => g.ProductDtl.ProductDtl_ID)
                                      .Select(s => new
                                      {
@@ -77,7 +77,7 @@ namespace Services.Models
                                      })
                                      .ToList();
 
-            var ssfkfds = countProductInvoice.Join(ssfkf, s => s.key, o => o.key, (e, o) => new
+            var countProductStock = countProductInvoice.Join(countProductOutput, s => s.key, o => o.key, (e, o) => new
             {
                 value = e.amount - o.amount,
                 key = e.key,
@@ -92,16 +92,16 @@ namespace Services.Models
         public static string CalcTrackingCodeMethod()
         {
             // The Persian timestamp built here is never used in the code.
-            var querysds = new { TimeMix = DateTime.Now.ToPersian(true) };
+            var timeMix = new { TimeMix = DateTime.Now.ToPersian(true) };
 
             ProductsEntities _UOW = new ProductsEntities();
 
             // The code is derived from the next invoice ID, so two calls made before a save can
             // get the same base number. With no invoices yet, a fixed code is returned.
-            var res = _UOW.Invoices.OrderByDescending(o => o.Invoice_ID).FirstOrDefault();
-            if (res != null)
+            var lastInvoice = _UOW.Invoices.OrderByDescending(o => o.Invoice_ID).FirstOrDefault();
+            if (lastInvoice != null)
             {
-                return (res.Invoice_ID + 1).ConvertToTimeMixedEncript(DateTime.Now, 34).ToUpper();
+                return (lastInvoice.Invoice_ID + 1).ConvertToTimeMixedEncript(DateTime.Now, 34).ToUpper();
             }
             else
             {
@@ -120,10 +120,10 @@ namespace Services.Models
         public static int CalcInvoiceNO()
         {
             ProductsEntities _UOW = new ProductsEntities();
-            var res = _UOW.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_Invoices_Ref).FirstOrDefault();
-            if (res != null && (new PersianCalendar()).GetYear(res.InvoiceStateDtl_CreatedOn) == ((new PersianCalendar()).GetYear(DateTime.Now)))
+            var lastStateDtl = _UOW.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_Invoices_Ref).FirstOrDefault();
+            if (lastStateDtl != null && (new PersianCalendar()).GetYear(lastStateDtl.InvoiceStateDtl_CreatedOn) == ((new PersianCalendar()).GetYear(DateTime.Now)))
             {
-                return res.Invoice.Invoice_InvoiceNo.HasValue ? (int)(res.Invoice.Invoice_InvoiceNo.Value + 1) : 1;
+                return lastStateDtl.Invoice.Invoice_InvoiceNo.HasValue ? lastStateDtl.Invoice.Invoice_InvoiceNo.Value + 1 : 1;
             }
             else
             {
@@ -136,7 +136,7 @@ namespace Services.Models
         /// <summary>
         /// Postage is a flat 1000 and the invoice argument is not read.
         /// </summary>
-        public int CalcPostPrice(Invoice obj)
+        public int CalcPostPrice(Invoice invoice)
         {
             PostPrice = 1000;
             return PostPrice;
@@ -156,7 +156,7 @@ namespace Services.Models
             int result = 0;
             ProductsEntities _UOW = new ProductsEntities();
             var _User = _UOW.EFRepository(_UOW.Users).Fetch<UserFetcher>().GetUser(UserID);
-            var res = _UOW.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref == 1).OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault();
+            var startStateDtl = _UOW.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref == (long)InvoiceStates.Start).OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault();
             if ((_User.User_Bon + ((objInvoiceDtl != null) ? objInvoiceDtl.InvoiceDtl_DiscountBon : 0) - objProductDtl.ProductDtl_Bon * count) >= 0)
             {
                 _User.User_Bon = Convert.ToInt32((_User.User_Bon + ((objInvoiceDtl != null) ? objInvoiceDtl.InvoiceDtl_DiscountBon : 0) - objProductDtl.ProductDtl_Bon * count));
@@ -191,7 +191,7 @@ namespace Services.Models
         /// </summary>
         public static int CalcRoundedPrice(decimal objPrice)
         {
-            var test = objPrice.ToString("N0").Split(',');
+            var groups = objPrice.ToString("N0").Split(',');
             var resultroundprice = "";
             var lengthprice = (objPrice.ToString("N0").Split(',').Count());
             // Values up to 999 are only truncated to int, with no rounding.
@@ -201,36 +201,36 @@ namespace Services.Models
             }
             else if (objPrice > 10000)
             {
-                if (Convert.ToInt32(test[lengthprice - 1]) >= 0 && Convert.ToInt32(test[lengthprice - 1]) <= 500)
+                if (Convert.ToInt32(groups[lengthprice - 1]) >= 0 && Convert.ToInt32(groups[lengthprice - 1]) <= 500)
                 {
-                    test[(objPrice.ToString("N0").Split(',').Count()) - 1] = "000";
+                    groups[(objPrice.ToString("N0").Split(',').Count()) - 1] = "000";
                 }
                 else
                 {
                     // Incrementing the next group can produce "1000", which still concatenates
                     // correctly. For example, 999,700 gives "1000" + "000" = 1000000.
-                    test[(objPrice.ToString("N0").Split(',').Count()) - 2] = (Convert.ToInt32(test[lengthprice - 2]) + 1).ToString();
-                    test[(objPrice.ToString("N0").Split(',').Count()) - 1] = "000";
+                    groups[(objPrice.ToString("N0").Split(',').Count()) - 2] = (Convert.ToInt32(groups[lengthprice - 2]) + 1).ToString();
+                    groups[(objPrice.ToString("N0").Split(',').Count()) - 1] = "000";
                 }
 
-                foreach (var item in test)
+                foreach (var item in groups)
                 {
                     resultroundprice += item;
                 }
             }
             else
             {
-                if (Convert.ToInt32(test[lengthprice - 1]) > 0 && Convert.ToInt32(test[lengthprice - 1]) <= 500)
+                if (Convert.ToInt32(groups[lengthprice - 1]) > 0 && Convert.ToInt32(groups[lengthprice - 1]) <= 500)
                 {
-                    test[(objPrice.ToString("N0").Split(',').Count()) - 1] = "500";
+                    groups[(objPrice.ToString("N0").Split(',').Count()) - 1] = "500";
                 }
-                else if (Convert.ToInt32(test[lengthprice - 1]) > 500)
+                else if (Convert.ToInt32(groups[lengthprice - 1]) > 500)
                 {
-                    test[(objPrice.ToString("N0").Split(',').Count()) - 2] = (Convert.ToInt32(test[lengthprice - 2]) + 1).ToString();
-                    test[(objPrice.ToString("N0").Split(',').Count()) - 1] = "000";
+                    groups[(objPrice.ToString("N0").Split(',').Count()) - 2] = (Convert.ToInt32(groups[lengthprice - 2]) + 1).ToString();
+                    groups[(objPrice.ToString("N0").Split(',').Count()) - 1] = "000";
                 }
 
-                foreach (var item in test)
+                foreach (var item in groups)
                 {
                     resultroundprice += item;
                 }
@@ -306,11 +306,11 @@ namespace Services.Models
             }
             ProductsEntities _UOW = new ProductsEntities();
             var _Tax = _UOW.EFRepository(_UOW.Settings).Fetch<SettingFetcher>().GetAmountOfField(Services.Enums.Setting.ValueAddedTax);
-            var res1 = CalcPriceWithAddedTaxRounded(price);
+            var taxedPrice = CalcPriceWithAddedTaxRounded(price);
             // The discount per unit is the gap between two rounded prices, not the raw percentage.
             // For example, 11000 at 10% gives 9900, which rounds to 10000, so the discount is 1000
             // per unit.
-            var resultDiscProduct = (res1 - CalcRoundedPrice(res1 - ((res1 * DisountPersent) / 100))) * ProductAmount;
+            var resultDiscProduct = (taxedPrice - CalcRoundedPrice(taxedPrice - ((taxedPrice * DisountPersent) / 100))) * ProductAmount;
             return resultDiscProduct;
         }
         /// <summary>
@@ -328,60 +328,60 @@ namespace Services.Models
         #endregion محاسبه جایزه
 
         #region فانکشن محاسبه میزان قابل پرداخت مشتری
-        public int CalcFinalPayPriceAll(Invoice obj)
+        public int CalcFinalPayPriceAll(Invoice invoice)
         {
-            int resDatails = 0;
-            for (int i = 0; i < obj.InvoiceDtls.Count; i++)
+            int sum = 0;
+            for (int i = 0; i < invoice.InvoiceDtls.Count; i++)
             {
                 // Only lines without a parent line reference are counted toward the amount
                 // payable. Lines pointing at another line are left out of this total.
-                if (String.IsNullOrEmpty(obj.InvoiceDtls.ToList()[i].InvoiceDtl_InvoiceDtls_Ref.ToString()) || obj.InvoiceDtls.ToList()[i].InvoiceDtl_InvoiceDtls_Ref == null)
+                if (String.IsNullOrEmpty(invoice.InvoiceDtls.ToList()[i].InvoiceDtl_InvoiceDtls_Ref.ToString()) || invoice.InvoiceDtls.ToList()[i].InvoiceDtl_InvoiceDtls_Ref == null)
                 {
                     // The casts to int throw if the discount, bonus or amount is null.
-                    resDatails += CalcFinalPayPrice((decimal)obj.InvoiceDtls.ToList()[i].InvoiceDtl_Price, (int)obj.InvoiceDtls.ToList()[i].InvoiceDtl_Discount, (int)obj.InvoiceDtls.ToList()[i].InvoiceDtl_DiscountBon, (int)obj.InvoiceDtls.ToList()[i].InvoiceDtl_Amount);
+                    sum += CalcFinalPayPrice((decimal)invoice.InvoiceDtls.ToList()[i].InvoiceDtl_Price, (int)invoice.InvoiceDtls.ToList()[i].InvoiceDtl_Discount, (int)invoice.InvoiceDtls.ToList()[i].InvoiceDtl_DiscountBon, (int)invoice.InvoiceDtls.ToList()[i].InvoiceDtl_Amount);
                 }
             }
-            FinalPayPriceAll = resDatails;
-            return resDatails;
+            FinalPayPriceAll = sum;
+            return sum;
         }
 
         #endregion
 
         #region fun Calc PriceWithAddedTaxRounded محاسبه تخفیف سایت محصول    
-        public int CalcPriceWithAddedTaxRoundedAll(Invoice obj)
+        public int CalcPriceWithAddedTaxRoundedAll(Invoice invoice)
         {
-            int resDatails = 0;
-            for (int i = 0; i < obj.InvoiceDtls.Count; i++)
+            int sum = 0;
+            for (int i = 0; i < invoice.InvoiceDtls.Count; i++)
             {
                 // Unlike the amount payable, this gross total includes every line, child lines
                 // too.
-                resDatails += CalcPriceWithAddedTaxRounded((decimal)obj.InvoiceDtls.ToList()[i].InvoiceDtl_Price) * (int)obj.InvoiceDtls.ToList()[i].InvoiceDtl_Amount;
+                sum += CalcPriceWithAddedTaxRounded((decimal)invoice.InvoiceDtls.ToList()[i].InvoiceDtl_Price) * (int)invoice.InvoiceDtls.ToList()[i].InvoiceDtl_Amount;
             }
-            PriceWithAddedTaxRoundedAll = resDatails;
-            return resDatails;
+            PriceWithAddedTaxRoundedAll = sum;
+            return sum;
         }
 
         #endregion
 
         #region fun Calc DisountSiteProductWithBon محاسبه تخفیف عادی تخفیف محصول
 
-        public int CalcDisountSiteProductWithBonAll(Invoice obj)
+        public int CalcDisountSiteProductWithBonAll(Invoice invoice)
         {
             ProductsEntities _UOW = new ProductsEntities();
             var _Tax = _UOW.EFRepository(_UOW.Settings).Fetch<SettingFetcher>().GetAmountOfField(Services.Enums.Setting.ValueAddedTax);
-            var resDatails = 0.0;
-            for (int i = 0; i < obj.InvoiceDtls.Count; i++)
+            var sum = 0.0;
+            for (int i = 0; i < invoice.InvoiceDtls.Count; i++)
             {
-                var invoiceDtlItem = obj.InvoiceDtls.ToList()[i];
+                var invoiceDtlItem = invoice.InvoiceDtls.ToList()[i];
                 var calcPriceWithAddedTaxRounded = CalcPriceWithAddedTaxRounded((decimal)invoiceDtlItem.InvoiceDtl_Price);
                 // Adds the stored bonus points of each line to its site discount, over all lines
                 // regardless of parent reference.
-                resDatails += CalcDisountSiteProduct((decimal)invoiceDtlItem.InvoiceDtl_Price, (int)invoiceDtlItem.InvoiceDtl_Discount, (int)invoiceDtlItem.InvoiceDtl_Amount) + invoiceDtlItem.InvoiceDtl_DiscountBon;
+                sum += CalcDisountSiteProduct((decimal)invoiceDtlItem.InvoiceDtl_Price, (int)invoiceDtlItem.InvoiceDtl_Discount, (int)invoiceDtlItem.InvoiceDtl_Amount) + invoiceDtlItem.InvoiceDtl_DiscountBon;
             }
 
 
-            DisountSiteProductWithBonAll = resDatails;
-            return (int)resDatails;
+            DisountSiteProductWithBonAll = sum;
+            return (int)sum;
         }
 
 
