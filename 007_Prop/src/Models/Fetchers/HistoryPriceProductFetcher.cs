@@ -13,13 +13,13 @@ namespace Models.Fetchers
             var NewDB = new ProductsEntities();
 
             // Property values belonging to the requested product detail.
-            var NewPrice = from PD in NewDB.ProductDtls.Where(w => w.ProductDtl_ID == ProductDtlID) join
+            var productValues = from PD in NewDB.ProductDtls.Where(w => w.ProductDtl_ID == ProductDtlID) join
                           PV in NewDB.PropertyValueDtls on PD.ProductDtl_ID equals PV.PropertyValueDtl_ProductDtls_Ref
                           select new { ProductDtls = PD, PropertyValue = PV };
 
             // Property 13 rows are read as prices, ordered by value ID.
-            var P1 =
-                (from PV in NewPrice
+            var prices =
+                (from PV in productValues
                  join PF in NewDB.PropertyFloats on PV.PropertyValue.PropertyValueDtl_ID equals PF.PropertyFloat_ID
                  where PV.PropertyValue.PropertyValueDtl_Properties_Ref == 13
                  orderby PV.PropertyValue.PropertyValueDtl_ID
@@ -35,8 +35,8 @@ namespace Models.Fetchers
 
 
             // Property 14 rows are read as dates, ordered the same way.
-            var P2 =
-                (from PV in NewPrice
+            var dates =
+                (from PV in productValues
                  join PD in NewDB.PropertyDates on PV.PropertyValue.PropertyValueDtl_ID equals PD.PropertyDate_ID
                  where PV.PropertyValue.PropertyValueDtl_Properties_Ref == 14
                  orderby PV.PropertyValue.PropertyValueDtl_ID
@@ -51,19 +51,19 @@ namespace Models.Fetchers
                 }).ToList();
 
 
-            List<HistoryPriceProduct> P3 = new List<HistoryPriceProduct>();
+            List<HistoryPriceProduct> history = new List<HistoryPriceProduct>();
             // Builds three points from only the first price and first date: price 100 and date D
             // give (D+5, 400), (D+6, 500), (D+7, 600). Without a price or a date there is no point.
-            if (P1.Count == 0 || P2.Count == 0) return P3;
+            if (prices.Count == 0 || dates.Count == 0) return history;
             for (int i = 1; i < 4; i++)
             {
-                P3.Add(new HistoryPriceProduct()
+                history.Add(new HistoryPriceProduct()
                 {
-                    P_Date = P2[0].P_Date.AddDays(i + 4),
-                    P_Price = P1[0].P_Price * (i + 3)
+                    P_Date = dates[0].P_Date.AddDays(i + 4),
+                    P_Price = prices[0].P_Price * (i + 3)
                 });
             }
-            return P3;
+            return history;
         }
 
     }

@@ -18,12 +18,12 @@ namespace Models.Fetchers
     {
         #region "Count product"
 
-        public double InputCountProduct(Lorvebex.Resources.InvoiceDtl obj)
+        public double InputCountProduct(Lorvebex.Resources.InvoiceDtl invoiceDtl)
         {
             ProductsEntities db = new ProductsEntities();
-            // Every purchase line for the same product detail is summed, including obj itself when
+            // Every purchase line for the same product detail is summed, including invoiceDtl itself when
             // it is already saved; nothing is filtered by invoice state.
-            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == obj.InvoiceDtl_ProductDtls_Ref && x.Invoice.Invoice_ActionType == true).Select(x => x.InvoiceDtl_Amount);
+            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == invoiceDtl.InvoiceDtl_ProductDtls_Ref && x.Invoice.Invoice_ActionType == true).Select(x => x.InvoiceDtl_Amount);
 
             // The Any check returns 0 for a product with no lines instead of relying on Sum over
             // an empty set.
@@ -37,12 +37,12 @@ namespace Models.Fetchers
             }
 
         }
-        public double OutputCountProduct(Lorvebex.Resources.InvoiceDtl obj)
+        public double OutputCountProduct(Lorvebex.Resources.InvoiceDtl invoiceDtl)
         {
             ProductsEntities db = new ProductsEntities();
             // Sale lines count only when the state row with the highest InvoiceStateDtl_ID is not
-            // state 1. Excluding obj by ID keeps the line being edited out of its own total.
-            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == obj.InvoiceDtl_ProductDtls_Ref && x.InvoiceDtl_ID != obj.InvoiceDtl_ID && x.Invoice.Invoice_ActionType == false && x.Invoice.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault().InvoiceStateDtl_InvoiceStates_Ref != 1).Select(x => x.InvoiceDtl_Amount);
+            // state 1. Excluding invoiceDtl by ID keeps the line being edited out of its own total.
+            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == invoiceDtl.InvoiceDtl_ProductDtls_Ref && x.InvoiceDtl_ID != invoiceDtl.InvoiceDtl_ID && x.Invoice.Invoice_ActionType == false && x.Invoice.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault().InvoiceStateDtl_InvoiceStates_Ref != (long)InvoiceStates.Start).Select(x => x.InvoiceDtl_Amount);
 
             if (q.Any())
             {
@@ -58,10 +58,10 @@ namespace Models.Fetchers
         /// Same inputs as the InvoiceDtl overload, keyed by ProductDtl_ID instead of a line's
         /// product reference.
         /// </summary>
-        public double InputCountProduct(Lorvebex.Resources.ProductDtl obj)
+        public double InputCountProduct(Lorvebex.Resources.ProductDtl productDtl)
         {
             ProductsEntities db = new ProductsEntities();
-            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == obj.ProductDtl_ID && x.Invoice.Invoice_ActionType == true).Select(x => x.InvoiceDtl_Amount);
+            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == productDtl.ProductDtl_ID && x.Invoice.Invoice_ActionType == true).Select(x => x.InvoiceDtl_Amount);
 
             if (q.Any())
             {
@@ -73,12 +73,12 @@ namespace Models.Fetchers
             }
 
         }
-        public double OutputCountProduct(Lorvebex.Resources.ProductDtl obj)
+        public double OutputCountProduct(Lorvebex.Resources.ProductDtl productDtl)
         {
             ProductsEntities db = new ProductsEntities();
             // Unlike the InvoiceDtl overload, no line is excluded here, so every qualifying sale
             // line counts.
-            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == obj.ProductDtl_ID && x.Invoice.Invoice_ActionType == false && x.Invoice.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault().InvoiceStateDtl_InvoiceStates_Ref != 1).Select(x => x.InvoiceDtl_Amount);
+            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == productDtl.ProductDtl_ID && x.Invoice.Invoice_ActionType == false && x.Invoice.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault().InvoiceStateDtl_InvoiceStates_Ref != (long)InvoiceStates.Start).Select(x => x.InvoiceDtl_Amount);
 
             if (q.Any())
             {
@@ -110,7 +110,7 @@ namespace Models.Fetchers
             ProductsEntities db = new ProductsEntities();
             // Same rule as the other output counts: a sale counts unless its latest state row has
             // state 1.
-            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == ProductDtlID && x.Invoice.Invoice_ActionType == false && x.Invoice.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault().InvoiceStateDtl_InvoiceStates_Ref != 1).Select(x => x.InvoiceDtl_Amount);
+            var q = db.InvoiceDtls.Where(x => x.InvoiceDtl_ProductDtls_Ref == ProductDtlID && x.Invoice.Invoice_ActionType == false && x.Invoice.InvoiceStateDtls.OrderByDescending(o => o.InvoiceStateDtl_ID).FirstOrDefault().InvoiceStateDtl_InvoiceStates_Ref != (long)InvoiceStates.Start).Select(x => x.InvoiceDtl_Amount);
 
             if (q.Any())
             {
@@ -133,7 +133,6 @@ namespace Models.Fetchers
 
         public InvoiceDtl GetInvoiceDtlByID(long ID)
         {
-            ProductsEntities db = new ProductsEntities();
             // Include loads the parent Invoice with the line. Returns null when no line has this
             // ID.
             return Set.Include("Invoice").Where(x => x.InvoiceDtl_ID == ID).FirstOrDefault();
@@ -141,7 +140,6 @@ namespace Models.Fetchers
 
         public InvoiceDtl GetInvoiceDtl(long id)
         {
-            ProductsEntities db = new ProductsEntities();
             return Set.Where(c => c.InvoiceDtl_ID == id).FirstOrDefault();
         }
         #endregion
@@ -153,8 +151,7 @@ namespace Models.Fetchers
             ProductsEntities db = new ProductsEntities();
             // FirstOrDefault on a long projection returns 0, not null, when the line does not
             // exist.
-            long invoiceref = db.InvoiceDtls.Where(x => x.InvoiceDtl_ID == ID).Select(x => x.InvoiceDtl_Invoices_Ref).FirstOrDefault();
-            return invoiceref;
+            return db.InvoiceDtls.Where(x => x.InvoiceDtl_ID == ID).Select(x => x.InvoiceDtl_Invoices_Ref).FirstOrDefault();
         }
 
 

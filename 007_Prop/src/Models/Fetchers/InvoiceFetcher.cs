@@ -22,32 +22,27 @@ namespace Models.Fetchers
         {
             // The include path eagerly loads the lines, their product details, products and
             // property values in one query.
-            var invoiceSet = Set
+            return Set
                 .Include("InvoiceDtls.ProductDtl.Product.PropertyValueDtls")
                 .Where(x => x.Invoice_ID == id)
                 .FirstOrDefault();
-
-            return invoiceSet;
         }
 
         public Invoice GetLastInvoice(long userID)
         {
             // The highest Invoice_ID is taken as the newest invoice. Returns null when the user
             // has none.
-            var invoiceSet = Set
+            return Set
                 .Where(x => x.Invoice_Users_Ref == userID)
                 .OrderByDescending(o => o.Invoice_ID)
                 .FirstOrDefault();
-
-            return invoiceSet;
         }
         public Invoice GetLastInvoiceValidByUserID(long UserID, long InvoiceState)
         {
             ProductsEntities db = new ProductsEntities();
             // Finds the newest invoice among those with a state row for this user in the given
             // state.
-            var q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref == InvoiceState).Select(s => s.Invoice).OrderByDescending(o => o.Invoice_ID).FirstOrDefault();
-            return q;
+            return db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref == InvoiceState).Select(s => s.Invoice).OrderByDescending(o => o.Invoice_ID).FirstOrDefault();
         }
 
         /// <summary>
@@ -61,7 +56,7 @@ namespace Models.Fetchers
             try
             {
                 db = new ProductsEntities();
-                q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref == 1 && w.InvoiceStateDtl_Invoices_Ref != Invoice_ID).Select(s => s.Invoice).ToList();
+                q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref == (long)InvoiceStates.Start && w.InvoiceStateDtl_Invoices_Ref != Invoice_ID).Select(s => s.Invoice).ToList();
                 db.Invoices.RemoveRange(q);
                 db.SaveChanges();
                 return true;
@@ -77,8 +72,7 @@ namespace Models.Fetchers
             ProductsEntities db = new ProductsEntities();
             // Only invoices with Invoice_LegalInfo set count here; the highest ID among them is
             // returned.
-            var q = db.Invoices.Where(w => w.Invoice_Users_Ref == UserID && w.Invoice_LegalInfo == true).OrderByDescending(o => o.Invoice_ID).FirstOrDefault();
-            return q;
+            return db.Invoices.Where(w => w.Invoice_Users_Ref == UserID && w.Invoice_LegalInfo == true).OrderByDescending(o => o.Invoice_ID).FirstOrDefault();
         }
     }
 }

@@ -19,18 +19,16 @@ namespace Models.Fetchers
         public InvoiceStateDtl GetInvoiceStateDtl(long InvoiceId)
         {
             ProductsEntities db = new ProductsEntities();
-            InvoiceStateDtl invoiceStateDtlnew = db.InvoiceStateDtls
-                                               .Where(w => w.InvoiceStateDtl_Invoices_Ref == InvoiceId && w.InvoiceStateDtl_InvoiceStates_Ref == 1)
+            return db.InvoiceStateDtls
+                                               .Where(w => w.InvoiceStateDtl_Invoices_Ref == InvoiceId && w.InvoiceStateDtl_InvoiceStates_Ref == (long)InvoiceStates.Start)
                                                .FirstOrDefault();
-            return invoiceStateDtlnew;
         }
         public InvoiceStateDtl GetInvoiceStateDtl(long UserID, long InvoiceID, InvoiceStates state)
         {
             ProductsEntities db = new ProductsEntities();
-            InvoiceStateDtl invoiceStateDtlnew = db.InvoiceStateDtls
+            return db.InvoiceStateDtls
                                                .Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_Invoices_Ref == InvoiceID && w.InvoiceStateDtl_InvoiceStates_Ref == (long)state)
                                                .FirstOrDefault();
-            return invoiceStateDtlnew;
         }
         /// <summary>
         /// Changes the invoice's latest state row; an invoice with no state row is not found.
@@ -48,9 +46,8 @@ namespace Models.Fetchers
         {
             ProductsEntities db = new ProductsEntities();
             // Invoices in states 2 through 4 inclusive, each once however many rows match.
-            var q = db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref >= 2 && w.InvoiceStateDtl_InvoiceStates_Ref <= 4)
+            return db.InvoiceStateDtls.Where(w => w.InvoiceStateDtl_Users_Ref == UserID && w.InvoiceStateDtl_InvoiceStates_Ref >= 2 && w.InvoiceStateDtl_InvoiceStates_Ref <= 4)
                     .Select(s => s.Invoice).Distinct().ToList();
-            return q;
         }
     }
 }
