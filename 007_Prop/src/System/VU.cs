@@ -16,12 +16,12 @@ namespace System
         /// <summary>
         /// از متدهای ولیدیزشن استفاده می کند و همه مقادیر آن را یکباره بر میگرداند
         /// </summary>
-        /// <param name="p"></param>
+        /// <param name="checks"></param>
         /// <returns></returns>
-        public static List<ValidateStruct> Multi(params ValidateStruct[] p)
+        public static List<ValidateStruct> Multi(params ValidateStruct[] checks)
         {
             // Keeps the order the checks were passed in; an empty call gives an empty list.
-            return p.ToList();
+            return checks.ToList();
         }
         /// <summary>
         /// محدودیت طول رشته
