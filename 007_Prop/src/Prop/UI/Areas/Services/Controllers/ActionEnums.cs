@@ -16,7 +16,7 @@ namespace Prop.UI.Areas.Services.Controllers
     }
 
     /// <summary>
-    /// Save is 1: XObjsSetCaller().Action(1, ...) in SignUp asks for it.
+    /// Save is 1: callers send the number (api/SubmitAd/1, XObjsSetCaller().Action).
     /// </summary>
     public enum SubmitAdActions
     {

@@ -95,7 +95,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     if (xobj == null)
                     {
                         Int32 partition = (Int32)Enum.Parse(typeof(Partitions), String.IsNullOrEmpty(helper.Partition) ? "Temp" : helper.Partition);
-                        if (partition == 1000)
+                        if (partition == (Int32)Partitions.Custom)
                         {
                             partition = helper.CustomPartition.Value + 10000;
                         }
@@ -118,7 +118,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     if (xobj != null)
                     {
                         Int32 partition = (Int32)Enum.Parse(typeof(Partitions), String.IsNullOrEmpty(helper.Partition) ? "Temp" : helper.Partition);
-                        if (partition == 1000)
+                        if (partition == (Int32)Partitions.Custom)
                         {
                             partition = helper.CustomPartition.Value + 10000;
                             xobj.Partition = partition;
@@ -265,7 +265,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     if (xobj != null)
                     {
                         xobj.NewInstanceL1(new { Partition = xobj.Partition }, xoe);
-                        xobj.Partition = 5;
+                        xobj.Partition = (Int32)Partitions.Deleted;
                         xoe.EFRepository(xoe.XObjects).Save("Save Changes");
                         return "success";
                     }

@@ -29,7 +29,7 @@ namespace Prop.UI.Areas.Submit.Controllers
         {
             try
             {
-                new XObjsSetCaller().Action(1, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
+                new XObjsSetCaller().Action((int)SubmitAdActions.Save, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
             }
             catch
             {
@@ -103,7 +103,7 @@ namespace Prop.UI.Areas.Submit.Controllers
                 strc += " admin ";
             }
 
-            new XObjsSetCaller().Action(1, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
+            new XObjsSetCaller().Action((int)SubmitAdActions.Save, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
 
             return Content("success");
         }
