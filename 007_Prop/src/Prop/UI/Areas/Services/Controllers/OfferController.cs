@@ -24,13 +24,9 @@ namespace Prop.UI.Areas.Services.Controllers
             {
                 foreach (var eve in e.EntityValidationErrors)
                 {
-                    var entityName = eve.Entry.Entity.GetType().Name;
-                    var state = eve.Entry.State;
                     foreach (var ve in eve.ValidationErrors)
                     {
-                        var propertyName = ve.PropertyName;
-                        var errorMessage = ve.ErrorMessage;
-                        throw new Exception(propertyName + ": " + errorMessage, e);
+                        throw new Exception(ve.PropertyName + ": " + ve.ErrorMessage, e);
 
                     }
                 }

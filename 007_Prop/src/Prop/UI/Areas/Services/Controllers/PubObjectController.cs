@@ -418,8 +418,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     geo.Position = AccumPos.Invoke(pos, geo.Position);
                 }
 
-                var geomat = p.GeometryMaterials.ToList();
-                return geomat;
+                return p.GeometryMaterials.ToList();
             });
 
             var posid = new Dictionary<long, Position>();
@@ -676,8 +675,7 @@ namespace Prop.UI.Areas.Services.Controllers
 
             foreach (var p in x.PubObjects1)
             {
-                var resP = CreateCopyForPubObject(p);
-                repoPubObj.PubObjects1.Add(resP);
+                repoPubObj.PubObjects1.Add(CreateCopyForPubObject(p));
             }
             return repoPubObj;
         }

@@ -64,7 +64,6 @@ namespace Prop.UI.Areas.Services.Controllers
                         return "\u00A0login";
                     return " quest";
                 case SubmitAdActions.Save:
-                    Guid sec_key = helper.SecKey;
                     if (!session && !AdminKeyOnline(helper.SecKey))
                         return "denied";
                     XOE xoe = new XOE();

@@ -18,7 +18,6 @@ namespace Prop.UI.Areas.Services.Controllers
             // init
             var cook = MvcUserInterfaceExtentionMethods.Get(new MemberShipCook(), "User01");
             var admin = MvcUserInterfaceExtentionMethods.Get(new MemberShipCook(), "Admin01");
-            var sNowTicks = DateTime.Now.Ticks;
             var OE = new XOE();
             // init BaseCache
             if (BaseCache == null) BaseCache = new ConcurrentDictionary<string, List<KV<long, string>>>();
@@ -75,7 +74,7 @@ namespace Prop.UI.Areas.Services.Controllers
             // insert values 
             var RE = EFExtentionMethods.EFRepository(OE, OE.XObjects).Save("Save Changes");
             // result
-            return RE.HasError ? (object)RE.ErrorResult : (OBJ.Id > 0 ? "success|" + OBJ.Id : null);
+            return RE.HasError ? RE.ErrorResult : (OBJ.Id > 0 ? "success|" + OBJ.Id : null);
         }
 
         private static void AppendSpecialSystemProperties(XSubmit helper, MemberShipCook cook, MemberShipCook admin, CommunicationBase STR)

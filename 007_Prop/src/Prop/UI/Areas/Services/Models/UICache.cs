@@ -18,8 +18,7 @@ namespace Prop.UI.Areas.Services.Models
             lock (sync)
             {
                 if (Items == null) return new List<CommunicationBase>();
-                var coms=Items.Where(x=>x.CacheKey==key).Select(x => x.Item).Skip(page * count).Take(count).ToList();
-                return coms;
+                return Items.Where(x=>x.CacheKey==key).Select(x => x.Item).Skip(page * count).Take(count).ToList();
             }
         }
 

@@ -28,7 +28,6 @@ namespace Prop.UI.Areas.Submit.Controllers
                             var current = "Usr" + UserId + "SEP" + AdminKey.ToString() + "SP" + Ut.Host();
                             if (!Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys.Values.Contains(current))
                             {
-                                var asKey = Guid.NewGuid();
                                 Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministratorsKeys.Add(Guid.NewGuid().ToString(), current);
                             }
                         }

@@ -29,7 +29,7 @@ namespace Prop.UI.Areas.Submit.Controllers
                             break;
                         case "AfterSaveState":
                             if (obj>0) new MemberShipCook { UserId = obj }.Create("User01");
-                            var ds = new XObjsSetCaller().Action((int)SubmitAdActions.Save, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
+                            new XObjsSetCaller().Action((int)SubmitAdActions.Save, new SubmitHelpers { ObjId = -1, Data = "{Key:" + MemberShipKeys.ActUser + "}", Append = true }).ToString();
                             break;
                         case "UserPass":
                             if (com.Value.ToString().Length <=4) throw new Exception("Please Retype Pass largerthan 4 characters.");

@@ -20,8 +20,7 @@ namespace Prop.UI.Areas.Services.Models.Publish
         }
         public static List<PlaceHolder> GetHolders(PublishEntities pe, long ix)
         {
-            var ys = pe.EFRepository<PublishEntities, PubObject>(pe.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(ix).PlaceHolders.ToList();
-            return ys;
+            return pe.EFRepository<PublishEntities, PubObject>(pe.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(ix).PlaceHolders.ToList();
         }
         public PubObject GetPubObject(long id)
         {
