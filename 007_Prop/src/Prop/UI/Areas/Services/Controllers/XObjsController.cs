@@ -21,7 +21,7 @@ namespace Prop.UI.Areas.Services.Controllers
         {
             int? part;
             var xoe = new XOE();
-            var hlp = new List<XOBJModelHelper>();
+            var page = new List<XOBJModelHelper>();
 
             f.PageCount = f.PageCount.To<int?>(f.c);
             f.PageIndex = f.PageIndex.To<int?>(f.i);
@@ -97,13 +97,13 @@ namespace Prop.UI.Areas.Services.Controllers
             }
             else if (f.SearchTerm != null && !string.IsNullOrEmpty(f.SearchTerm.Trim()))
             {
-                List<string> sf = new List<string>();
-                var sfFlag = false;
+                List<string> searchFields = new List<string>();
+                var hasSearchFields = false;
 
                 if (!string.IsNullOrEmpty(f.spf))
                 {
-                    sf = f.spf.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries).ToList();
-                    sfFlag = true;
+                    searchFields = f.spf.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries).ToList();
+                    hasSearchFields = true;
                 }
 
                 f.SearchTerm = f.SearchTerm.Trim();
@@ -118,7 +118,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     .Where(
                         b =>
                             b.x.Object.HasValue && (part.HasValue ? b.obj.Partition == part : true) && (
-                                (!sfFlag || b.x.XProperty != null && sf.Contains(b.x.XProperty.XName.XTerm.Value)) &&
+                                (!hasSearchFields || b.x.XProperty != null && searchFields.Contains(b.x.XProperty.XName.XTerm.Value)) &&
                                 (
                                     b.x.Object.ToString() == f.SearchTerm
                                     ||
@@ -172,39 +172,39 @@ namespace Prop.UI.Areas.Services.Controllers
 
             if (!string.IsNullOrEmpty(f.pr))
             {
-                var prats = f.pr.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
+                var priorities = f.pr.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries);
                 // The keys are applied last to first: each OrderBy is stable, so the first key ends
                 // up as the primary order and the later ones break its ties.
-                for (int i = prats.Length - 1; i >= 0; i--)
+                for (int i = priorities.Length - 1; i >= 0; i--)
                 {
-                    if (prats[i].ToLower() == "p1")
+                    if (priorities[i].ToLower() == "p1")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P1);
-                    if (prats[i].ToLower() == "p2")
+                    if (priorities[i].ToLower() == "p2")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P2);
-                    if (prats[i].ToLower() == "p3")
+                    if (priorities[i].ToLower() == "p3")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P3);
-                    if (prats[i].ToLower() == "p4")
+                    if (priorities[i].ToLower() == "p4")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P4);
-                    if (prats[i].ToLower() == "p5")
+                    if (priorities[i].ToLower() == "p5")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P5);
-                    if (prats[i].ToLower() == "p6")
+                    if (priorities[i].ToLower() == "p6")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P6);
-                    if (prats[i].ToLower() == "p7")
+                    if (priorities[i].ToLower() == "p7")
                         xobjs = xobjs.OrderBy(x => x.XPriority == null ? 0 : x.XPriority.P7);
 
-                    if (prats[i].ToLower() == "!p1")
+                    if (priorities[i].ToLower() == "!p1")
                         xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P1);
-                    if (prats[i].ToLower() == "!p2")
+                    if (priorities[i].ToLower() == "!p2")
                         xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P2);
-                    if (prats[i].ToLower() == "!p3")
+                    if (priorities[i].ToLower() == "!p3")
                         xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P3);
-                    if (prats[i].ToLower() == "!p4")
+                    if (priorities[i].ToLower() == "!p4")
                         xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P4);
-                    if (prats[i].ToLower() == "!p5")
+                    if (priorities[i].ToLower() == "!p5")
                         xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P5);
-                    if (prats[i].ToLower() == "!p6")
+                    if (priorities[i].ToLower() == "!p6")
                         xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P6);
-                    if (prats[i].ToLower() == "!p7")
+                    if (priorities[i].ToLower() == "!p7")
                         xobjs = xobjs.OrderByDescending(x => x.XPriority == null ? 0 : x.XPriority.P7);
                 }
             }
@@ -212,14 +212,14 @@ namespace Prop.UI.Areas.Services.Controllers
             Func<XObject, List<long>> GetCats = obj =>
                 obj.XCategoryObjectMaps.Select(x => x.XCategory.Name).Distinct().ToList();
 
-            hlp = xobjs.Skip(f.PageIndex.Value * f.PageCount.Value).Take(f.PageCount.Value).Select(
+            page = xobjs.Skip(f.PageIndex.Value * f.PageCount.Value).Take(f.PageCount.Value).Select(
                 x => new XOBJModelHelper()
                 {
                     o = x.Id,
                     c = GetCats(x)
                 }).ToList();
 
-            IEnumerable<long> objids = hlp.Select(x => x.o);
+            IEnumerable<long> objids = page.Select(x => x.o);
             var values = xoe.EFRepository(xoe.XValues).Include("XDateTime", "XFloat", "XGuid", "XImage", "XLong", "XString", "XText",
                     "XWord")
                 .Where(x => x.Object.HasValue && objids.Contains(x.Object.Value)).Select(x => x).ToList();
@@ -229,89 +229,89 @@ namespace Prop.UI.Areas.Services.Controllers
                     .Select(x => x).ToList();
 
 
-            var r = new List<XOBJModel>();
-            Func<long, string,string, string, bool, string> GetValue = (long o, string y, string d, string p, bool b) =>
+            var result = new List<XOBJModel>();
+            Func<long, string,string, string, bool, string> GetValue = (long objectId, string name, string fallback, string format, bool all) =>
             {
-                if (y == "cats")
+                if (name == "cats")
                 {
-                    var _cats = cats.Where(x => x.Object == o).Distinct();
-                    var _cat = _cats.FirstOrDefault();
+                    var objectCats = cats.Where(x => x.Object == objectId).Distinct();
+                    var firstCat = objectCats.FirstOrDefault();
 
-                    dynamic cat = _cat;
+                    dynamic cat = firstCat;
 
                     if (cat != null)
                     {
                         cat = cat.Category;
                     }
 
-                    if (b)
+                    if (all)
                     {
-                        cat = "[" + string.Join(",", _cats.Select(x => x.Category)) + "]";
+                        cat = "[" + string.Join(",", objectCats.Select(x => x.Category)) + "]";
                     }
 
 
                     if (cat == null)
                     {
-                        return d;
+                        return fallback;
                     }
 
-                    if (!string.IsNullOrEmpty(p))
-                        return ((long)cat).ToString(p);
+                    if (!string.IsNullOrEmpty(format))
+                        return ((long)cat).ToString(format);
                     return cat.ToString();
                 }
 
                 try
                 {
-                    var _vals = values.Where(x => x.Object == o && x.XProperty != null && x.XProperty.XName.XTerm.Value == y);
-                    if (_vals == null)
+                    var objectValues = values.Where(x => x.Object == objectId && x.XProperty != null && x.XProperty.XName.XTerm.Value == name);
+                    if (objectValues == null)
                     {
-                        return d;
+                        return fallback;
                     }
 
-                    var val = _vals.LastOrDefault();
+                    var val = objectValues.LastOrDefault();
                     dynamic v = val.Face<ValueFace, XValue>().Value;
-                    if (b)
+                    if (all)
                     {
-                        v = "[" + string.Join(",", _vals.Select(x=>x.Face<ValueFace, XValue>().Value.ToString())) + "]";
+                        v = "[" + string.Join(",", objectValues.Select(x=>x.Face<ValueFace, XValue>().Value.ToString())) + "]";
                     }
 
                     if (v == null)
                     {
-                        return d;
+                        return fallback;
                     }
 
-                    if (string.IsNullOrEmpty(p))
+                    if (string.IsNullOrEmpty(format))
                         return v.ToString();
-                    return ((long)v).ToString(p);
+                    return ((long)v).ToString(format);
                 }
                 catch
                 {
-                    return d;
+                    return fallback;
                 }
             };
-            foreach (var h in hlp)
+            foreach (var row in page)
             {
                 bool isComplete = true;
-                var mhlp = new XOBJModel()
+                var model = new XOBJModel()
                 {
-                    o = h.o,
-                    c = h.c,
+                    o = row.o,
+                    c = row.c,
                 };
 
                 if (!string.IsNullOrWhiteSpace(f.Output))
                 {
                     
-                    mhlp.p = new List<string>();
+                    model.p = new List<string>();
 
-                    var gs = f.Output.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    foreach (var g in gs)
+                    var outputs = f.Output.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    foreach (var output in outputs)
                     {
-                        var v = GetValue(h.o, g.Replace("?", "").Replace("!", ""), "", "", g.IndexOf('!') == -1 ? false : true);
-                        if (g[g.Length - 1] != '?' && string.IsNullOrWhiteSpace(v))
+                        var v = GetValue(row.o, output.Replace("?", "").Replace("!", ""), "", "", output.IndexOf('!') == -1 ? false : true);
+                        if (output[output.Length - 1] != '?' && string.IsNullOrWhiteSpace(v))
                         {
                             isComplete = false;
                         }
-                        mhlp.p.Add(v);
+                        model.p.Add(v);
                     } 
                 }
                 else
@@ -320,11 +320,11 @@ namespace Prop.UI.Areas.Services.Controllers
                 }
 
                 if (isComplete)
-                    r.Add(mhlp);
+                    result.Add(model);
             }
 
 
-            return r;
+            return result;
         }
     }
 }
