@@ -18,78 +18,78 @@ namespace Prop.UI.Areas.Services.Controllers
             // init
             var cook = MvcUserInterfaceExtentionMethods.Get(new MemberShipCook(), "User01");
             var admin = MvcUserInterfaceExtentionMethods.Get(new MemberShipCook(), "Admin01");
-            var OE = new XOE();
+            var xoe = new XOE();
             // init BaseCache
             if (BaseCache == null) BaseCache = new ConcurrentDictionary<string, List<KV<long, string>>>();
-            BaseCache["prp"] = EFExtentionMethods.EFRepository(OE, OE.XProperties).Include(new[] { "XName.XTerm" }).Select(x => new KV<long, string> { Key = x.Name, Value = x.XName.XTerm.Value }).ToList();
+            BaseCache["prp"] = EFExtentionMethods.EFRepository(xoe, xoe.XProperties).Include(new[] { "XName.XTerm" }).Select(x => new KV<long, string> { Key = x.Name, Value = x.XName.XTerm.Value }).ToList();
             List<KV<string, XProperty>> newprp = new List<KV<string, XProperty>>();
-            BaseCache["cat"] = EFExtentionMethods.EFRepository(OE, OE.XCategories).Filter(x => true, "Error Exist(s)").Select(x => new KV<long, string> { Key = x.Name, Value = x.Name.ToString() }).ToList();
+            BaseCache["cat"] = EFExtentionMethods.EFRepository(xoe, xoe.XCategories).Filter(x => true, "Error Exist(s)").Select(x => new KV<long, string> { Key = x.Name, Value = x.Name.ToString() }).ToList();
             // init
-            CommunicationBase STR = new CommunicationBase();
-            // detect STR
+            CommunicationBase data = new CommunicationBase();
+            // detect data
             try
             {
-                STR = helper.Data.JsonTo(new CommunicationBase());
-                foreach (var II in STR)
+                data = helper.Data.JsonTo(new CommunicationBase());
+                foreach (var item in data)
                 {
-                    II.Name = II.Name.Replace("\"", "").Replace("'", "").ToLower().Trim();
-                    II.Value = II.Value.ToString().Replace("\"", "").Replace("'", "");
+                    item.Name = item.Name.Replace("\"", "").Replace("'", "").ToLower().Trim();
+                    item.Value = item.Value.ToString().Replace("\"", "").Replace("'", "");
                 }
             }
-            catch (Exception E)
+            catch (Exception ex)
             {
-                throw new Exception("Data:JSON# " + E.TakeError());
+                throw new Exception("Data:JSON# " + ex.TakeError());
             }
             // get object
-            XObject OBJ = null;
+            XObject xobj = null;
             if (helper.Id != null)
             {
-                OBJ = EFExtentionMethods.EFRepository(OE, OE.XObjects).Get(x => x.Id == helper.Id.Value, "Error Exist(s)");
+                xobj = EFExtentionMethods.EFRepository(xoe, xoe.XObjects).Get(x => x.Id == helper.Id.Value, "Error Exist(s)");
             }
             // adjust category
             var ExistsCat = false;
-            if (helper.Id != null && OBJ != null && helper.Cats != null && helper.Cats.Count > 0 && OBJ.XCategoryObjectMaps.FirstOrDefault() != null)
+            if (helper.Id != null && xobj != null && helper.Cats != null && helper.Cats.Count > 0 && xobj.XCategoryObjectMaps.FirstOrDefault() != null)
             {
-                OBJ.XCategoryObjectMaps.FirstOrDefault().Category = helper.Cats[0];
+                xobj.XCategoryObjectMaps.FirstOrDefault().Category = helper.Cats[0];
                 ExistsCat = true;
             }
             // create new object
-            if (OBJ == null && helper.Id != null)
+            if (xobj == null && helper.Id != null)
                 throw new Exception("Id:NotFound. ");
-            if (OBJ == null) // create new
+            if (xobj == null) // create new
             {
-                OBJ = CreateNew(helper, OE);
+                xobj = CreateNew(helper, xoe);
             }
-            OBJ.Partition = (int)helper.Part;
+            xobj.Partition = (int)helper.Part;
             // objects category
-            if (!ExistsCat) AppendCategories(helper, OBJ);
+            if (!ExistsCat) AppendCategories(helper, xobj);
             // append category to property
-            AppendPriorities(helper, OBJ);
+            AppendPriorities(helper, xobj);
             // append system properties
-            AppendSpecialSystemProperties(helper, cook, admin, STR);
+            AppendSpecialSystemProperties(helper, cook, admin, data);
             // change values to log
-            MoveChangedDataToLog(helper, cook, OE, STR);
+            MoveChangedDataToLog(helper, cook, xoe, data);
             // set values to model
-            AppendProperties(newprp, STR, OBJ);
+            AppendProperties(newprp, data, xobj);
             // insert values 
-            var RE = EFExtentionMethods.EFRepository(OE, OE.XObjects).Save("Save Changes");
+            var saveResult = EFExtentionMethods.EFRepository(xoe, xoe.XObjects).Save("Save Changes");
             // result
-            return RE.HasError ? RE.ErrorResult : (OBJ.Id > 0 ? "success|" + OBJ.Id : null);
+            return saveResult.HasError ? saveResult.ErrorResult : (xobj.Id > 0 ? "success|" + xobj.Id : null);
         }
 
-        private static void AppendSpecialSystemProperties(XSubmit helper, MemberShipCook cook, MemberShipCook admin, CommunicationBase STR)
+        private static void AppendSpecialSystemProperties(XSubmit helper, MemberShipCook cook, MemberShipCook admin, CommunicationBase data)
         {
             if (helper.Id == null && cook != null)
             {
-                STR.Add(new CommunicationBase { Name = "tmp_User1", Value = UserData(cook, admin) });
+                data.Add(new CommunicationBase { Name = "tmp_User1", Value = UserData(cook, admin) });
             }
             else if (cook != null)
             {
-                STR.Add(new CommunicationBase { Name = "tmp_User2", Value = UserData(cook, admin) });
+                data.Add(new CommunicationBase { Name = "tmp_User2", Value = UserData(cook, admin) });
             }
         }
 
-        private static void MoveChangedDataToLog(XSubmit helper, MemberShipCook cook, XOE OE, CommunicationBase STR)
+        private static void MoveChangedDataToLog(XSubmit helper, MemberShipCook cook, XOE xoe, CommunicationBase data)
         {
             // init
             var sNow = DateTime.Now;
@@ -97,8 +97,8 @@ namespace Prop.UI.Areas.Services.Controllers
             if (helper.Id != null)
             {
                 // values
-                var values = EFExtentionMethods.EFRepository(OE, OE.XValues).Filter(x => x.Object == helper.Id.Value, "Error Exist(s)").ToList();
-                foreach (var st in STR)
+                var values = EFExtentionMethods.EFRepository(xoe, xoe.XValues).Filter(x => x.Object == helper.Id.Value, "Error Exist(s)").ToList();
+                foreach (var st in data)
                 {
                     // init
                     long prp = 0;
@@ -123,44 +123,44 @@ namespace Prop.UI.Areas.Services.Controllers
             return cook.Helper + "|" + (admin != null && admin.IsAdmin()).ToString() + "|" + DateTime.Now.ToString() + "|" + HttpContext.Current.Request.UserHostName;
         }
 
-        private static void AppendProperties(List<KV<string, XProperty>> newprp, CommunicationBase STR, XObject OBJ)
+        private static void AppendProperties(List<KV<string, XProperty>> newprp, CommunicationBase data, XObject xobj)
         {
             // write values
-            if (STR.Count > 0)
+            if (data.Count > 0)
             {
-                foreach (var st in STR)
+                foreach (var st in data)
                 {
                     long? prp = null; XProperty xprp = null;
                     // create new property
                     CheckNewProperty(newprp, st, ref prp, ref xprp);
                     // create PropertyValue
-                    CreatePropertyValue(OBJ, st, prp, xprp);
-                } // s t r
-            } // if STR
+                    CreatePropertyValue(xobj, st, prp, xprp);
+                } // data
+            } // if data
         }
 
-        private static XObject CreateNew(XSubmit helper, XOE OE)
+        private static XObject CreateNew(XSubmit helper, XOE xoe)
         {
-            XObject OBJ = new XObject(); OBJ.Partition = (int)helper.Part;
-            OBJ.XPriority = new XPriority { P2 = DateTime.Now.Ticks };
-            if (helper.Parent != null) OBJ.XValues1.Add(new XValue { Object = helper.Parent.Value });
-            EFExtentionMethods.EFRepository(OE, OE.XObjects).Insert(OBJ, "Error Insert");
-            return OBJ;
+            XObject xobj = new XObject(); xobj.Partition = (int)helper.Part;
+            xobj.XPriority = new XPriority { P2 = DateTime.Now.Ticks };
+            if (helper.Parent != null) xobj.XValues1.Add(new XValue { Object = helper.Parent.Value });
+            EFExtentionMethods.EFRepository(xoe, xoe.XObjects).Insert(xobj, "Error Insert");
+            return xobj;
         }
 
-        private static void AppendCategories(XSubmit helper, XObject OBJ)
+        private static void AppendCategories(XSubmit helper, XObject xobj)
         {
             if (helper.Cats != null)
             {
                 foreach (var ct in helper.Cats)
                 {
                     if (BaseCache["cat"].Any(x => x.Key == ct))
-                        OBJ.XCategoryObjectMaps.Add(new XCategoryObjectMap { XObject = OBJ, Category = ct });
+                        xobj.XCategoryObjectMaps.Add(new XCategoryObjectMap { XObject = xobj, Category = ct });
                 }
             }
         }
 
-        private static void AppendPriorities(XSubmit helper, XObject OBJ)
+        private static void AppendPriorities(XSubmit helper, XObject xobj)
         {
             if (helper.Priorities != null)
             {
@@ -170,49 +170,49 @@ namespace Prop.UI.Areas.Services.Controllers
                     {
                         switch (i)
                         {
-                            case 1: OBJ.XPriority.P1 = helper.Priorities[i]; break;
-                            case 2: OBJ.XPriority.P2 = helper.Priorities[i]; break;
-                            case 3: OBJ.XPriority.P3 = helper.Priorities[i]; break;
-                            case 4: OBJ.XPriority.P4 = helper.Priorities[i]; break;
-                            case 5: OBJ.XPriority.P5 = helper.Priorities[i]; break;
-                            case 6: OBJ.XPriority.P6 = helper.Priorities[i]; break;
-                            case 7: OBJ.XPriority.P7 = helper.Priorities[i]; break;
+                            case 1: xobj.XPriority.P1 = helper.Priorities[i]; break;
+                            case 2: xobj.XPriority.P2 = helper.Priorities[i]; break;
+                            case 3: xobj.XPriority.P3 = helper.Priorities[i]; break;
+                            case 4: xobj.XPriority.P4 = helper.Priorities[i]; break;
+                            case 5: xobj.XPriority.P5 = helper.Priorities[i]; break;
+                            case 6: xobj.XPriority.P6 = helper.Priorities[i]; break;
+                            case 7: xobj.XPriority.P7 = helper.Priorities[i]; break;
                         }
                     }
                 }
             }
         }
 
-        private static void CreatePropertyValue(XObject OBJ, ICommunication st, long? prp, XProperty xprp)
+        private static void CreatePropertyValue(XObject xobj, ICommunication st, long? prp, XProperty xprp)
         {
             if (st.Value.ToString().ToLower() == "false" || st.Value.ToString().ToLower() == "true")
             {
-                OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, Flag = bool.Parse(st.Value.ToString().ToLower()) });
+                xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, Flag = bool.Parse(st.Value.ToString().ToLower()) });
             }
             else if (st.Name.IndexOf("tmp_") == 0)
             {
-                OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XTemp = new XTemp { Value = st.Value.ToString() } });
+                xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, XTemp = new XTemp { Value = st.Value.ToString() } });
             }
             else if (st.Value.Is(0) || st.Value.Is(0L))
             {
-                OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XLong = new XLong { Value = st.Value.To<long>(0L) } });
+                xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, XLong = new XLong { Value = st.Value.To<long>(0L) } });
             }
             else if (st.Value.Is(0F) || st.Value.Is(0D))
             {
-                OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XFloat = new XFloat { Value = st.Value.To<double>(0D) } });
+                xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, XFloat = new XFloat { Value = st.Value.To<double>(0D) } });
             }
             else if (st.Value.Is(new Guid()))
             {
-                OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XGuid = new XGuid { Value = st.Value.To(new Guid()) } });
+                xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, XGuid = new XGuid { Value = st.Value.To(new Guid()) } });
             }
             else if (st.Value.Is(new DateTime()))
             {
-                OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XDateTime = new XDateTime { Value = st.Value.To(new DateTime()) } });
+                xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, XDateTime = new XDateTime { Value = st.Value.To(new DateTime()) } });
             }
             else 
             {
-                if (st.Value.ToString().Length > 30) OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XText = new XText { Value = st.Value.ToString() } }); // Text
-                else OBJ.XValues.Add(new XValue { Property = prp, XProperty = xprp, XWord = new XWord { Value = st.Value.ToString() } }); // Word
+                if (st.Value.ToString().Length > 30) xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, XText = new XText { Value = st.Value.ToString() } }); // Text
+                else xobj.XValues.Add(new XValue { Property = prp, XProperty = xprp, XWord = new XWord { Value = st.Value.ToString() } }); // Word
             }
         }
 
