@@ -72,15 +72,15 @@ namespace Prop.UI.Areas.Services.Controllers
                     if (data.Any(x => x.Name == "Key"))
                     {
                         data.Name = "Start";
-                        Guid k = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
-                        XSecurity.Pack(k, 0, data);
+                        Guid key = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
+                        XSecurity.Pack(key, 0, data);
                     }
                     data.Name = null;
                     if (helper.ObjId == -1 && data.Any(x => x.Name == "Key"))
                     {
-                        Guid k = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
-                        helper.ObjId = (Int64)XSecurity.Pick(k, 0, new CommunicationBase().AddItem(new CommunicationBase() { Name = "RequestMember", Value = "" })).Value;
-                        helper.Data = XSecurity.Pick(k, 0, new CommunicationBase().AddItem(new CommunicationBase() { Name = "RequestActivity", Value = "" })).Value.ToString();
+                        Guid key = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
+                        helper.ObjId = (Int64)XSecurity.Pick(key, 0, new CommunicationBase().AddItem(new CommunicationBase() { Name = "RequestMember", Value = "" })).Value;
+                        helper.Data = XSecurity.Pick(key, 0, new CommunicationBase().AddItem(new CommunicationBase() { Name = "RequestActivity", Value = "" })).Value.ToString();
                         data = helper.Data.JsonTo<CommunicationBase>(new CommunicationBase());
                     }
                     if (!String.IsNullOrEmpty(helper.Cat))
@@ -157,8 +157,8 @@ namespace Prop.UI.Areas.Services.Controllers
                         }
                         if (data.Any(x => x.Name == "Key"))
                         {
-                            Guid k = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
-                            XSecurity.Watch(k, xobj.Id, new CommunicationBase().AddItem(new CommunicationBase()
+                            Guid key = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
+                            XSecurity.Watch(key, xobj.Id, new CommunicationBase().AddItem(new CommunicationBase()
                             {
                                 Name = "BeforeSaveState",
                                 Value = ""
@@ -167,32 +167,32 @@ namespace Prop.UI.Areas.Services.Controllers
                         if (String.IsNullOrEmpty(helper.Priorities))
                             helper.Priorities = "{}";
                         helper.Priorities = helper.Priorities.Replace("#[Date]", DateTime.Now.Ticks.ToString());
-                        CommunicationBase pris = helper.Priorities.JsonTo<CommunicationBase>(new CommunicationBase());
-                        if (pris != null)
+                        CommunicationBase priorities = helper.Priorities.JsonTo<CommunicationBase>(new CommunicationBase());
+                        if (priorities != null)
                         {
-                            if (pris.Count > 0)
+                            if (priorities.Count > 0)
                             {
                                 if (xobj.XPriority == null)
                                     xobj.XPriority = new XPriority();
-                                foreach (ICommunication pri in pris)
+                                foreach (ICommunication priority in priorities)
                                 {
-                                    if (pri.Value != null)
-                                        if (pri.Value.To<Double>(0) != 0)
+                                    if (priority.Value != null)
+                                        if (priority.Value.To<Double>(0) != 0)
                                         {
-                                            if (pri.Name.Replace("\"", "").Trim().ToLower() == "p1")
-                                                xobj.XPriority.P1 = pri.Value.To<Double>(0);
-                                            if (pri.Name.Replace("\"", "").Trim().ToLower() == "p2")
-                                                xobj.XPriority.P2 = pri.Value.To<Double>(0);
-                                            if (pri.Name.Replace("\"", "").Trim().ToLower() == "p3")
-                                                xobj.XPriority.P3 = pri.Value.To<Double>(0);
-                                            if (pri.Name.Replace("\"", "").Trim().ToLower() == "p4")
-                                                xobj.XPriority.P4 = pri.Value.To<Double>(0);
-                                            if (pri.Name.Replace("\"", "").Trim().ToLower() == "p5")
-                                                xobj.XPriority.P5 = pri.Value.To<Double>(0);
-                                            if (pri.Name.Replace("\"", "").Trim().ToLower() == "p6")
-                                                xobj.XPriority.P6 = pri.Value.To<Double>(0);
-                                            if (pri.Name.Replace("\"", "").Trim().ToLower() == "p7")
-                                                xobj.XPriority.P7 = pri.Value.To<Double>(0);
+                                            if (priority.Name.Replace("\"", "").Trim().ToLower() == "p1")
+                                                xobj.XPriority.P1 = priority.Value.To<Double>(0);
+                                            if (priority.Name.Replace("\"", "").Trim().ToLower() == "p2")
+                                                xobj.XPriority.P2 = priority.Value.To<Double>(0);
+                                            if (priority.Name.Replace("\"", "").Trim().ToLower() == "p3")
+                                                xobj.XPriority.P3 = priority.Value.To<Double>(0);
+                                            if (priority.Name.Replace("\"", "").Trim().ToLower() == "p4")
+                                                xobj.XPriority.P4 = priority.Value.To<Double>(0);
+                                            if (priority.Name.Replace("\"", "").Trim().ToLower() == "p5")
+                                                xobj.XPriority.P5 = priority.Value.To<Double>(0);
+                                            if (priority.Name.Replace("\"", "").Trim().ToLower() == "p6")
+                                                xobj.XPriority.P6 = priority.Value.To<Double>(0);
+                                            if (priority.Name.Replace("\"", "").Trim().ToLower() == "p7")
+                                                xobj.XPriority.P7 = priority.Value.To<Double>(0);
                                         }
                                 }
                             }
@@ -212,8 +212,8 @@ namespace Prop.UI.Areas.Services.Controllers
                         xoe.EFRepository(xoe.XObjects).Save("Save Changes");
                         if (data.Any(x => x.Name == "Key"))
                         {
-                            Guid k = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
-                            XSecurity.Watch(k, xobj.Id, new CommunicationBase().AddItem(new CommunicationBase()
+                            Guid key = Guid.Parse((data.Where(x => x.Name == "Key").FirstOrDefault()).Value.ToString());
+                            XSecurity.Watch(key, xobj.Id, new CommunicationBase().AddItem(new CommunicationBase()
                             {
                                 Name = "AfterSaveState",
                                 Value = ""
