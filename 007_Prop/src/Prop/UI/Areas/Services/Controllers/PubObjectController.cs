@@ -36,16 +36,16 @@ namespace Prop.UI.Areas.Services.Controllers
                 case PubActions.Copy:
                     {
                         var entities = new PublishEntities();
-                        var PubObj = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.PubId.Value);                            
+                        var source = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.PubId.Value);                            
                         // Builds the copy's header and recursively copies its child objects. The
                         // references, placeholders and parts are added after this.
-                        var repoPubObj = CreateCopyForPubObject(PubObj);
+                        var copy = CreateCopyForPubObject(source);
 
                         // References are copied by value, but they still point at the same
                         // referenced objects. Those objects are not duplicated.
-                        foreach (var x in PubObj.PubObjectRefs)
+                        foreach (var x in source.PubObjectRefs)
                         {
-                            repoPubObj.PubObjectRefs.Add(
+                            copy.PubObjectRefs.Add(
                             new PubObjectRef
                             {
                                 Position = new Position
@@ -65,9 +65,9 @@ namespace Prop.UI.Areas.Services.Controllers
                         }
 
                         // Every copied placeholder gets Priority 1, whatever the source had.
-                        foreach (var x in PubObj.PlaceHolders)
+                        foreach (var x in source.PlaceHolders)
                         {
-                            repoPubObj.PlaceHolders.Add(
+                            copy.PlaceHolders.Add(
                             new PlaceHolder
                             {
                                 Position = new Position
@@ -89,13 +89,13 @@ namespace Prop.UI.Areas.Services.Controllers
                         // Maps each source MaterialId to a single new copy, so parts that shared a
                         // material in the source still share one copied material, and each
                         // material is duplicated only once.
-                        var dic = new Dictionary<long, Material>();
+                        var materialCopies = new Dictionary<long, Material>();
 
-                        foreach (var x in PubObj.GeometryMaterials)
+                        foreach (var x in source.GeometryMaterials)
                         {
-                            if (!dic.Keys.Contains(x.MaterialId))
+                            if (!materialCopies.Keys.Contains(x.MaterialId))
                             {
-                                dic.Add(x.MaterialId, new Material
+                                materialCopies.Add(x.MaterialId, new Material
                                 {
                                     EashStruct = x.Material.EashStruct,
                                     GroupName = x.Material.GroupName,
@@ -103,7 +103,7 @@ namespace Prop.UI.Areas.Services.Controllers
                                     Name = "copy " + x.Material.Name
                                 });
                             }
-                            repoPubObj.GeometryMaterials.Add(new GeometryMaterial
+                            copy.GeometryMaterials.Add(new GeometryMaterial
                             {
                                 Position = new Position
                                 {
@@ -119,16 +119,16 @@ namespace Prop.UI.Areas.Services.Controllers
                                 },
                                 GeometryId = x.GeometryId,
                                 Iden = x.Iden,
-                                Material = dic[x.MaterialId]
+                                Material = materialCopies[x.MaterialId]
                             });
                         }
 
                         // The whole graph, including the new materials and child copies, is
                         // inserted in one save, and the new id is read back afterwards.
-                        EFExtentionMethods.EFRepository(entities, entities.PubObjects).Insert(repoPubObj, "Error Insert")
+                        EFExtentionMethods.EFRepository(entities, entities.PubObjects).Insert(copy, "Error Insert")
                                             .Save("Save Changes");
 
-                        return repoPubObj.Id;
+                        return copy.Id;
                     }
                 case PubActions.ImportPoses:
                     {
@@ -236,7 +236,7 @@ namespace Prop.UI.Areas.Services.Controllers
                 case PubActions.Holders: 
                     {
                         var entities = new PublishEntities();
-                        var repoPubObj = new PubObject
+                        var pub = new PubObject
                         {
                             Type_Ref = 1,
                             Name = "Unknown:Generated",
@@ -248,9 +248,9 @@ namespace Prop.UI.Areas.Services.Controllers
                         // With no PubId, this returns the empty holder list of a transient object
                         // that is never saved.
                         if (helper.PubId.HasValue && helper.PubId.Value != 0)
-                            repoPubObj = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.PubId.Value);
+                            pub = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.PubId.Value);
 
-                            return repoPubObj.PlaceHolders.Select(
+                            return pub.PlaceHolders.Select(
                             x => new
                                  {
                                      X = x.Position.X,
@@ -268,12 +268,12 @@ namespace Prop.UI.Areas.Services.Controllers
                 case PubActions.LoadHolder:
                     {
                         var entities = new PublishEntities();
-                        var repo = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.PubId.Value);
+                        var layout = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.PubId.Value);
                         // Only layouts of type 4 are paged. Every other type, and a type-4 layout
                         // with no placeholders, returns 0.
-                        if (repo.PubObjectType.Id == 4)
+                        if (layout.PubObjectType.Id == 4)
                         {
-                            var list = repo.PlaceHolders.Select(
+                            var list = layout.PlaceHolders.Select(
                             x => new
                             {
                                 X = x.Position.X,
@@ -290,7 +290,7 @@ namespace Prop.UI.Areas.Services.Controllers
 
                             if (list != null && list.Count > 0)
                             {
-                                var pageCount = list.Count;
+                                var pageSize = list.Count;
 
                                 var en = new PReadEntities();
                                 // The stored procedure gets the layout id and sort mode and
@@ -306,21 +306,21 @@ namespace Prop.UI.Areas.Services.Controllers
 
                                 // The total product count is returned as "all" so the caller can
                                 // work out how many pages there are.
-                                var pgCnt = query.Count();
+                                var productCount = query.Count();
 
                                 // The page size equals the number of placeholders in the layout,
                                 // so each page fills every slot once. For example, with 4 holders
                                 // and PageIndex 2, this skips 8 products and takes the next 4.
                                 // With no PageIndex it returns the first page.
-                                var pagesq = query.Skip(helper.PageIndex.HasValue ? pageCount * helper.PageIndex.Value : 0).Take(pageCount).ToList();
+                                var page = query.Skip(helper.PageIndex.HasValue ? pageSize * helper.PageIndex.Value : 0).Take(pageSize).ToList();
 
                                 var returnlist = new List<object>();
 
-                                foreach (var x in pagesq)
+                                foreach (var x in page)
                                 {
                                     // Looks up the product's type-7 object. A null result is
                                     // allowed and handled below.
-                                    var sp = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Get(k => k.Product_Ref == x.pId
+                                    var productObject = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Get(k => k.Product_Ref == x.pId
                                         && k.PubObjectType.Id == 7, "Error Exist(s)");
 
                                     var holder = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Get(k => k.Product_Ref == x.pId
@@ -333,15 +333,15 @@ namespace Prop.UI.Areas.Services.Controllers
                                     {
                                         dtlId = x.dtlId,
                                         pid = x.pId,
-                                        pubId = sp != null ? sp.Id : 0,
-                                        size = sp != null ? sp.Size : 1,
-                                        spubId = holder != null ? holder.Id : sp != null ? sp.Id : 110
+                                        pubId = productObject != null ? productObject.Id : 0,
+                                        size = productObject != null ? productObject.Size : 1,
+                                        spubId = holder != null ? holder.Id : productObject != null ? productObject.Id : 110
                                     });
                                 }
-                                return new { list = list, listips = returnlist, all = pgCnt, name= repo.Name  };
+                                return new { list = list, listips = returnlist, all = productCount, name= layout.Name  };
                             }
                         }
-                        else if (repo.PubObjectType.Id == 2)
+                        else if (layout.PubObjectType.Id == 2)
                         { 
                             
                         }
@@ -389,7 +389,7 @@ namespace Prop.UI.Areas.Services.Controllers
         private static object GetPublishList(PubHelper helper)
         {
             var entities = new PublishEntities();
-            var func = new Func<long, Position, PublishEntities, List<GeometryMaterial>>((pid, pos, en) =>
+            var partsOf = new Func<long, Position, PublishEntities, List<GeometryMaterial>>((pid, pos, en) =>
             {
                 var AccumPos = new Func<Position, Position, Position>((p1, p2) =>
                 {
@@ -408,8 +408,8 @@ namespace Prop.UI.Areas.Services.Controllers
                         SZ = p1.SZ * p2.SZ
                     };
                 });
-                var p = EFExtentionMethods.EFRepository(en, en.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(pid);
-                foreach (var geo in p.GeometryMaterials)
+                var pubObject = EFExtentionMethods.EFRepository(en, en.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(pid);
+                foreach (var geo in pubObject.GeometryMaterials)
                 {
                     // Composes the transform: offsets and rotations add and scales multiply. For
                     // example an offset of X=2 on a part at X=3 gives X=5, and a scale of SX=2 on
@@ -418,15 +418,15 @@ namespace Prop.UI.Areas.Services.Controllers
                     geo.Position = AccumPos.Invoke(pos, geo.Position);
                 }
 
-                return p.GeometryMaterials.ToList();
+                return pubObject.GeometryMaterials.ToList();
             });
 
-            var posid = new Dictionary<long, Position>();
+            var positions = new Dictionary<long, Position>();
             // Each id in helper.Ids gets an identity transform (zero offset and rotation, scale 1),
             // also when it is listed twice or an earlier id reached it.
             foreach (var id in helper.Ids)
             {
-                posid[id] = new Position
+                positions[id] = new Position
                 {
                     SX = 1,
                     SY = 1,
@@ -434,24 +434,24 @@ namespace Prop.UI.Areas.Services.Controllers
                 };
 
                 // The objects it references and its children are added with its own position;
-                // an object that is already in posid keeps its entry.
+                // an object that is already in positions keeps its entry.
                 var pubObject = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(id);
-                posid = posid.Union(pubObject.PubObjectRefs.Select(
-                    x => new KeyValuePair<long, Position>(x.PubObject_Ref, x.PubObject.Position)).Where(x => !posid.ContainsKey(x.Key))).ToDictionary(x => x.Key, x => x.Value);
+                positions = positions.Union(pubObject.PubObjectRefs.Select(
+                    x => new KeyValuePair<long, Position>(x.PubObject_Ref, x.PubObject.Position)).Where(x => !positions.ContainsKey(x.Key))).ToDictionary(x => x.Key, x => x.Value);
 
-                posid = posid.Union(pubObject.PubObjects1.Select(
-                    x => new KeyValuePair<long, Position>(x.Id, x.PubObject1.Position)).Where(x => !posid.ContainsKey(x.Key))).ToDictionary(x => x.Key, x => x.Value);
+                positions = positions.Union(pubObject.PubObjects1.Select(
+                    x => new KeyValuePair<long, Position>(x.Id, x.PubObject1.Position)).Where(x => !positions.ContainsKey(x.Key))).ToDictionary(x => x.Key, x => x.Value);
 
             }
             var geomatlist = new List<GeometryMaterial>();
-            foreach (var x in posid.Keys)
+            foreach (var x in positions.Keys)
             {
-                geomatlist.AddRange(func.Invoke(x, posid[x], entities));
+                geomatlist.AddRange(partsOf.Invoke(x, positions[x], entities));
             }
             // Builds a compact transform string that keeps only the components that differ from
             // the identity. For example X=5, SX=2 gives "{mx:5,sx:2,a:0}", and the identity gives
             // "{a:0}". The trailing "a:0" means no entry ends with a dangling comma.
-            Func<Position, string> dpos = x =>
+            Func<Position, string> encodePosition = x =>
             {
                 var transform = "{";
 
@@ -492,7 +492,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     geomatId = x.GeometryMaterialId,
                     geoId = x.GeometryId,
                     matId = x.MaterialId,
-                    pos = dpos.Invoke(x.Position),
+                    pos = encodePosition.Invoke(x.Position),
                     pId = x.PubObject_Ref
                 }).ToList();
         }
@@ -537,28 +537,28 @@ namespace Prop.UI.Areas.Services.Controllers
         private static object InsertMeshes(PubHelper helper)
         {
             var entities = new PublishEntities();
-            var m = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.InsertList.Id);
+            var pubObject = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(helper.InsertList.Id);
             // A null fetch result is taken to mean the id does not exist yet, so a new object is
             // built from the request.
-            var isNew = m == null;
+            var isNew = pubObject == null;
 
-            var countsGeoMats = new List<long>();
+            var formerGeoMatIds = new List<long>();
 
             if (isNew)
             {
                 var pid = 0L;
-                PReadEntities t = new PReadEntities();
+                PReadEntities readEntities = new PReadEntities();
 
                 // A product code that is given must exist, and no other object of the same group
                 // may already use that product. A blank code leaves Product_Ref at 0.
                 if (!String.IsNullOrWhiteSpace(helper.InsertList.Product_Ref) && 
-                    !EFExtentionMethods.EFRepository(t, t.Products).Any(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)"))
+                    !EFExtentionMethods.EFRepository(readEntities, readEntities.Products).Any(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)"))
                 {
                     ApiUtility.ThrowEx("Please Insert Correct Product Code!");
                 }
                 else if (!String.IsNullOrWhiteSpace(helper.InsertList.Product_Ref))
                 {
-                    pid = EFExtentionMethods.EFRepository(t, t.Products).Get(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)").Product_ID;
+                    pid = EFExtentionMethods.EFRepository(readEntities, readEntities.Products).Get(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)").Product_ID;
 
                     var pubobj = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Get(x => x.Product_Ref == pid && x.Id != helper.InsertList.Id 
                         && x.Type_Ref == helper.InsertList.Group, "Error Exist(s)");
@@ -569,7 +569,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                 }
 
-                m = new PubObject
+                pubObject = new PubObject
                                     {
                                         Name = helper.InsertList.Name,
                                         Position = new Position
@@ -586,19 +586,19 @@ namespace Prop.UI.Areas.Services.Controllers
             {
                 // Remembers the part ids the object had before this request, so that the ones left
                 // out of the new list can be deleted after saving.
-                countsGeoMats = m.GeometryMaterials.Select(x => x.GeometryMaterialId).ToList();
+                formerGeoMatIds = pubObject.GeometryMaterials.Select(x => x.GeometryMaterialId).ToList();
             }
 
             // Adds each requested part by id to the object's part collection. For an existing
             // object, parts it already holds are added again.
             foreach (var x in helper.InsertList.List)
             {
-                m.GeometryMaterials.Add(EFExtentionMethods.EFRepository(entities, entities.GeometryMaterials).Fetch<GeometryMaterialFetcher>().GetById(x));
+                pubObject.GeometryMaterials.Add(EFExtentionMethods.EFRepository(entities, entities.GeometryMaterials).Fetch<GeometryMaterialFetcher>().GetById(x));
             }
 
             if (isNew)
             {
-                EFExtentionMethods.EFRepository(entities, entities.PubObjects).Insert(m, "Error Insert").Save("Save Changes");
+                EFExtentionMethods.EFRepository(entities, entities.PubObjects).Insert(pubObject, "Error Insert").Save("Save Changes");
             }
             else
             {
@@ -606,16 +606,16 @@ namespace Prop.UI.Areas.Services.Controllers
                 // to 0.
                 var pid = 0L;
 
-                PReadEntities t = new PReadEntities();
+                PReadEntities readEntities = new PReadEntities();
 
                 if (!String.IsNullOrWhiteSpace(helper.InsertList.Product_Ref) &&
-                    !EFExtentionMethods.EFRepository(t, t.Products).Any(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)"))
+                    !EFExtentionMethods.EFRepository(readEntities, readEntities.Products).Any(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)"))
                 {
                     ApiUtility.ThrowEx("Please Insert Correct Product Code!");
                 }
                 else if (!String.IsNullOrWhiteSpace(helper.InsertList.Product_Ref))
                 {
-                    pid = EFExtentionMethods.EFRepository(t, t.Products).Get(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)").Product_ID;
+                    pid = EFExtentionMethods.EFRepository(readEntities, readEntities.Products).Get(x => x.Product_Code == helper.InsertList.Product_Ref.Trim(), "Error Exist(s)").Product_ID;
 
                     var pubobj = EFExtentionMethods.EFRepository(entities, entities.PubObjects).Get(x => x.Product_Ref == pid && x.Id != helper.InsertList.Id 
                         && x.Type_Ref == helper.InsertList.Group, "Error Exist(s)");
@@ -626,19 +626,19 @@ namespace Prop.UI.Areas.Services.Controllers
                     }
                 }
 
-                m.Name = helper.InsertList.Name;
-                m.Product_Ref = pid;
-                m.LastChangeDate = DateTime.Now;
-                m.Type_Ref = helper.InsertList.Group;
-                m.Size = helper.InsertList.Size;
+                pubObject.Name = helper.InsertList.Name;
+                pubObject.Product_Ref = pid;
+                pubObject.LastChangeDate = DateTime.Now;
+                pubObject.Type_Ref = helper.InsertList.Group;
+                pubObject.Size = helper.InsertList.Size;
                 EFExtentionMethods.EFRepository(entities, entities.PubObjects).Save("Save Changes");
                 // Deletes only parts that belonged to the object before this request and are not
                 // in the new list. Parts added in this call are never removed.
-                EFExtentionMethods.EFRepository(entities, entities.GeometryMaterials).Delete(x => countsGeoMats.Any(y => y == x.GeometryMaterialId && 
+                EFExtentionMethods.EFRepository(entities, entities.GeometryMaterials).Delete(x => formerGeoMatIds.Any(y => y == x.GeometryMaterialId && 
                     !helper.InsertList.List.Any(z => z == x.GeometryMaterialId)), "Error Delete(s)").Save("Save Changes");
             }
 
-            return new { Id = m.Id, Name = m.Name };
+            return new { Id = pubObject.Id, Name = pubObject.Name };
         }
         #endregion 
 
@@ -651,33 +651,33 @@ namespace Prop.UI.Areas.Services.Controllers
         /// "copy &lt;id&gt;:&lt;name&gt;", for example "copy 12:Shelf". Position values are copied
         /// into a new Position so the copy does not share the source row.
         /// </summary>
-        private static PubObject CreateCopyForPubObject(PubObject x)
+        private static PubObject CreateCopyForPubObject(PubObject source)
         {
-            var repoPubObj = new PubObject
+            var copy = new PubObject
             {
-                Name = "copy " + x.Id + ":" + x.Name,
+                Name = "copy " + source.Id + ":" + source.Name,
                 Position = new Position
                 {
-                    X = x.Position.X,
-                    Y = x.Position.Y,
-                    Z = x.Position.Z,
-                    RX = x.Position.RX,
-                    RY = x.Position.RY,
-                    RZ = x.Position.RZ,
-                    SX = x.Position.SX,
-                    SY = x.Position.SY,
-                    SZ = x.Position.SZ
+                    X = source.Position.X,
+                    Y = source.Position.Y,
+                    Z = source.Position.Z,
+                    RX = source.Position.RX,
+                    RY = source.Position.RY,
+                    RZ = source.Position.RZ,
+                    SX = source.Position.SX,
+                    SY = source.Position.SY,
+                    SZ = source.Position.SZ
                 },
-                Type_Ref = x.Type_Ref,
-                Size = x.Size,
+                Type_Ref = source.Type_Ref,
+                Size = source.Size,
                 LastChangeDate = DateTime.Now,
             };
 
-            foreach (var p in x.PubObjects1)
+            foreach (var child in source.PubObjects1)
             {
-                repoPubObj.PubObjects1.Add(CreateCopyForPubObject(p));
+                copy.PubObjects1.Add(CreateCopyForPubObject(child));
             }
-            return repoPubObj;
+            return copy;
         }
 
         #endregion
