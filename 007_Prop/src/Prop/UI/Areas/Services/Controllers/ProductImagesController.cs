@@ -23,33 +23,33 @@ namespace Prop.UI.Areas.Services.Controllers
             List<object> Result = new List<object>();
             for (int i = 0; i < HttpContext.Current.Request.Files.Count; i++)
             {
-                var F = HttpContext.Current.Request.Files[i];
-                if (helper.Validate(F))
+                var file = HttpContext.Current.Request.Files[i];
+                if (helper.Validate(file))
                 {
-                    string F_Path = helper.UploadUniqe(F, root, "api\\productimages", id.ToString(), true);
-                    var _db = new Prop.UI.Areas.Services.Models.Publish.PReadEntities();
-                    var pr = EFExtentionMethods.EFRepository(_db, _db.Products).Get(x => x.Product_ID == id, "Error Exist(s)");
-                    if (pr != null)
+                    string filePath = helper.UploadUniqe(file, root, "api\\productimages", id.ToString(), true);
+                    var db = new Prop.UI.Areas.Services.Models.Publish.PReadEntities();
+                    var product = EFExtentionMethods.EFRepository(db, db.Products).Get(x => x.Product_ID == id, "Error Exist(s)");
+                    if (product != null)
                     {
-                        if (pr.PropertyValueDtls.Any(x => x.PropertyValueDtl_Properties_Ref == imagePropertyId))
+                        if (product.PropertyValueDtls.Any(x => x.PropertyValueDtl_Properties_Ref == imagePropertyId))
                         {
-                            pr.PropertyValueDtls.First(x => x.PropertyValueDtl_Properties_Ref == imagePropertyId).PropertyImage.PropertyImageTitle = HttpContext.Current.Request.QueryString[1];
-                            pr.PropertyValueDtls.First(x => x.PropertyValueDtl_Properties_Ref == imagePropertyId).PropertyImage.PropertyImage_Value = F_Path;
+                            product.PropertyValueDtls.First(x => x.PropertyValueDtl_Properties_Ref == imagePropertyId).PropertyImage.PropertyImageTitle = HttpContext.Current.Request.QueryString[1];
+                            product.PropertyValueDtls.First(x => x.PropertyValueDtl_Properties_Ref == imagePropertyId).PropertyImage.PropertyImage_Value = filePath;
                         }
                         else
                         {
-                            pr.PropertyValueDtls.Add(new Models.Publish.PropertyValueDtl
+                            product.PropertyValueDtls.Add(new Models.Publish.PropertyValueDtl
                             {
                                 PropertyValueDtl_Properties_Ref = imagePropertyId,
                                 PropertyImage = new Models.Publish.PropertyImage
                                 {
                                     PropertyImageTitle = HttpContext.Current.Request.QueryString[1],
-                                    PropertyImage_Value = F_Path
+                                    PropertyImage_Value = filePath
                                 }
                             });
                         }
-                        EFExtentionMethods.EFRepository(_db, _db.Products).Save("Save Changes");
-                        Result.Add(new { F = F_Path, W = 0, H = 0 });
+                        EFExtentionMethods.EFRepository(db, db.Products).Save("Save Changes");
+                        Result.Add(new { F = filePath, W = 0, H = 0 });
                     }
                     else
                     {

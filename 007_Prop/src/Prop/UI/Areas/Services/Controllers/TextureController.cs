@@ -18,18 +18,18 @@ namespace Prop.UI.Areas.Services.Controllers
             List<object> Result = new List<object>();
             for (int i = 0; i < HttpContext.Current.Request.Files.Count; i++)
             {
-                var F = HttpContext.Current.Request.Files[i];
-                if (helper.Validate(F))
+                var file = HttpContext.Current.Request.Files[i];
+                if (helper.Validate(file))
                 {
-                    var F_Path = helper.UploadUniqe(F, root, "api\\texture", "", false);
+                    var filePath = helper.UploadUniqe(file, root, "api\\texture", "", false);
                     var db = new PublishEntities();
-                    Texture A = new Texture { Path = F_Path, Name = "" };
-                    // record mapping group and material
-                    var group = EFExtentionMethods.EFRepository(db, db.Materials).Fetch<MaterialFetcher>().Get(id);
+                    Texture texture = new Texture { Path = filePath, Name = "" };
+                    // record mapping texture and material
+                    var material = EFExtentionMethods.EFRepository(db, db.Materials).Fetch<MaterialFetcher>().Get(id);
                     var tag = helper.P1;
-                    group.MaterialTextures.Add(new MaterialTexture { Tag = tag, Texture = A });
+                    material.MaterialTextures.Add(new MaterialTexture { Tag = tag, Texture = texture });
                     EFExtentionMethods.EFRepository(db, db.Materials).Save("Save Changes");
-                    Result.Add(new { F = A.Path, T = A.TexturesId, C = group.MaterialTextures.Count });
+                    Result.Add(new { F = texture.Path, T = texture.TexturesId, C = material.MaterialTextures.Count });
                 }
             }
             return Result;

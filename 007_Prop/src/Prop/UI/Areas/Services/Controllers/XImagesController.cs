@@ -23,12 +23,12 @@ namespace Prop.UI.Areas.Services.Controllers
             List<object> Result = new List<object>();
             for (int i = 0; i < HttpContext.Current.Request.Files.Count; i++)
             {
-                var F = HttpContext.Current.Request.Files[i];
-                if (helper.Validate(F))
+                var file = HttpContext.Current.Request.Files[i];
+                if (helper.Validate(file))
                 {
-                    var FileText = Guid.NewGuid().ToString().Replace("-", "_");
-                    var F_Path = helper.UploadUniqe(F, root, "api\\ximages", FileText, true);
-                    Result.Add(new { FP = F_Path });
+                    var fileName = Guid.NewGuid().ToString().Replace("-", "_");
+                    var filePath = helper.UploadUniqe(file, root, "api\\ximages", fileName, true);
+                    Result.Add(new { FP = filePath });
                 }
                 else
                 {
