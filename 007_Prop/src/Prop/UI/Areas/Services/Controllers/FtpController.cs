@@ -14,7 +14,7 @@ namespace Prop.UI.Areas.Services.Controllers
             if (helper.Done == true)
             {
                 var serverSave = HttpContext.Current.Server.MapPath(".");
-                var g = Guid.NewGuid().ToString().Replace("-", "_");
+                var name = Guid.NewGuid().ToString().Replace("-", "_");
 
                 if (string.IsNullOrEmpty(helper.Extension))
                     helper.Extension = "mp4";
@@ -27,19 +27,19 @@ namespace Prop.UI.Areas.Services.Controllers
                     return null;
                 }
 
-                var fileSave = System.Text.RegularExpressions.Regex.Replace(serverSave.Replace("/", "\\"), "api\\\\ftp", "Musics", System.Text.RegularExpressions.RegexOptions.IgnoreCase) + "\\" + g + "." + helper.Extension;
+                var fileSave = System.Text.RegularExpressions.Regex.Replace(serverSave.Replace("/", "\\"), "api\\\\ftp", "Musics", System.Text.RegularExpressions.RegexOptions.IgnoreCase) + "\\" + name + "." + helper.Extension;
                 lock (FtpCache.Sync)
                 {
-                    var fs = new System.IO.FileStream(fileSave, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.Write);
+                    var stream = new System.IO.FileStream(fileSave, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.Write);
                     var all = FtpCache.Files[helper.Key].ToArray();
-                    fs.Write(all, 0, all.Length);
-                    fs.Close();
+                    stream.Write(all, 0, all.Length);
+                    stream.Close();
                     FtpCache.Files.Remove(helper.Key);
                 }
-                return new List<object>().AddItem<object>(new { path = "/Musics/" + g + "." + helper.Extension });
+                return new List<object>().AddItem<object>(new { path = "/Musics/" + name + "." + helper.Extension });
             }
 
-            var binax = Enumerable.Range(0, helper.Data.Length)
+            var bytes = Enumerable.Range(0, helper.Data.Length)
                                   .Where(x => x % 2 == 0)
                                   .Select(x => Convert.ToByte(helper.Data.Substring(x, 2), 16)).ToArray().ToList();
 
@@ -50,15 +50,15 @@ namespace Prop.UI.Areas.Services.Controllers
                     FtpCache.Files = new Dictionary<Guid, List<byte>>();
 
                 if (!FtpCache.Files.Keys.Contains(helper.Key))
-                    FtpCache.Files.Add(helper.Key, binax);
+                    FtpCache.Files.Add(helper.Key, bytes);
                 else
                 {
-                    FtpCache.Files[helper.Key].AddRange(binax);
+                    FtpCache.Files[helper.Key].AddRange(bytes);
                 }
             }
 
 
-            return binax.Count();
+            return bytes.Count();
         }
     }
 

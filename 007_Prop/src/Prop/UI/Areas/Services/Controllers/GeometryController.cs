@@ -18,16 +18,16 @@ namespace Prop.UI.Areas.Services.Controllers
                         var db = new PublishEntities();
                         var insertList = new List<Geometry>();
 
-                        foreach (var m in helper.InsertList)
+                        foreach (var geo in helper.InsertList)
                         {
                             insertList.Add(new Geometry()
                             {
                                 Date = DateTime.Now,
-                                Faces = m.Faces,
-                                Vertices = m.Vertices,
-                                Uvs = m.Uvs,
+                                Faces = geo.Faces,
+                                Vertices = geo.Vertices,
+                                Uvs = geo.Uvs,
                                 GroupName = helper.Name,
-                                Name = m.Name ?? "Unknown",
+                                Name = geo.Name ?? "Unknown",
                             });
 
                             db.Geometries.EFRepository().Insert(insertList.Last(), "Error Insert");
@@ -44,18 +44,18 @@ namespace Prop.UI.Areas.Services.Controllers
                         var db = new PublishEntities();
 
 
-                        var tmpMat = new Material
+                        var material = new Material
                         {
                             Name = "Unkown",
                             EashStruct = ""
                         };
 
-                        foreach (var m in helper.MaterialMaps)
+                        foreach (var geometryId in helper.MaterialMaps)
                         {
                             db.GeometryMaterials.EFRepository().Insert(new GeometryMaterial()
                              {
-                                 GeometryId = m,
-                                 Material = tmpMat,
+                                 GeometryId = geometryId,
+                                 Material = material,
                                  Position = new Position()
                                  {
                                      X = 0,
@@ -71,9 +71,9 @@ namespace Prop.UI.Areas.Services.Controllers
                              }, "Error Insert");
                         }
 
-                        db.Materials.EFRepository().Insert(tmpMat, "Error Insert").Save("Save Changes");
+                        db.Materials.EFRepository().Insert(material, "Error Insert").Save("Save Changes");
 
-                        return new { MaterialId = tmpMat.MaterialId, GeoMats = tmpMat.GeometryMaterials.Select(x => new { GeoMatId = x.GeometryMaterialId, GeoId = x.GeometryId }) };
+                        return new { MaterialId = material.MaterialId, GeoMats = material.GeometryMaterials.Select(x => new { GeoMatId = x.GeometryMaterialId, GeoId = x.GeometryId }) };
                     }
                 case GeoActions.ReplaceMaterialMap:
                     {
@@ -85,18 +85,18 @@ namespace Prop.UI.Areas.Services.Controllers
                         {
 
 
-                            var aps = oldMat.GeometryMaterials.First().PubObject_Ref;
-                            var mgList = oldMat.GeometryMaterials.Select(x => x.GeometryMaterialId).ToList();
-                            var gpMaps = db.GeometryMaterials.EFRepository();
+                            var pubObjectId = oldMat.GeometryMaterials.First().PubObject_Ref;
+                            var oldGeoMatIds = oldMat.GeometryMaterials.Select(x => x.GeometryMaterialId).ToList();
+                            var geoMats = db.GeometryMaterials.EFRepository();
 
                             if (helper.AttachMode != true)
-                                gpMaps.Delete(x => mgList.Any(y => y == x.GeometryMaterialId), "Error Delete(s)");
+                                geoMats.Delete(x => oldGeoMatIds.Any(y => y == x.GeometryMaterialId), "Error Delete(s)");
 
-                            foreach (var m in helper.MaterialMaps)
+                            foreach (var geometryId in helper.MaterialMaps)
                             {
-                                gpMaps.Insert(new GeometryMaterial()
+                                geoMats.Insert(new GeometryMaterial()
                                 {
-                                    GeometryId = m,
+                                    GeometryId = geometryId,
                                     Material = oldMat,
                                     Position = new Position()
                                     {
@@ -110,18 +110,18 @@ namespace Prop.UI.Areas.Services.Controllers
                                         SY = 1,
                                         SZ = 1
                                     },
-                                    PubObject_Ref = aps
+                                    PubObject_Ref = pubObjectId
                                 }, "Error Insert");
                             }
 
-                            gpMaps.Save("Save Changes");
+                            geoMats.Save("Save Changes");
 
                             oldMat = db.Materials.EFRepository().Fetch<MaterialFetcher>().Get(helper.MatId.Value);
 
                             return new
                             {
                                 MaterialId = oldMat.MaterialId,
-                                OldMaterialGeo = mgList,
+                                OldMaterialGeo = oldGeoMatIds,
                                 GeoMats = oldMat.GeometryMaterials.Select(x => new { GeoMatId = x.GeometryMaterialId, GeoId = x.GeometryId })
                             };
 
@@ -134,7 +134,7 @@ namespace Prop.UI.Areas.Services.Controllers
                     {
                         var db = new PublishEntities();
 
-                        var createModel = new Geometry()
+                        var geometry = new Geometry()
                                 {
                                     Date = DateTime.Now,
                                     Faces = helper.Geo.Faces,
@@ -145,7 +145,7 @@ namespace Prop.UI.Areas.Services.Controllers
                                     Name = helper.Geo.Name ?? "Unknown"
                                 };
 
-                        createModel.GeometryMaterials.Add(new GeometryMaterial()
+                        geometry.GeometryMaterials.Add(new GeometryMaterial()
                         {
                             Material = new Material()
                             {
@@ -170,11 +170,11 @@ helper.Mat.Replace("__a", "__b") + " ;return __b;}() &lt;&#x2F;textarea&gt;" +
                         });
 
 
-                        db.Geometries.EFRepository().Insert(createModel, "Error Insert").Save("Save Changes");
+                        db.Geometries.EFRepository().Insert(geometry, "Error Insert").Save("Save Changes");
 
 
 
-                        return createModel.GeometryId;
+                        return geometry.GeometryId;
 
                     }
                 default:

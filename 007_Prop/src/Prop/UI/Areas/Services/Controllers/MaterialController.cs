@@ -38,16 +38,16 @@ namespace Prop.UI.Areas.Services.Controllers
 
                 var ef = db.Materials.EFRepository();
                 ef.EfException += ef_EfException;
-                var mod = ef.Fetch<MaterialFetcher>().Get(id);
+                var material = ef.Fetch<MaterialFetcher>().Get(id);
 
-                if (mod == null)
+                if (material == null)
                 {
-                    mod = model;
-                    mod.MaterialId = 0;
-                    ef.Insert(mod, "Error Insert")
+                    material = model;
+                    material.MaterialId = 0;
+                    ef.Insert(material, "Error Insert")
                                  .Save("Save Changes");
 
-                    return "اطلاعات با شناسه " + mod.MaterialId + " ذخیره شد";
+                    return "اطلاعات با شناسه " + material.MaterialId + " ذخیره شد";
                 }
                 
 

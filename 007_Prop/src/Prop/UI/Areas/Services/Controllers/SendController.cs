@@ -37,20 +37,20 @@ namespace Prop.UI.Areas.Services.Controllers
                             // create a message
                             MailAddress fromAddress = new MailAddress("sender@mailbox.example", "From Contact Us");
                             MailAddress toAddress = new MailAddress("inbox@mailbox.example");
-                            using (MailMessage Message = new MailMessage(fromAddress, toAddress))
+                            using (MailMessage message = new MailMessage(fromAddress, toAddress))
                             {
-                                Message.Subject = helper.Subject;
-                                Message.Body = helper.Data;
-                                Message.IsBodyHtml = false;
-                                client.Send(Message);
+                                message.Subject = helper.Subject;
+                                message.Body = helper.Data;
+                                message.IsBodyHtml = false;
+                                client.Send(message);
                             }
 
                             return true;
                         }
                     }
-                    catch (Exception x)
+                    catch (Exception ex)
                     {
-                        return x.Message;
+                        return ex.Message;
                     }
             }
             return false;
