@@ -6,21 +6,21 @@ namespace Prop.UI.Areas.Services.Models.Publish
 {
     public class PubObjectFetcher : FetchersBase<PubObject>
     {
-        public static List<PubObjectRef> GetCarrier(PublishEntities pe, long ix, List<PubObjectRef> y)
+        public static List<PubObjectRef> GetCarrier(PublishEntities pe, long id, List<PubObjectRef> given)
         {
-            var ys = new List<PubObjectRef>();
-            ys.AddRange(y);
-            var xs = pe.EFRepository<PublishEntities, PubObject>(pe.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(ix).PubObjectRefs;
-            foreach (var item in xs)
+            var refs = new List<PubObjectRef>();
+            refs.AddRange(given);
+            var objectRefs = pe.EFRepository<PublishEntities, PubObject>(pe.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(id).PubObjectRefs;
+            foreach (var item in objectRefs)
             {
-                ys.Add(item);
-                ys.AddRange(GetCarrier(pe, item.PubObject1.Id, new List<PubObjectRef>()));
+                refs.Add(item);
+                refs.AddRange(GetCarrier(pe, item.PubObject1.Id, new List<PubObjectRef>()));
             }
-            return ys;
+            return refs;
         }
-        public static List<PlaceHolder> GetHolders(PublishEntities pe, long ix)
+        public static List<PlaceHolder> GetHolders(PublishEntities pe, long id)
         {
-            return pe.EFRepository<PublishEntities, PubObject>(pe.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(ix).PlaceHolders.ToList();
+            return pe.EFRepository<PublishEntities, PubObject>(pe.PubObjects).Fetch<PubObjectFetcher>().GetPubObject(id).PlaceHolders.ToList();
         }
         public PubObject GetPubObject(long id)
         {
