@@ -12,8 +12,8 @@ namespace Prop.UI.Areas.Submit.Controllers
         public Guid? AdminKey { get; set; }
         public bool IsLogin()
         {
-            var c = new Services.Controllers.XObjsCaller();
-            var response = c.Search(new XObjsFilter { i = 0, c = 1, Output = "TempClientActivity", p = "Users", s = UserId.ToString() });
+            var caller = new Services.Controllers.XObjsCaller();
+            var response = caller.Search(new XObjsFilter { i = 0, c = 1, Output = "TempClientActivity", p = "Users", s = UserId.ToString() });
             if (response != null && response.Count() > 0)
             {
                 try
@@ -43,14 +43,14 @@ namespace Prop.UI.Areas.Submit.Controllers
         }
         public bool IsAdmin()
         {
-            MemberShipCook test = new MemberShipCook().Get("User01");
+            MemberShipCook userCookie = new MemberShipCook().Get("User01");
             try
             {
                 lock (Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineLock)
-                if (this != null && test.UserId > 0
+                if (this != null && userCookie.UserId > 0
                     && this.AdminKey.HasValue
                     && Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministrators != null
-                    && Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministrators[this.AdminKey + "SP" + Ut.Host().ToString()] == test.UserId)
+                    && Prop.UI.Areas.Submit.Controllers.SignUpController.OnlineAdministrators[this.AdminKey + "SP" + Ut.Host().ToString()] == userCookie.UserId)
                 {
                     return true;
                 }

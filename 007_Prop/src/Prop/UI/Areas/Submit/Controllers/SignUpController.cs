@@ -20,8 +20,8 @@ namespace Prop.UI.Areas.Submit.Controllers
         public ActionResult Index(Guid? key)
         {
             if (key != null) lock (OnlineLock) MyKeys.Add(key.Value);
-            MemberShipCook test = new MemberShipCook().Get("User01");
-            if (test != null && test.UserId != 0 && test.IsLogin()) return RedirectToAction("Panel");
+            MemberShipCook userCookie = new MemberShipCook().Get("User01");
+            if (userCookie != null && userCookie.UserId != 0 && userCookie.IsLogin()) return RedirectToAction("Panel");
             return View();
         }
 
@@ -56,7 +56,7 @@ namespace Prop.UI.Areas.Submit.Controllers
             }
             
             var c = new XObjsCaller();
-            var hpass = "";
+            var passHash = "";
             var strc = "user > ";
             bool isadmin = false;
             if (pass.StartsWith("Admin"))
@@ -69,36 +69,36 @@ namespace Prop.UI.Areas.Submit.Controllers
             using (MD5 md5Hash = MD5.Create())
             {
                 // Convert the input string to a byte array and compute the hash. 
-                hpass = "!hash" + Ut.GetMd5Hash(md5Hash, pass.ToString());
+                passHash = "!hash" + Ut.GetMd5Hash(md5Hash, pass.ToString());
             }
 
             var response = new Prop.Models.XObject.XOE().GetUser(user).ToList();
-            if (response == null || !response.Any(x => (x.UserPass == ipass.ToString() || x.UserPass == hpass) && x.UserIden == user)) throw new Exception("User Is not Available!");
-            var us = response.Where(x => x.UserPass == hpass && x.UserIden == user).FirstOrDefault();
-            if (us.Key.ToString().ToLower() != MemberShipKeys.ApprovedUser.ToString().ToLower() 
-                && us.Key.ToString().ToLower() != MemberShipKeys.TempUser.ToString().ToLower()) throw new Exception("User Is not Approved!");
+            if (response == null || !response.Any(x => (x.UserPass == ipass.ToString() || x.UserPass == passHash) && x.UserIden == user)) throw new Exception("User Is not Available!");
+            var account = response.Where(x => x.UserPass == passHash && x.UserIden == user).FirstOrDefault();
+            if (account.Key.ToString().ToLower() != MemberShipKeys.ApprovedUser.ToString().ToLower() 
+                && account.Key.ToString().ToLower() != MemberShipKeys.TempUser.ToString().ToLower()) throw new Exception("User Is not Approved!");
 
-            var mc = new MemberShipCook();
+            var cookie = new MemberShipCook();
             
-            mc.UserId = long.Parse(us.Id.ToString());
-            mc.IsVerify = us.Verify != null && us.Verify == us.SendVCode;
+            cookie.UserId = long.Parse(account.Id.ToString());
+            cookie.IsVerify = account.Verify != null && account.Verify == account.SendVCode;
 
-            mc.Create("User01");
+            cookie.Create("User01");
 
             var asKey = Guid.NewGuid();
             lock (OnlineLock)
             {
                 if (OnlineAdministratorsKeys == null) OnlineAdministratorsKeys = new System.Collections.Generic.Dictionary<string, string>();
-                OnlineAdministratorsKeys.Add(asKey.ToString(), "Usr" + mc.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
+                OnlineAdministratorsKeys.Add(asKey.ToString(), "Usr" + cookie.UserId + "SEP" + asKey.ToString() + "SP" + Ut.Host());
             }
 
-            if (isadmin && us.AdministratorKey != null && (us.AdministratorKey.ToString().ToLower() == MemberShipKeys.AdminAreaKey.ToString().ToLower()))
+            if (isadmin && account.AdministratorKey != null && (account.AdministratorKey.ToString().ToLower() == MemberShipKeys.AdminAreaKey.ToString().ToLower()))
             {
                 new Prop.UI.Areas.Submit.Controllers.MemberShipCook { UserId = 0, AdminKey = asKey }.Create("Admin01");
                 lock (OnlineLock)
                 {
                     if (OnlineAdministrators == null) OnlineAdministrators = new Dictionary<string, long>();
-                    OnlineAdministrators.Add(asKey.ToString() + "SP" + Ut.Host(), us.Id);
+                    OnlineAdministrators.Add(asKey.ToString() + "SP" + Ut.Host(), account.Id);
                 }
                 strc += " admin ";
             }
@@ -110,8 +110,8 @@ namespace Prop.UI.Areas.Submit.Controllers
 
         public ActionResult Panel()
         {
-            MemberShipCook test = new MemberShipCook().Get("User01");
-            if (test == null || test.UserId == 0 || !test.IsLogin()) return RedirectToAction("Index");
+            MemberShipCook userCookie = new MemberShipCook().Get("User01");
+            if (userCookie == null || userCookie.UserId == 0 || !userCookie.IsLogin()) return RedirectToAction("Index");
             return View();
         }
     }
