@@ -4,7 +4,7 @@ CREATE SCHEMA IF NOT EXISTS dbo;
 -- and the rows the code looks up by id. Runs after schema-base.sql (CREATE SCHEMA dbo), before schema-xoe.sql.
 -- Names are quoted in the exact case of the SSDL. PublishEntities and PReadEntities map subsets of these tables.
 -- "DynamicTexts", also mapped by ProductsEntities, is created by schema-xoe.sql (DynamicEntities owns it).
--- No foreign-key constraints: the associations live in the EF model; the API's CRUD jobs insert rows whose
+-- No foreign-key constraints: the associations live in the EF model; the API's CRUD actions insert rows whose
 -- references the database does not check (e.g. PubObject.Product_Ref = 0).
 
 CREATE TABLE "dbo"."Calendars" (
