@@ -1,9 +1,9 @@
 CREATE SCHEMA IF NOT EXISTS dbo;
--- schema-products.sql: tables of ProductsEntities (002, Lorvebex.Resources), PublishEntities and PReadEntities
+-- Tables of ProductsEntities (002, Lorvebex.Resources), PublishEntities and PReadEntities
 -- (007, Prop.UI.Areas.Services.Models.Publish), the procedures P041, P050, P047 as set-returning functions,
--- and the rows the code looks up by id. Runs after schema-base.sql (CREATE SCHEMA dbo), before schema-xoe.sql.
+-- and the rows the code looks up by id.
 -- Names are quoted in the exact case of the SSDL. PublishEntities and PReadEntities map subsets of these tables.
--- "DynamicTexts", also mapped by ProductsEntities, is created by schema-xoe.sql (DynamicEntities owns it).
+-- "DynamicTexts", also mapped by ProductsEntities, is created further down with the XOE tables (DynamicEntities owns it).
 -- No foreign-key constraints: the associations live in the EF model; the API's CRUD actions insert rows whose
 -- references the database does not check (e.g. PubObject.Product_Ref = 0).
 
@@ -630,10 +630,9 @@ SELECT setval(pg_get_serial_sequence('"dbo"."InvoiceStates"', 'InvoiceState_ID')
        setval(pg_get_serial_sequence('"dbo"."Positions"', 'PositionId'), 1),
        setval(pg_get_serial_sequence('"dbo"."PubObjects"', 'Id'), 110),
        setval(pg_get_serial_sequence('"dbo"."Properties"', 'Property_ID'), 14);
--- schema-xoe.sql: the tables of the XOE context (006_Prop/Model/XOE.*) and of DynamicEntities
+-- The tables of the XOE context (006_Prop/Model/XOE.*) and of DynamicEntities
 -- (004_System/Model/DynamicEntities.*), and the functions GetUser and GetCategories that stand in for the
--- SQL Server procedures of the same names. Runs after schema-base.sql (CREATE SCHEMA dbo) and
--- schema-products.sql, in one psql session; uses only the dbo schema. Names are quoted, in the exact case of
+-- SQL Server procedures of the same names; uses only the dbo schema. Names are quoted, in the exact case of
 -- the SSDL: tables are named like the entity sets, columns like the properties.
 
 -- DynamicTexts: DynamicEntities.DynamicTexts; ProductsEntities maps the same table with this definition.
