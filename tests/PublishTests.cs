@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The 3-D publishing and upload APIs (J-50..J-52, J-54, J-55, J-59, J-60) through the started site, or through
+    /// The 3-D publishing and upload APIs through the started site, or through
     /// MaterialCaller and PubObjectCaller in process; rows are read back with PublishEntities and PReadEntities.
     /// </summary>
     public class PublishTests

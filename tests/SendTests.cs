@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// api/Send (J-56) through the started site, with the SMTP stand-in (stubs/SmtpStub) on the port Web.config names.
+    /// api/Send through the started site, with the SMTP stand-in (stubs/SmtpStub) on the port Web.config names.
     /// Each test runs its own stand-in; the one start.sh runs (.run/smtp.pid) is stopped meanwhile and started again after.
     /// </summary>
     public class SendTests : IDisposable
